@@ -1,0 +1,28 @@
+using System;
+
+namespace BraraTia.SoundFoundation.FileFormats.BraraTiaIntermediate
+{
+    /// <summary>
+    /// Parameter with a fixed name. The element name already identifies it, so no Name attribute is
+    /// written.
+    /// </summary>
+    [Serializable]
+    [System.Xml.Serialization.XmlRootAttribute( "IsPostConvertCommandsEnabled", Namespace = "BraraTia.SoundFoundation.FileFormats.BraraTia", IsNullable = false )]
+    public class XmlIsPostConvertCommandsEnabledParam : XmlBoolParam
+    {
+        [System.Xml.Serialization.XmlIgnore]
+        public override bool NameSpecified
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Ignores the given name, so the parameter always reads back as
+        /// IsPostConvertCommandsEnabled.
+        /// </summary>
+        protected override string ValidateName( string name )
+        {
+            return "IsPostConvertCommandsEnabled";
+        }
+    }
+}

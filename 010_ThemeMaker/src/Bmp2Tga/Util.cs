@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+
+namespace Bmp2Tga
+{
+	internal class Util
+	{
+		public static byte[] getFileBuffer(string filepath, out uint size)
+		{
+			FileStream fileStream = new FileStream(filepath, FileMode.Open, FileAccess.Read);
+			size = (uint)fileStream.Length;
+			// Files of 2 GB or more overflow the int count passed to Read.
+			byte[] array = new byte[(ulong)size];
+			fileStream.Read(array, 0, (int)size);
+			fileStream.Close();
+			return array;
+		}
+
+		public static void saveFileBuffer(string filepath, ref byte[] buffer)
+		{
+			FileStream fileStream = new FileStream(filepath, FileMode.Create, FileAccess.Write);
+			fileStream.Write(buffer, 0, buffer.Length);
+			fileStream.Close();
+		}
+
+		/// <summary>
+		/// These readers advance pos by the width they read. The order of calls must match the
+		/// field order in the buffer.
+		/// </summary>
+		public static ushort getUShortAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos)
+		{
+			ushort num = 0;
+			num = BitConverter.ToUInt16(buffer, pos);
+			pos += 2;
+			return num;
+		}
+
+		public static uint getUIntAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos)
+		{
+			uint result = default(uint);
+			result = BitConverter.ToUInt32(buffer, pos);
+			pos += 4;
+			return result;
+		}
+
+		public static int getIntAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos)
+		{
+			int num = 0;
+			num = BitConverter.ToInt32(buffer, pos);
+			pos += 4;
+			return num;
+		}
+
+		public static void writeByteAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos, byte val)
+		{
+			buffer[pos] = val;
+			pos++;
+		}
+
+		public static void writeBytesAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos, byte[] val)
+		{
+			Array.Copy(val, 0, buffer, pos, val.Length);
+			pos += val.Length;
+		}
+
+		public static void writeUShortAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos, ushort val)
+		{
+			// GetBytes uses machine byte order, little-endian on Windows, the same as the readers.
+			byte[] bytes = BitConverter.GetBytes(val);
+			Util.writeBytesAndSeekIteratorFromBuffer(ref buffer, ref pos, bytes);
+		}
+
+		public static void writeUIntAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos, uint val)
+		{
+			byte[] bytes = BitConverter.GetBytes(val);
+			Util.writeBytesAndSeekIteratorFromBuffer(ref buffer, ref pos, bytes);
+		}
+
+		public static void writeStringAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos, string val)
+		{
+			// Characters outside ASCII become '?'. No length or terminator is written.
+			byte[] bytes = System.Text.Encoding.ASCII.GetBytes(val);
+			Util.writeBytesAndSeekIteratorFromBuffer(ref buffer, ref pos, bytes);
+		}
+
+		/// <summary>
+		/// Returns the smallest power of two from 8 to 1024 that is strictly greater than origNum.
+		/// An exact power is raised to the next one, so 8 becomes 16 and 5 becomes 8. It returns -1
+		/// for values of 0 or less or above 1024. For 1024 the loop finds nothing and the value
+		/// 1024 is returned unchanged.
+		/// </summary>
+		public static int roundUpIn2Power(int origNum)
+		{
+			int num = origNum;
+			if (num <= 0)
+			{
+				num = -1;
+			}
+			else if ((double)num > Math.Pow(2.0, 10.0))
+			{
+				num = -1;
+			}
+			else
+			{
+				for (int i = 3; i <= 10; i++)
+				{
+					int num2 = (int)Math.Pow(2.0, (double)i);
+					if (num < num2)
+					{
+						num = num2;
+						break;
+					}
+				}
+			}
+			return num;
+		}
+	}
+}

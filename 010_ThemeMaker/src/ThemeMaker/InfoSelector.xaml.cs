@@ -1,0 +1,49 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+using YamlSerializer;
+
+namespace ThemeMaker
+{
+    using System.ComponentModel;
+
+    public partial class InfoSelector : Window
+    {
+        public InfoSelector()
+        {
+            InitializeComponent();
+        }
+
+        private String q;
+        public String title { get { return q; } set { q = value; } }
+
+        private String t;
+        public String desctription { get { return t; } set { t = value; } }
+        
+        /// <summary>
+        /// Runs on every close, including the title-bar button, so edits are always kept; read
+        /// title and desctription after the dialog returns.
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            this.title = this.textBox_title.Text;
+            this.desctription = this.textBox_description.Text;
+        }
+
+        /// <summary>
+        /// Set both properties before showing; later changes never reach the boxes.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.textBox_title.Text = this.title;
+            this.textBox_description.Text = this.desctription;
+        }
+
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+
+}

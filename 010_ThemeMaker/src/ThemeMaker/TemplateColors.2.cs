@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+namespace ThemeMaker
+{
+    public partial class TemplateColors
+    {
+    }
+}

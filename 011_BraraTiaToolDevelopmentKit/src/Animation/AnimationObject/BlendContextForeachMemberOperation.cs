@@ -1,0 +1,8 @@
+namespace BraraTia.ToolDevelopmentKit.Animation.AnimationObject
+{
+    /// <summary>
+    /// BlendContext 内の各メンバーに対して行う処理を表すデリゲートです。
+    /// </summary>
+    /// <param name="menberIndex">メンバーのインデックスです。</param>
+    public delegate void BlendContextForeachMemberOperation(int menberIndex);
+}

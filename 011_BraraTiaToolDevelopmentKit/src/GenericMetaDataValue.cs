@@ -1,0 +1,12 @@
+namespace BraraTia.ToolDevelopmentKit
+{
+    /// <summary>
+    /// Empty base type for metadata values.
+    /// </summary>
+    public class GenericMetaDataValue
+    {
+        public GenericMetaDataValue()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
+{
+    /// <summary>
+    /// Resolve receives the stream as its only argument.
+    /// </summary>
+    public interface IResolvable
+    {
+        void Resolve(ReferencedStream stream);
+    }
+}

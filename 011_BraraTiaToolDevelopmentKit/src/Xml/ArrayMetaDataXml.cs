@@ -1,0 +1,38 @@
+using System;
+using System.Xml.Serialization;
+
+namespace BraraTia.ToolDevelopmentKit.Xml
+{
+    /// <summary>
+    /// Base for keyed metadata entries; equality and hash depend only on Key.
+    /// </summary>
+    public class ArrayMetaDataXml
+    {
+        string _key;
+
+        /// <summary>
+        /// Two entries with the same Key compare equal whatever their values, so this acts as a key
+        /// match.
+        /// </summary>
+        public override bool Equals(object other)
+        {
+            if (other == null)
+                return false;
+            return this.GetHashCode().Equals(other.GetHashCode());
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCalculationUtility.TryGetHashCode(this.Key);
+        }
+
+        public virtual string Key
+        {
+            get { return _key; }
+            set
+            {
+                _key = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+using System.Diagnostics.CodeAnalysis;
+using BraraTia.ToolDevelopmentKit.Conversion;
+
+namespace BraraTia.ToolDevelopmentKit.Xml
+{
+    /// <summary>
+    /// 汎用REDataXML。
+    /// </summary>
+    public class GenericMetaDataValueXml
+    {
+    }
+}
