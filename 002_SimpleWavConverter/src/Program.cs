@@ -27,20 +27,17 @@ namespace SimpleWavConverter
             // 44100 Hz resampled to 22050 Hz gives 44100 output samples.
             int sampleNum = (int)((double)srcSoundInfo.sampleNum / (double)(srcSoundInfo.sampleRate) * sampleRate);
             if (mSec > 0) {
-                // Integer division drops the fraction first, so 66150 samples at 22050 Hz with -s
-                // 3 gives (66150 / 22050) * 3 = 9; the result is seconds times whole seconds, not
-                // a sample count at the new rate.
-                sampleNum = (sampleNum / sampleRate) * mSec;
+                // Cuts to mSec seconds at the new rate; a shorter file keeps its own length.
+                sampleNum = Math.Min(sampleNum, sampleRate * mSec);
             }
 
             uint loopStart = srcSoundInfo.loopStart;
             uint loopEnd = srcSoundInfo.loopEnd;
             if (srcSoundInfo.isLoop) {
                 if (mSec > 0) {
-                    // Same integer truncation as the length: a loop point below one second of
-                    // source samples becomes 0.
-                    loopStart = (uint)((loopStart / srcSoundInfo.sampleRate) * mSec);
-                    loopEnd = (uint)((loopEnd / srcSoundInfo.sampleRate) * mSec);
+                    // Loop points scale by the rate ratio and stay inside the cut length.
+                    loopStart = (uint)Math.Min((double)loopStart / srcSoundInfo.sampleRate * sampleRate, sampleNum - 1);
+                    loopEnd = (uint)Math.Min((double)loopEnd / srcSoundInfo.sampleRate * sampleRate, sampleNum - 1);
                 }
                 else {
                     // Without -s, loop points scale by the same rate ratio as the length, so they
@@ -68,9 +65,8 @@ namespace SimpleWavConverter
 
             if (channelNum == 2) {
                 for (int n = 0; n < sampleNum; n++) {
-                    // The second channel is read from source channel 1, so a mono source with -c 2
-                    // depends on what SoundData returns for index 1.
-                    outData2[n] = ConvertSampleData(srcSoundData[1], (int)srcSoundInfo.sampleRate, sampleRate, n);
+                    // The second channel is read from source channel 1; a mono source repeats channel 0.
+                    outData2[n] = ConvertSampleData(srcSoundData[Math.Min(1, srcSoundData.ChannelNum - 1)], (int)srcSoundInfo.sampleRate, sampleRate, n);
                 }
             }
 

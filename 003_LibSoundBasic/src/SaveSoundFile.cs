@@ -133,7 +133,7 @@ namespace LibSoundBasic
                 	{
 			    	    // Only the low byte of the 4-byte integer is written, so values are
 			    	    // written little-endian and truncated to bitPerByte bytes.
-			    	    _fs.Write(BitConverter.GetBytes((byte)soundData[ch][_offset + sm] - 128), 0, bitPerByte);
+			    	    _fs.Write(BitConverter.GetBytes((int)soundData[ch][_offset + sm] + 128), 0, bitPerByte);
                     }
 		        }	
 			}

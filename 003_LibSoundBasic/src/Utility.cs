@@ -177,27 +177,25 @@ namespace LibSoundBasic
                         case 8:
                             for (int i = 0; i < length; i++)
                             {
-                                // In this branch 8-bit bytes are stored as read, 0 to 255.
-                                dstDataL[i] = srcData[offset + i * 2];
-                                dstDataR[i] = srcData[offset + i * 2 + 1];
+                                // Signed bytes through sbyte, as in the mono big-endian branch.
+                                dstDataL[i] = (sbyte)srcData[offset + i * 2];
+                                dstDataR[i] = (sbyte)srcData[offset + i * 2 + 1];
                             }
                             break;
                         case 16:
                             for (int i = 0; i < length; i++)
                             {
-                                // The result of these 16-bit reads has no short cast, so values
-                                // range from 0 to 65535.
-                                dstDataL[i] = srcData[offset + i * 4 + 1] | (srcData[offset + i * 4] << 8);
-                                dstDataR[i] = srcData[offset + i * 4 + 3] | (srcData[offset + i * 4 + 2] << 8);
+                                // The short cast makes the result signed, as in the mono branch.
+                                dstDataL[i] = (short)(srcData[offset + i * 4 + 1] | (srcData[offset + i * 4] << 8));
+                                dstDataR[i] = (short)(srcData[offset + i * 4 + 3] | (srcData[offset + i * 4 + 2] << 8));
                             }
                             break;
                         case 24:
                             for (int i = 0; i < length; i++)
                             {
-                                // These 24-bit reads use a plain 16-bit shift with no sign
-                                // extension, so values range from 0 to 16777215.
-                                dstDataL[i] = srcData[offset + i * 6 + 2] | (srcData[offset + i * 6 + 1] << 8) | (srcData[offset + i * 6] << 16);
-                                dstDataR[i] = srcData[offset + i * 6 + 5] | (srcData[offset + i * 6 + 4] << 8) | (srcData[offset + i * 6 + 3] << 16);
+                                // Same sign-extension as the mono big-endian 24-bit case.
+                                dstDataL[i] = (int)(srcData[offset + i * 6 + 2] | (srcData[offset + i * 6 + 1] << 8) | (srcData[offset + i * 6] << 24) >> 8);
+                                dstDataR[i] = (int)(srcData[offset + i * 6 + 5] | (srcData[offset + i * 6 + 4] << 8) | (srcData[offset + i * 6 + 3] << 24) >> 8);
                             }
                             break;
                         case 32:
@@ -952,7 +950,7 @@ namespace LibSoundBasic
             if (splitt.GetLength(0) == 0)
                 return false;
 
-            if (extension.CompareTo(splitt[splitt.GetLength(0) - 1]) == 0)
+            if (extension.CompareTo(splitt[splitt.GetLength(0) - 1].ToLowerInvariant()) == 0)
                 return true;
 
             return false;

@@ -34,8 +34,8 @@ class LayoutArchiveWriter
 		// Textures are converted only after the layout file is closed. With materialTexturesOnly
 		// set, only textures that materials reference are written; otherwise every entry of the
 		// texture index is.
-		BclimConverter.ConvertAll(inputPath, materialTexturesOnly ? layout.MaterialTextureFiles().Values : ((System.Collections.Generic.ICollection<TextureFile>)layout.TextureFileIndex().Values), outputRoot);
+		BclimConverter.ConvertAll(inputPath, materialTexturesOnly ? layout.MaterialTextureFiles.Values : ((System.Collections.Generic.ICollection<TextureFile>)layout.TextureFileIndex.Values), outputRoot);
 		// Fonts used by panes are copied next to the layout folder.
-		FontArchiveCopier.CopyFontArchives(inputPath, (System.Collections.Generic.ICollection<FontFile>)layout.PaneFontFiles().Values, outputRoot);
+		FontArchiveCopier.CopyFontArchives(inputPath, (System.Collections.Generic.ICollection<FontFile>)layout.PaneFontFiles.Values, outputRoot);
 	}
 }

@@ -248,7 +248,7 @@ public class LayoutFileUtil
     {
         // When several files match, which one comes first depends on the order the file system
         // returns.
-        string[] files = Directory.GetFiles(Path.GetDirectoryName(path), "*.rlyt");
+        string[] files = Directory.GetFiles(Path.GetDirectoryName(path), "*.clyt");
         if (files.Length == 0)
         {
             return null;

@@ -143,7 +143,7 @@ public class LayoutUtil
             }
             else
             {
-                ConsoleLog.Error().WriteLine(string.Format("invalid ^ character. - {0}", str));
+                ConsoleLog.Error.WriteLine(string.Format("invalid ^ character. - {0}", str));
                 // Skips only the caret, so the characters after it are copied as plain text.
                 startIndex = i + 1;
             }

@@ -48,34 +48,34 @@ internal class LayoutWriter
         // ヘッダ（ファイルサイズとブロック数は最後に書き直す）
         this._StreamEndian.a(0u, (ushort)0, false);
 
-        this._StreamEndian.a(this._Model.ScreenSetting());
+        this._StreamEndian.a(this._Model.ScreenSetting);
         // _DataWriteCount counts every block written, including pane and group start/end markers,
         // and becomes the block count in the header.
         this._DataWriteCount++;
 
-        if (this._Model.MaterialTextureFiles().Count > 0)
+        if (this._Model.MaterialTextureFiles.Count > 0)
         {
-            this.Dump_txl1(this._Model.MaterialTextureFiles());
+            this.Dump_txl1(this._Model.MaterialTextureFiles);
             this._DataWriteCount++;
         }
 
-        if (this._Model.PaneFontFiles().Count > 0)
+        if (this._Model.PaneFontFiles.Count > 0)
         {
-            this.Dump_fnl1(this._Model.PaneFontFiles());
+            this.Dump_fnl1(this._Model.PaneFontFiles);
             this._DataWriteCount++;
         }
 
-        if (this._Model.MaterialList().Count > 0)
+        if (this._Model.MaterialList.Count > 0)
         {
-            this.Dump_mat(this._Model.MaterialList());
+            this.Dump_mat(this._Model.MaterialList);
             this._DataWriteCount++;
         }
 
         // Order matters: the texture, font and material lists come before panes because panes
         // refer to them by index.
-        this.SubDump_Pan1Sub(this._Model.RootPane());
+        this.SubDump_Pan1Sub(this._Model.RootPane);
 
-        this.Dump_grp(this._Model.GroupSet().group);
+        this.Dump_grp(this._Model.GroupSet.group);
 
         // Position is read as the file size, so nothing may be written after the group block.
         var fileSize = this.Stream.Position;
@@ -95,7 +95,7 @@ internal class LayoutWriter
         var names = LayoutUtil.BuildStringTable(GetFileNames(textureTable), Encoding.ASCII, 4u, 0u);
         // The texture table's name offsets come first, followed by the string block; offsets come
         // from BuildStringTable with 4-byte alignment.
-        for (int i = 0; i < this._Model.MaterialTextureFiles().Count; i++)
+        for (int i = 0; i < this._Model.MaterialTextureFiles.Count; i++)
         {
             this._StreamEndian.c(names.Offsets[i]);
         }
@@ -173,7 +173,7 @@ internal class LayoutWriter
                 throw new ConverterException(string.Format(CultureInfo.CurrentCulture, Resources.ErrorCantUseTexFilter, item.Pane.name));
             }
 
-            this._StreamEndian.a(texMap, this._Model.MaterialTextureFiles());
+            this._StreamEndian.a(texMap, this._Model.MaterialTextureFiles);
         }
 
         foreach (var texMatrix in item.texMatrix)
@@ -603,7 +603,7 @@ internal class LayoutWriter
         ushort materialIndex = (ushort)tbox.MaterialInfo.BinaryIndex;
         // The font index is the position of the font key in the sorted font list, which matches
         // the order written by Dump_fnl1.
-        ushort fontIndex = (ushort)this._Model.PaneFontFiles().IndexOfKey(tbox.font);
+        ushort fontIndex = (ushort)this._Model.PaneFontFiles.IndexOfKey(tbox.font);
         LayoutFileUtil.WriteOffsetPlaceholder(
             this.Stream,
             offset => this._StreamEndian.a(tbox, pane, offset, (ushort)dstAllocStrLen, (ushort)textLen, (uint)headerSize, materialIndex, fontIndex),

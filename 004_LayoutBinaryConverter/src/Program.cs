@@ -13,7 +13,7 @@ internal class Program
 		}
 		catch( Exception exp )
 		{
-			ConsoleLog.Error().Warning( exp.ToString() );
+			ConsoleLog.Error.WriteLine( exp.ToString() );
 			return 1;
 		}
 		finally { ConsoleLog.Close(); }

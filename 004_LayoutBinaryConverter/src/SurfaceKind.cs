@@ -1,15 +1,15 @@
 /// <summary>
-/// The members carry only their numeric values 0 to 8.
+/// The kind of an input file, from its extension (LayoutFileUtil.GetLayoutKind).
 /// </summary>
 public enum SurfaceKind
 {
-    Kind0 = 0,
-    Kind1 = 1,
-    Kind2 = 2,
-    Kind3 = 3,
-    Kind4 = 4,
-    Kind5 = 5,
-    Kind6 = 6,
-    Kind7 = 7,
-    Kind8 = 8,
+    Unknown = 0,
+    BinaryLayout = 1,
+    Animation = 2,
+    PaneAnimation = 3,
+    VisibilityAnimation = 4,
+    AreaAnimation = 5,
+    MaterialAnimation = 6,
+    ArchiveBinaryLayoutTag = 7,
+    ArchiveAnimationTag = 8,
 }

@@ -25,7 +25,7 @@ internal class XmlFileService
                 // variable.
                 if(validate)
                 {
-                        string vallelioSchemaPath = Environment.ExpandEnvironmentVariables(@"%VALLELIO_ROOT%\XMLSchemata\LayoutEditorFileFormat\ver_1_2");
+                        string vallelioSchemaPath = Path.Combine(Environment.ExpandEnvironmentVariables("%VALLELIO_ROOT%"), "XMLSchemata", "LayoutEditorFileFormat", "ver_1_2");
                         layoutSchemaPath = Path.Combine(vallelioSchemaPath, "clyt.xsd");
                         animationSchemaPath = Path.Combine(vallelioSchemaPath, "clan.xsd");
                 }

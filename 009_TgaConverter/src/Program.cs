@@ -57,7 +57,7 @@ bw.Close();
 }
 
 // call converter tool
-const string commandName = "tool\\TextureConverter\\VALLELIO_TextureConverter.exe";
+string commandName = Path.Combine( "tool", "TextureConverter", "VALLELIO_TextureConverter.exe" );
 string command = "\"" + tmpFileFullPath + "\"" + " -ap -f=RGB565 -o=" + "\"" + path + "\\" + outputFileName + ".tga" + "\"";
 Console.WriteLine( commandName + command );
 System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo();

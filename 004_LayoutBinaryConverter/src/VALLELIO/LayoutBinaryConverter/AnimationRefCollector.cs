@@ -200,9 +200,9 @@ namespace VALLELIO.LayoutBinaryConverter
             textureFiles = new List<TextureFile>();
             foreach (var name in textureNames)
             {
-                // A name absent from the index is not skipped here, only a null entry; the
-                // indexer's behavior on missing keys decides what happens.
-                var textureFile = layout.TextureFileIndex()[name];
+                // A name absent from the index gives null and is skipped.
+                TextureFile textureFile;
+                layout.TextureFileIndex.TryGetValue(name, out textureFile);
 
                 if (textureFile != null)
                 {
@@ -210,7 +210,7 @@ namespace VALLELIO.LayoutBinaryConverter
                 }
             }
 
-            BclimConverter.ConvertAll(layout.LayoutFileName(), textureFiles, outputDir);
+            BclimConverter.ConvertAll(layout.LayoutFileName, textureFiles, outputDir);
         }
     }
 }

@@ -1,0 +1,81 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Text;
+
+/// <summary>
+/// What a tagged texture TGA carries for the converter: a the image size, b the texel format name
+/// (vallelio_tfm), c the number of mip levels, d the texel data for the GPU (vallelio_txd).
+/// </summary>
+public class TextureInfo
+{
+    public Size a;
+    public string b;
+    public int c = 1;
+    public byte[] d;
+}
+
+/// <summary>
+/// Reads the tagged TGA written by the texture tools: the 18-byte TGA header, an ID field holding a
+/// 16-byte version text and the absolute offset of the tag blocks, then blocks made of a 12-byte
+/// key, a size counting 12 plus the data, and the data, up to the vallelio_end block.
+/// </summary>
+public class TextureReader
+{
+    private const int HeaderSize = 18;
+    private const int IdFieldSize = 20;
+    private const int KeySize = 12;
+
+    /// <summary>
+    /// Returns null when the file carries no tag blocks; throws MalformedDataException when the
+    /// blocks run past the end of the file.
+    /// </summary>
+    public static TextureInfo c(Stream input)
+    {
+        byte[] data = new byte[input.Length - input.Position];
+        input.Read(data, 0, data.Length);
+        if (data.Length < HeaderSize + IdFieldSize || data[0] < IdFieldSize)
+        {
+            return null;
+        }
+
+        TextureInfo info = new TextureInfo();
+        info.a = new Size(BitConverter.ToUInt16(data, 12), BitConverter.ToUInt16(data, 14));
+        long pos = BitConverter.ToUInt32(data, HeaderSize + 16);
+        if (pos >= data.Length)
+        {
+            return null;
+        }
+
+        while (true)
+        {
+            if (pos + KeySize + 4 > data.Length)
+            {
+                throw new MalformedDataException();
+            }
+            string key = Encoding.ASCII.GetString(data, (int)pos, KeySize);
+            long size = BitConverter.ToUInt32(data, (int)pos + KeySize);
+            int start = (int)pos + KeySize + 4;
+            if (key == "vallelio_end")
+            {
+                break;
+            }
+            if (size < KeySize || start + size - KeySize > data.Length)
+            {
+                throw new MalformedDataException();
+            }
+            int length = (int)size - KeySize;
+            if (key == "vallelio_tfm")
+            {
+                info.b = Encoding.ASCII.GetString(data, start, length).TrimEnd('\0');
+            }
+            else if (key == "vallelio_txd")
+            {
+                info.d = new byte[length];
+                Array.Copy(data, start, info.d, 0, length);
+            }
+            pos = start + length;
+        }
+        return info.b == null ? null : info;
+    }
+}

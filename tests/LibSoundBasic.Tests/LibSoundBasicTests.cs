@@ -1,0 +1,152 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using LibSoundBasic;
+using Xunit;
+
+public class LibSoundBasicTests
+{
+    readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+
+    // Writes v in n bytes, little- or big-endian.
+    static void Put(BinaryWriter w, long v, int n, bool be = false)
+    {
+        for (int i = 0; i < n; i++) w.Write((byte)(v >> (8 * (be ? n - 1 - i : i))));
+    }
+
+    static byte[] Pcm(int frames, int bits, bool be, params Func<int, int>[] ch)
+    {
+        var m = new MemoryStream(); var w = new BinaryWriter(m);
+        for (int i = 0; i < frames; i++) foreach (var f in ch) Put(w, f(i), bits / 8, be);
+        return m.ToArray();
+    }
+
+    string Wav(string name, int ch, int rate, byte[] data, int bits = 16, uint[] loop = null)
+    {
+        var m = new MemoryStream(); var w = new BinaryWriter(m);
+        w.Write(Encoding.ASCII.GetBytes("RIFF")); Put(w, 36 + data.Length + (loop == null ? 0 : 68), 4);
+        w.Write(Encoding.ASCII.GetBytes("WAVEfmt ")); Put(w, 16, 4); Put(w, 1, 2); Put(w, ch, 2); Put(w, rate, 4);
+        Put(w, rate * ch * bits / 8, 4); Put(w, ch * bits / 8, 2); Put(w, bits, 2);
+        w.Write(Encoding.ASCII.GetBytes("data")); Put(w, data.Length, 4); w.Write(data);
+        if (loop != null)
+        {
+            w.Write(Encoding.ASCII.GetBytes("smpl")); Put(w, 60, 4);
+            foreach (long v in new long[] { 0, 0, 0, 60, 0, 0, 0, 1, 0, 0, 0, loop[0], loop[1], 0, 0 }) Put(w, v, 4);
+        }
+        return Save(name, m);
+    }
+
+    string Aiff(string name, int ch, int bits, int rate, byte[] data)
+    {
+        var m = new MemoryStream(); var w = new BinaryWriter(m);
+        w.Write(Encoding.ASCII.GetBytes("FORM")); Put(w, 46 + data.Length, 4, true);
+        w.Write(Encoding.ASCII.GetBytes("AIFFCOMM")); Put(w, 18, 4, true);
+        Put(w, ch, 2, true); Put(w, data.Length / (ch * bits / 8), 4, true); Put(w, bits, 2, true);
+        int e = 0; while ((rate >> e) > 1) e++;
+        Put(w, 16383 + e, 2, true); Put(w, (long)rate << (31 - e), 4, true); Put(w, 0, 4);
+        w.Write(Encoding.ASCII.GetBytes("SSND")); Put(w, 8 + data.Length, 4, true); Put(w, 0, 8); w.Write(data);
+        return Save(name, m);
+    }
+
+    string Save(string name, MemoryStream m)
+    {
+        string path = Path.Combine(dir, name);
+        File.WriteAllBytes(path, m.ToArray());
+        return path;
+    }
+
+    // Runs SimpleWavConverter.exe (Mono starts a managed exe itself) and returns its exit code.
+    static int Run(out string output, params string[] args)
+    {
+        var psi = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SimpleWavConverter.exe"),
+            string.Join(" ", args.Select(a => "\"" + a + "\""))) { UseShellExecute = false, RedirectStandardOutput = true };
+        using (var p = Process.Start(psi))
+        {
+            output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return p.ExitCode;
+        }
+    }
+
+    SoundData Convert(string input, params string[] options)
+    {
+        string outFile = Path.Combine(dir, "out.wav"), text;
+        Assert.Equal(0, Run(out text, new[] { input, "-o", outFile }.Concat(options).ToArray()));
+        var data = new SoundData();
+        Assert.True(data.ReadFile(outFile));
+        return data;
+    }
+
+    [Fact]
+    public void ConvertsStereoWavTo22050MonoAtHalfVolume()
+    {
+        var d = Convert(Wav("in.wav", 2, 44100, Pcm(8820, 16, false, i => i, i => -i)), "-f", "22050", "-c", "1", "-v", "50");
+        Assert.Equal(new[] { 22050, 1, 4410 }, new[] { d.SampleRate, d.ChannelNum, d.Samples });
+        Assert.Equal(Enumerable.Range(0, 4410).Select(n => (double)n), d[0]);
+    }
+
+    [Fact]
+    public void ConvertsStereoAiffToWav()
+    {
+        var d = Convert(Aiff("in.aif", 2, 16, 8000, Pcm(100, 16, true, i => -1000 - 2 * i, i => 3000)), "-v", "50");
+        Assert.Equal(new[] { 8000, 2, 100, 16 }, new[] { d.SampleRate, d.ChannelNum, d.Samples, d.Bit });
+        Assert.Equal(-599, d[0][99]);
+        Assert.All(d[1], v => Assert.Equal(1500, v));
+    }
+
+    [Fact]
+    public void NoInputPrintsUsage()
+    {
+        string text;
+        Assert.Equal(255, Run(out text));
+        Assert.Contains("Usage:", text);
+    }
+
+    [Fact]
+    public void SecondsCutLengthAndKeepLoopPointsInTime()
+    {
+        string outFile = Path.Combine(dir, "cut.wav"), text;
+        Run(out text, Wav("loop.wav", 1, 8000, Pcm(16000, 16, false, i => i % 1000), 16, new uint[] { 2000, 6000 }), "-o", outFile, "-f", "4000", "-s", "1");
+        var info = new SoundInfo();
+        info.ReadFile(outFile);
+        Assert.Equal(new uint[] { 4000, 1000, 3000 }, new[] { info.sampleNum, info.loopStart, info.loopEnd });
+    }
+
+    [Fact]
+    public void TwoChannelsFromMonoRepeatTheChannel()
+    {
+        var d = Convert(Wav("mono.wav", 1, 8000, Pcm(50, 16, false, i => i * 7)), "-c", "2");
+        Assert.Equal(2, d.ChannelNum);
+        Assert.Equal(d[0], d[1]);
+        Assert.Equal(49 * 7, d[1][49]);
+    }
+
+    [Fact]
+    public void UpperCaseExtensionIsRead()
+    {
+        var info = new SoundInfo();
+        Assert.True(info.ReadFile(Wav("UP.WAV", 1, 8000, Pcm(10, 16, false, i => i))));
+        Assert.Equal(new uint[] { 1, 8000, 10 }, new[] { info.channel, info.sampleRate, info.sampleNum });
+    }
+
+    [Fact]
+    public void EightBitWaveIsWrittenWithOffset()
+    {
+        string path = Path.Combine(dir, "8.wav");
+        SaveSoundFile.CreateWaveFile(path, new double[] { -128, -1, 0, 127 }, new SaveSoundFile.CreateArg { channel = 1, bits = 8, sampleRate = 8000 });
+        Assert.Equal(new byte[] { 0, 127, 128, 255 }, File.ReadAllBytes(path).Skip(44).ToArray());
+    }
+
+    [Theory]
+    [InlineData(8)]
+    [InlineData(16)]
+    [InlineData(24)]
+    public void StereoBigEndianSamplesAreSigned(int bits)
+    {
+        var d = new SoundData();
+        Assert.True(d.ReadFile(Aiff("s.aif", 2, bits, 8000, Pcm(2, bits, true, i => -3 - i, i => 5))));
+        Assert.Equal(new double[] { -3, -4, 5, 5 }, d[0].Concat(d[1]));
+    }
+}
