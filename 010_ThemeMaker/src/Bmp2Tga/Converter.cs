@@ -218,9 +218,9 @@ namespace Bmp2Tga
                 // is 16422.
                 tgaIDFieldOffset = (uint)(18 + tgaIDLength + biSizeImage);
 
-                // Each block header is an 8-character key plus a 4-byte size, and the size counts
-                // header and data together. For example, gnm is 12 + 23 = 35.
-                tgaVALLELIOBlockHeaderSize = 12;
+                // Each block header is a 12-character key plus a 4-byte size, and the size counts
+                // header and data together. For example, gnm is 16 + 23 = 39.
+                tgaVALLELIOBlockHeaderSize = 16;
 
                 tgaVALLELIO_gnmKey = "vallelio_gnm";
                 tgaVALLELIO_gnmData = "ThemeMaker_TGAConverter";

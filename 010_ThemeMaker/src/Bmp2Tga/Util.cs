@@ -84,10 +84,8 @@ namespace Bmp2Tga
 		}
 
 		/// <summary>
-		/// Returns the smallest power of two from 8 to 1024 that is strictly greater than origNum.
-		/// An exact power is raised to the next one, so 8 becomes 16 and 5 becomes 8. It returns -1
-		/// for values of 0 or less or above 1024. For 1024 the loop finds nothing and the value
-		/// 1024 is returned unchanged.
+		/// Returns the smallest power of two from 8 to 1024 that is not less than origNum, so 8
+		/// stays 8 and 5 becomes 8. It returns -1 for values of 0 or less or above 1024.
 		/// </summary>
 		public static int roundUpIn2Power(int origNum)
 		{
@@ -105,7 +103,7 @@ namespace Bmp2Tga
 				for (int i = 3; i <= 10; i++)
 				{
 					int num2 = (int)Math.Pow(2.0, (double)i);
-					if (num < num2)
+					if (num <= num2)
 					{
 						num = num2;
 						break;

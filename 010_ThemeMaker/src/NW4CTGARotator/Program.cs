@@ -77,7 +77,7 @@ namespace NW4CTGARotator
             // the buffer and throws.
             while (true)
             {
-                var tmpChunkType = new byte[8];
+                var tmpChunkType = new byte[12];
                 for (int i = 0; i < tmpChunkType.Length; i++)
                 {
                     tmpChunkType[i] = buffer[bufferIterator];
@@ -91,9 +91,9 @@ namespace NW4CTGARotator
                 }
                 else if (chunkType == "vallelio_tfm")
                 {
-                    // A chunk size counts its own 12-byte header (8-byte type plus 4-byte size).
-                    // Subtracting 12 leaves the payload: "L8" is stored with size 14.
-                    var tmpData = new byte[chunkSize - 12];
+                    // A chunk size counts its own 16-byte header (12-byte type plus 4-byte size).
+                    // Subtracting 16 leaves the payload: "L8" is stored with size 18.
+                    var tmpData = new byte[chunkSize - 16];
                     for (int i = 0; i < tmpData.Length; i++)
                     {
                         tmpData[i] = buffer[bufferIterator];
@@ -103,7 +103,7 @@ namespace NW4CTGARotator
                 }
                 else if (chunkType == "vallelio_txd")
                 {
-                    inputTgaExtTxdData = new byte[chunkSize - 12];
+                    inputTgaExtTxdData = new byte[chunkSize - 16];
                     for (int i = 0; i < inputTgaExtTxdData.Length; i++)
                     {
                         inputTgaExtTxdData[i] = buffer[bufferIterator];
@@ -113,7 +113,7 @@ namespace NW4CTGARotator
                 else
                 {
                     // Unknown chunks are skipped and are not carried into the output.
-                    bufferIterator += (int)chunkSize - 12;
+                    bufferIterator += (int)chunkSize - 16;
 
                 }
             }
@@ -246,11 +246,11 @@ namespace NW4CTGARotator
                 + inputTgaIDLength 
                 + inputTgaNormalTxdData.Length );
 
-            UInt32 vallelioChunkOffsetSize = 12;
+            UInt32 vallelioChunkOffsetSize = 16;
             string tmpGnmChunkType = "vallelio_gnm";
             string tmpGnmChunkData = "ThemeMaker_TGAConverter";
-            // A chunk size is 12 plus its ASCII payload length. For this chunk that is 12 + 23 =
-            // 35.
+            // A chunk size is 16 plus its ASCII payload length. For this chunk that is 16 + 23 =
+            // 39.
             UInt32 tmpGnmChunkSize = (UInt32)(vallelioChunkOffsetSize + tmpGnmChunkData.Length);
 
 

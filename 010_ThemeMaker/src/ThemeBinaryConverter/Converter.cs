@@ -23,7 +23,7 @@ namespace ThemeBinaryConverter
 
         /// <summary>
         /// Rooted paths pass through unchanged; relative ones are joined to the input YAML's
-        /// directory with a backslash.
+        /// directory.
         /// </summary>
         public static string GetFullPath(string filename)
         {
@@ -31,7 +31,7 @@ namespace ThemeBinaryConverter
             {
                 return filename;
             }
-            return mRootDirPath + "\\" + filename;
+            return Path.Combine(mRootDirPath, filename);
         }
 
         public void Run(string inputFilePath, string outputDirectoryPath)
@@ -44,7 +44,7 @@ namespace ThemeBinaryConverter
             mRootDirPath = System.IO.Path.GetFullPath(System.IO.Path.GetDirectoryName(inputFilePath));
             Console.WriteLine(ThemeMaker.App.tmakeRootPath);
             //ctr_compressのアプリを使用して圧縮します。
-            cyupPath = ThemeMaker.App.tmakeRootPath + @"\tools\ctr_compress\ctr_compress32.exe";
+            cyupPath = Path.Combine(ThemeMaker.App.tmakeRootPath, "tools", "ctr_compress", "ctr_compress32.exe");
 
             CheckFileExist(inputFilePath);
             // Both the input and the compressor are checked before any output is written, so a
@@ -75,6 +75,13 @@ namespace ThemeBinaryConverter
             // tool.
             bodyFs.Write(mainArcBin, 0, mainArcBinSize);
             bodyFs.Close();
+            // info.dat is written only when there is info, and is kept as it is (not compressed).
+            if (infoArcBinSize != 0)
+            {
+                FileStream infoFs = new FileStream(infoarcPath, FileMode.Create, FileAccess.Write);
+                infoFs.Write(infoArcBin, 0, infoArcBinSize);
+                infoFs.Close();
+            }
             if (targetArcBinSize != 0)
             {
                 FileStream iconFs = new FileStream(iconarcPath, FileMode.Create, FileAccess.Write);
@@ -131,7 +138,7 @@ namespace ThemeBinaryConverter
             }
 
             //release出力先(ThemeMaker作成フォルダ)
-            string outputDirectoryPath = mRootDirPath + "/output";
+            string outputDirectoryPath = Path.Combine(Path.GetDirectoryName(inputFilePath), "output");
             Run(inputFilePath, outputDirectoryPath);
         }
 

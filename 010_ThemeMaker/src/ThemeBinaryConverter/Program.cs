@@ -90,8 +90,9 @@ namespace ThemeBinaryConverter
 		private void AttachConsole()
 		{
 			// UInt32.MaxValue asks to attach to the parent process's console, so a GUI-subsystem
-			// program can still print when launched from a shell.
-			if (Win32.AttachConsole(UInt32.MaxValue))
+			// program can still print when launched from a shell. Elsewhere than Windows there is
+			// no kernel32 and the program already writes to its console.
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT && Win32.AttachConsole(UInt32.MaxValue))
 			{
 				Stream consoleOut = Console.OpenStandardOutput();
 				// AutoFlush makes each line appear immediately on the attached console.
@@ -101,7 +102,7 @@ namespace ThemeBinaryConverter
 		}
 		private void FreeConsole()
 		{
-			Win32.FreeConsole();
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT) Win32.FreeConsole();
 		}
 
 	}

@@ -51,7 +51,7 @@ namespace ThemeBinaryConverter {
 					//None
 				} else if (theme.upBgType == BgType.Pattern) {
 					type = Common.TgaType.UpBgImage_Small;
-				} else if (theme.upBgMoveType == BgMoveType.Slide || theme.upBgMoveType == BgMoveType.Float) {
+				} else if (theme.upBgMoveType == BgMoveType.Normal || theme.upBgMoveType == BgMoveType.Float) {
 					type = Common.TgaType.UpBgImage_Slide;
 				} else if (theme.upBgMoveType == BgMoveType.Fix) {
 					type = Common.TgaType.UpBgImage_Fixed;
@@ -88,7 +88,7 @@ namespace ThemeBinaryConverter {
 				theme.downBgImageOffset = GetPosition(stream);
 
 				if (theme.downBgType == BgType.Wallpaper) {
-					if (theme.downBgMoveType == BgMoveType.Slide || theme.downBgMoveType == BgMoveType.Float) {
+					if (theme.downBgMoveType == BgMoveType.Normal || theme.downBgMoveType == BgMoveType.Float) {
 						type = Common.TgaType.DownBgImage_Slide;
 					} else if (theme.downBgMoveType == BgMoveType.Parapara || theme.downBgMoveType == BgMoveType.ParaparaType2) {
 						type = Common.TgaType.DownBgImage_Parapara;

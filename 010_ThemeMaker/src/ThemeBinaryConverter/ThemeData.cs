@@ -326,7 +326,7 @@ namespace ThemeBinaryConverter
             this.seType = (CommonType)yaml.getUint("SePackageType");
             // The sound file path is always a fixed name under the temporary folder, not a path
             // taken from the YAML.
-            this.seFilePath = System.IO.Path.GetTempPath() + "\\SoundTheme.knysnd";
+            this.seFilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SoundTheme.knysnd");
 
             this.upPreviewImageFilePath = Converter.GetFullPath(yaml.getStr("PreviewImageU"));
             this.downPreviewImageFilePath = Converter.GetFullPath(yaml.getStr("PreviewImageD"));
@@ -365,8 +365,8 @@ namespace ThemeBinaryConverter
 
         /// <summary>
         /// Saves the output folder first, since the exporters receive this object and may read it.
-        /// The body and icon exporters return the bytes they wrote; infoSize is always left at 0
-        /// here.
+        /// The exporters return the bytes they wrote; infoSize stays 0 unless both preview images
+        /// are TGA files (the jpg previews the theme maker captures are not put into info.dat).
         /// </summary>
         public void exportBinary(byte[] bodyBuffer, out int bodySize, byte[] infoBuffer, out int infoSize, byte[] iconBuffer, out int iconSize, string _outputDirectoryPath)
         {
@@ -387,6 +387,17 @@ namespace ThemeBinaryConverter
                 ThemeIconExporter iconExporter = new ThemeIconExporter();
                 iconSize = iconExporter.export(this, iconBuffer);
             }
+
+            if (isTgaFile(upPreviewImageFilePath) && isTgaFile(downPreviewImageFilePath))
+            {
+                ThemeInfoExporter infoExporter = new ThemeInfoExporter();
+                infoSize = infoExporter.export(this, infoBuffer);
+            }
+        }
+
+        static bool isTgaFile(string path)
+        {
+            return System.IO.File.Exists(path) && System.IO.Path.GetExtension(path).ToLowerInvariant() == ".tga";
         }
 
         /// <summary>

@@ -50,9 +50,12 @@ namespace ThemeBinaryConverter
             return 0f;
         }
 
+        /// <summary>
+        /// An empty value (as ThemeWriter writes an unset path) gives "", the same as a missing key.
+        /// </summary>
         public string getStr(string key)
         {
-            if (checkKey(key)) { return dict[key].ToString(); }
+            if (checkKey(key) && dict[key] != null) { return dict[key].ToString(); }
             return "";
         }
 

@@ -95,6 +95,11 @@ namespace ThemeMaker
             }
         }
 
+        /// <summary>
+        /// The key that TemplateColors.SearchTemplateColor looks colours up by.
+        /// </summary>
+        public string KeyName { get; set; }
+
         private string _toneName;
 
         /// <summary>

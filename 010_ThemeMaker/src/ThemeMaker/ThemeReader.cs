@@ -2,7 +2,7 @@ using System;
 using System.Yaml.Serialization;
 using System.Collections.Generic;
 using System.Windows.Media;
-using SoundTheme;
+using static ThemeMaker.SoundTheme;
 
 
 namespace ThemeMaker

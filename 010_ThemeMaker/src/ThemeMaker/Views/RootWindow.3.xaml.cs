@@ -8,7 +8,6 @@ using System.IO.Compression;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Resources;
-using YamlSerializer;
 using ThemeMaker.Properties;
 using System.Media;
 using LibSoundBasic;

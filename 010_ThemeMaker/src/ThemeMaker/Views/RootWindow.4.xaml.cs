@@ -713,26 +713,26 @@ namespace ThemeMaker.Views
 
             //サウンド
             //BGM
-            themeSound.mData[(int)SoundTheme.eSoundId.BGM] = yamlReader.getSoundContentSet("BGM", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.BGM] = yamlReader.getSoundContentSet("BGM", yamlDirectoryName);
 
             //決定カーソル
-            themeSound.mData[(int)SoundTheme.eSoundId.IconSelectSE] = yamlReader.getSoundContentSet("IconSelectSE", yamlDirectoryName);
-            themeSound.mData[(int)SoundTheme.eSoundId.IconDesideSE] = yamlReader.getSoundContentSet("IconDesideSE", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.ICON_SELECT] = yamlReader.getSoundContentSet("IconSelectSE", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.ICON_DECIDE] = yamlReader.getSoundContentSet("IconDesideSE", yamlDirectoryName);
 
             //ボタン
-            themeSound.mData[(int)SoundTheme.eSoundId.BtnOkSE] = yamlReader.getSoundContentSet("OKButtonSE", yamlDirectoryName);
-            themeSound.mData[(int)SoundTheme.eSoundId.BtnCancelSE] = yamlReader.getSoundContentSet("CancelButtonSE", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.BTN_OK] = yamlReader.getSoundContentSet("OKButtonSE", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.BTN_CANCEL] = yamlReader.getSoundContentSet("CancelButtonSE", yamlDirectoryName);
 
             //スクロール
-            themeSound.mData[(int)SoundTheme.eSoundId.ScrollSE] = yamlReader.getSoundContentSet("ScrollSE", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.SCROLL] = yamlReader.getSoundContentSet("ScrollSE", yamlDirectoryName);
 
             //ボタンアニメーション
-            themeSound.mData[(int)SoundTheme.eSoundId.AnimSE1] = yamlReader.getSoundContentSet("AnimationSE1", yamlDirectoryName);
-            themeSound.mData[(int)SoundTheme.eSoundId.AnimSE2] = yamlReader.getSoundContentSet("AnimationSE2", yamlDirectoryName);
-            themeSound.mData[(int)SoundTheme.eSoundId.AnimSE3] = yamlReader.getSoundContentSet("AnimationSE3", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.ANIM1] = yamlReader.getSoundContentSet("AnimationSE1", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.ANIM2] = yamlReader.getSoundContentSet("AnimationSE2", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.ANIM3] = yamlReader.getSoundContentSet("AnimationSE3", yamlDirectoryName);
 
             //やすみ
-            themeSound.mData[(int)SoundTheme.eSoundId.SleepSE] = yamlReader.getSoundContentSet("WakeupSE", yamlDirectoryName);
+            themeSound.mData[(int)SoundTheme.SoundType.WAKEUP] = yamlReader.getSoundContentSet("WakeupSE", yamlDirectoryName);
 
 
             //サウンドユーザー設定
@@ -865,7 +865,7 @@ namespace ThemeMaker.Views
             // reach mData only if SoundContent is a reference type.
             SoundTheme.SoundContent sc;
             //BGM
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.BGM];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.BGM];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_BGM_NoFile;
@@ -873,13 +873,13 @@ namespace ThemeMaker.Views
             }
 
             //決定カーソル
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.IconSelectSE];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.ICON_SELECT];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_IconTouchSE_Select_NoFile;
                 return false;
             }
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.IconDesideSE];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.ICON_DECIDE];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_IconTouchSE_Decide_NoFile;
@@ -887,13 +887,13 @@ namespace ThemeMaker.Views
             }
 
             //ボタン
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.BtnOkSE];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.BTN_OK];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_ButtonSE_OK_NoFile;
                 return false;
             }
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.BtnCancelSE];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.BTN_CANCEL];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_ButtonSE_Cancel_NoFile;
@@ -901,7 +901,7 @@ namespace ThemeMaker.Views
             }
 
             //スクロール
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.ScrollSE];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.SCROLL];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_ScrollSE_NoFile;
@@ -909,19 +909,19 @@ namespace ThemeMaker.Views
             }
 
             //ボタンアニメーション
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.AnimSE1];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.ANIM1];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_AnimSE_1_NoFile;
                 return false;
             }
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.AnimSE2];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.ANIM2];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_AnimSE_2_NoFile;
                 return false;
             }
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.AnimSE3];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.ANIM3];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_AnimSE_3_NoFile;
@@ -929,7 +929,7 @@ namespace ThemeMaker.Views
             }
 
             //やすみ
-            sc = themeSound.mData[(int)SoundTheme.eSoundId.SleepSE];
+            sc = themeSound.mData[(int)SoundTheme.SoundType.WAKEUP];
             if (CheckSelectedSoundFileExist(ref sc, ref errStr) == false)
             {
                 errStr = ThemeMaker.Properties.Resources.Dialog_Err_SleepSE_NoFile;

@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Windows.Input;
-using ThemeMaker.Modules;
 using System.Windows.Controls;
-using ThemeMaker.Bcfnt;
 using ThemeMaker.Views;
-using ThemeMaker.Xml.Info;
-using ThemeMaker.Wav;
-using SoundTheme;
+using static ThemeMaker.SoundTheme;
 
 namespace ThemeMaker.Views
 {

@@ -477,9 +477,9 @@ namespace ThemeMaker.Views
             // or non-numeric text.
             bool flag = false;
             SoundTheme.SoundContent data;
-            // mData is indexed by the eSoundType value, so it must hold one entry for every type
+            // mData is indexed by the SoundTheme.SoundType value, so it must hold one entry for every type
             // read below.
-            data = themeSound.mData[(int)eSoundType.Bgm];
+            data = themeSound.mData[(int)SoundTheme.SoundType.BGM];
             if (data.filePath != textbox_BgmFilePath.Text ||
                  data.volume != Convert.ToUInt32(BgmVolume.Text) ||
                  data.isChange != radioButton_SoundBgm.IsChecked
@@ -488,7 +488,7 @@ namespace ThemeMaker.Views
                 flag = true;
             }
 
-            data = themeSound.mData[(int)eSoundType.Select];
+            data = themeSound.mData[(int)SoundTheme.SoundType.ICON_SELECT];
             if (data.filePath != textbox_IconSelect.Text ||
                 data.volume != Convert.ToUInt32(IconSelectVolume.Text) ||
                 data.isChange != radioButton_IconSelect.IsChecked
@@ -497,7 +497,7 @@ namespace ThemeMaker.Views
                 flag = true;
             }
 
-            data = themeSound.mData[(int)eSoundType.Decide];
+            data = themeSound.mData[(int)SoundTheme.SoundType.ICON_DECIDE];
             if (data.filePath != textbox_IconDecide.Text ||
                 data.volume != Convert.ToUInt32(IconDecideVolume.Text) ||
                 data.isChange != radioButton_IconDecide.IsChecked
@@ -506,7 +506,7 @@ namespace ThemeMaker.Views
                 flag = true;
             }
 
-            data = themeSound.mData[(int)eSoundType.Ok];
+            data = themeSound.mData[(int)SoundTheme.SoundType.BTN_OK];
             if (data.filePath != textbox_BtnOk.Text ||
                 data.volume != Convert.ToUInt32(BtnOkVolume.Text) ||
                 data.isChange != radioButton_BtnOk.IsChecked
@@ -515,7 +515,7 @@ namespace ThemeMaker.Views
                 flag = true;
             }
 
-            data = themeSound.mData[(int)eSoundType.Cancel];
+            data = themeSound.mData[(int)SoundTheme.SoundType.BTN_CANCEL];
             if (data.filePath != textbox_BtnCancel.Text ||
                 data.volume != Convert.ToUInt32(BtnCancelVolume.Text) ||
                 data.isChange != radioButton_BtnCancel.IsChecked
@@ -526,7 +526,7 @@ namespace ThemeMaker.Views
 
             // The scroll sound also carries the pitch and volume ranges, the wait option and the
             // wait frame. A change in any of them marks the sound settings unsaved.
-            data = themeSound.mData[(int)eSoundType.Scroll];
+            data = themeSound.mData[(int)SoundTheme.SoundType.SCROLL];
             if (data.filePath != textbox_Scroll.Text ||
                 data.volume != Convert.ToUInt32(ScrollVolume.Text) ||
                 data.isChange != radioButton_Scroll.IsChecked ||
@@ -543,7 +543,7 @@ namespace ThemeMaker.Views
                 flag = true;
             }
 
-            data = themeSound.mData[(int)eSoundType.Anim1];
+            data = themeSound.mData[(int)SoundTheme.SoundType.ANIM1];
             if (data.filePath != textbox_Anim1.Text ||
                 data.volume != Convert.ToUInt32(Anim1Volume.Text) ||
                 data.isChange != radioButton_BtnAnim1.IsChecked
@@ -552,7 +552,7 @@ namespace ThemeMaker.Views
                 flag = true;
             }
 
-            data = themeSound.mData[(int)eSoundType.Anim2];
+            data = themeSound.mData[(int)SoundTheme.SoundType.ANIM2];
             if (data.filePath != textbox_Anim2.Text ||
                 data.volume != Convert.ToUInt32(Anim2Volume.Text) ||
                 data.isChange != radioButton_BtnAnim2.IsChecked
@@ -561,7 +561,7 @@ namespace ThemeMaker.Views
                 flag = true;
             }
 
-            data = themeSound.mData[(int)eSoundType.Anim3];
+            data = themeSound.mData[(int)SoundTheme.SoundType.ANIM3];
             if (data.filePath != textbox_Anim3.Text ||
                 data.volume != Convert.ToUInt32(Anim3Volume.Text) ||
                 data.isChange != radioButton_BtnAnim3.IsChecked
@@ -570,7 +570,7 @@ namespace ThemeMaker.Views
                 flag = true;
             }
 
-            data = themeSound.mData[(int)eSoundType.Wakeup];
+            data = themeSound.mData[(int)SoundTheme.SoundType.WAKEUP];
             if (data.filePath != textbox_Wakeup.Text ||
                 data.volume != Convert.ToUInt32(WakeupVolume.Text) ||
                 data.isChange != radioButton_Wakeup.IsChecked
@@ -589,7 +589,7 @@ namespace ThemeMaker.Views
         {
             // Auto volume works on the saved BGM entry in themeSound, not on the text box. A path
             // typed or dropped but not yet applied to themeSound is not measured.
-            var data = themeSound.mData[(int)eSoundType.Bgm];
+            var data = themeSound.mData[(int)SoundTheme.SoundType.BGM];
             
             // If custom BGM is not selected, the click does nothing and shows no message.
             if (data.isChange == false)

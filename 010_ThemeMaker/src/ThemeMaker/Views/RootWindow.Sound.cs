@@ -17,19 +17,19 @@ namespace ThemeMaker.Views{
             // データを適用
             setTheme();
             // 未入力チェック
-            bool result1 = CheckMustInputCategory(out message);
+            bool result1 = CheckMustInputCategory(ref message);
             if (!result1) {
                 MessageBox.Show(this, message, ThemeMaker.Properties.Resources.Dialog_Err_Header);
                 return;
             }
             // Infomationのチェック
-            bool result2 = CheckValidFormatInfo(out message);
+            bool result2 = CheckValidFormatInfo(ref message);
             if (!result2) {
                 MessageBox.Show(this, message, ThemeMaker.Properties.Resources.Dialog_Err_Header);
                 return;
             }
             // 各ボタンに割り当てたファイル存在チェック
-            bool result3 = this.CheckAllSelectedTgaExist(out message);
+            bool result3 = this.CheckAllSelectedTgaExist(ref message);
             if (!result3) {
                 MessageBox.Show(this, message, ThemeMaker.Properties.Resources.Dialog_Err_Header);
                 return;
@@ -45,7 +45,7 @@ namespace ThemeMaker.Views{
                 return;
             }
             // サウンドファイル存在チェック
-            bool result5 = this.CheckAllSelectedSoundFileExist(out message);
+            bool result5 = this.CheckAllSelectedSoundFileExist(ref message);
             if (!result5) {
                 MessageBox.Show(this, message, ThemeMaker.Properties.Resources.Dialog_Err_Header);
                 return;
@@ -319,7 +319,7 @@ namespace ThemeMaker.Views{
         }
 
         private void SetThemeBGM() {
-            // Index 0 is used directly where the other sounds use SoundTheme.IndexEn, so BGM must
+            // Index 0 is used directly where the other sounds use SoundTheme.SoundType, so BGM must
             // stay the first entry in mData.
             var c = this.themeSound.mData[0];
             c.filePath = this.textbox_BgmFilePath.Text;
@@ -336,25 +336,25 @@ namespace ThemeMaker.Views{
         }
 
         private void SetThemeIconSE() {
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.ICON_SELECT];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.ICON_SELECT];
             c.filePath = this.textbox_IconSelect.Text;
             c.volume = Convert.ToUInt32(this.IconSelectVolume.Text);
             c.isChange = radioButton_IconSelect.IsChecked;
 
-            var c2 = this.themeSound.mData[(int)SoundTheme.IndexEn.ICON_DECIDE];
+            var c2 = this.themeSound.mData[(int)SoundTheme.SoundType.ICON_DECIDE];
             c2.filePath = this.textbox_IconDecide.Text;
             c2.volume = Convert.ToUInt32(this.IconDecideVolume.Text);
             c2.isChange = radioButton_IconDecide.IsChecked;
         }
         private void SetThemeViewerIconSE() {
             // アイコン選択音
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.ICON_SELECT];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.ICON_SELECT];
             this.textbox_IconSelect.Text = c.filePath;
             this.IconSelectVolume.Text = c.volume.ToString();
             this.slider_IconSelectVolume.Value = c.volume;
             this.radioButton_IconSelect.IsChecked = c.isChange;
             // アイコン決定音
-            var c2 = this.themeSound.mData[(int)SoundTheme.IndexEn.ICON_DECIDE];
+            var c2 = this.themeSound.mData[(int)SoundTheme.SoundType.ICON_DECIDE];
             this.textbox_IconDecide.Text = c2.filePath;
             this.IconDecideVolume.Text = c2.volume.ToString();
             this.slider_IconDecideVolume.Value = c2.volume;
@@ -363,26 +363,26 @@ namespace ThemeMaker.Views{
 
         private void SetThemeButtonSE() {
             // OKボタン
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_OK];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.BTN_OK];
             c.filePath = this.textbox_BtnOk.Text;
             c.volume = Convert.ToUInt32(this.BtnOkVolume.Text);
             c.isChange = this.radioButton_BtnOk.IsChecked;
             // キャンセルボタン
-            var c2 = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_CANCEL];
+            var c2 = this.themeSound.mData[(int)SoundTheme.SoundType.BTN_CANCEL];
             c2.filePath = this.textbox_BtnCancel.Text;
             c2.volume = Convert.ToUInt32(this.BtnCancelVolume.Text);
             c2.isChange = this.radioButton_BtnCancel.IsChecked;
         }
         private void SetThemeViewerButtonSE() {
             // OKボタン
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_OK];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.BTN_OK];
             this.textbox_BtnOk.Text = c.filePath;
             this.BtnOkVolume.Text = c.volume.ToString();
             this.slider_BtnOk.Value = c.volume;
             this.radioButton_BtnOk.IsChecked = c.isChange;
 
             // キャンセルボタン
-            var c2 = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_CANCEL];
+            var c2 = this.themeSound.mData[(int)SoundTheme.SoundType.BTN_CANCEL];
             this.textbox_BtnCancel.Text = c2.filePath;
             this.BtnCancelVolume.Text = c2.volume.ToString();
             this.slider_BtnCancel.Value = c2.volume;
@@ -390,7 +390,7 @@ namespace ThemeMaker.Views{
         }
 
         private void SetThemeScroll() {
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.SCROLL];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.SCROLL];
             c.filePath = this.textbox_Scroll.Text;
             c.volume = Convert.ToUInt32(this.ScrollVolume.Text);
             c.isChange = radioButton_Scroll.IsChecked;
@@ -405,7 +405,7 @@ namespace ThemeMaker.Views{
             this.themeSound.mScrollWaitFrame = Convert.ToUInt32(ScrollWaitFrame.Text);
         }
         private void SetThemeViewerScroll() {
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.SCROLL];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.SCROLL];
             this.textbox_Scroll.Text = c.filePath;
             this.ScrollVolume.Text = c.volume.ToString();
             this.slider_ScrollVolume.Value = c.volume;
@@ -463,17 +463,17 @@ namespace ThemeMaker.Views{
         }
 
         private void SetThemeAnim() {
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_ANIM1];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.ANIM1];
             c.filePath = this.textbox_Anim1.Text;
             c.volume = Convert.ToUInt32(this.Anim1Volume.Text);
             c.isChange = this.radioButton_BtnAnim1.IsChecked;
 
-            var c2 = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_ANIM2];
+            var c2 = this.themeSound.mData[(int)SoundTheme.SoundType.ANIM2];
             c2.filePath = this.textbox_Anim2.Text;
             c2.volume = Convert.ToUInt32(this.Anim2Volume.Text);
             c2.isChange = this.radioButton_BtnAnim2.IsChecked;
 
-            var c3 = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_ANIM3];
+            var c3 = this.themeSound.mData[(int)SoundTheme.SoundType.ANIM3];
             c3.filePath = this.textbox_Anim3.Text;
             c3.volume = Convert.ToUInt32(this.Anim3Volume.Text);
             c3.isChange = this.radioButton_BtnAnim3.IsChecked;
@@ -482,19 +482,19 @@ namespace ThemeMaker.Views{
             // 表示/非表示切替え
             CheckAnimSEVisibility();
 
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_ANIM1];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.ANIM1];
             this.textbox_Anim1.Text = c.filePath;
             this.Anim1Volume.Text = c.volume.ToString();
             this.slider_Anim1.Value = c.volume;
             this.radioButton_BtnAnim1.IsChecked = c.isChange;
 
-            var c2 = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_ANIM2];
+            var c2 = this.themeSound.mData[(int)SoundTheme.SoundType.ANIM2];
             this.textbox_Anim2.Text = c2.filePath;
             this.Anim2Volume.Text = c2.volume.ToString();
             this.slider_Anim2.Value = c2.volume;
             this.radioButton_BtnAnim2.IsChecked = c2.isChange;
 
-            var c3 = this.themeSound.mData[(int)SoundTheme.IndexEn.BUTTON_ANIM3];
+            var c3 = this.themeSound.mData[(int)SoundTheme.SoundType.ANIM3];
             this.textbox_Anim3.Text = c3.filePath;
             this.Anim3Volume.Text = c3.volume.ToString();
             this.slider_Anim3.Value = c3.volume;
@@ -502,13 +502,13 @@ namespace ThemeMaker.Views{
         }
 
         private void SetThemeWakeup() {
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.START];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.WAKEUP];
             c.filePath = this.textbox_Wakeup.Text;
             c.volume = Convert.ToUInt32(this.WakeupVolume.Text);
             c.isChange = this.radioButton_Wakeup.IsChecked;
         }
         private void SetThemeViewerWakeup() {
-            var c = this.themeSound.mData[(int)SoundTheme.IndexEn.START];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.WAKEUP];
             this.textbox_Wakeup.Text = c.filePath;
             this.WakeupVolume.Text = c.volume.ToString();
             this.slider_Wakeup.Value = c.volume;
@@ -744,7 +744,7 @@ namespace ThemeMaker.Views{
 
         private void Play_IconDecide_Default(object sender, RoutedEventArgs e) {
             // The icon decide default plays the resource named START, which is a different
-            // resource from the one START means in SoundTheme.IndexEn.
+            // resource from the WAKEUP slot of SoundTheme.SoundType.
             var stream = Properties.Resources.SE_CTR_HOME_START;
             mSoundPlayer.Stream = stream;
             mSoundPlayer.Stop();

@@ -5,12 +5,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using ThemeMaker.Models;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.IO;
-using ThemeMaker.Common;
+using Common;
 using ThemeMaker.Properties;
 
 

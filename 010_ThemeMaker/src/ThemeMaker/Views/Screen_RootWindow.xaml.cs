@@ -1,9 +1,7 @@
-using Assets.Scripts.Common.Parameter;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Media;
-using ThemeMaker.Functions;
 using Image = System.Windows.Controls.Image;
 using System.Drawing.Imaging;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using EvteTo.VsLib.Models;
 
 namespace ThemeMaker.Views.Module {
     /// <summary>

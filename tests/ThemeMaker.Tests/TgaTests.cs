@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Xunit;
+
+namespace ThemeMaker.Tests
+{
+    public class TgaTests
+    {
+        static readonly Assembly ThemeMaker = typeof(ThemeBinaryConverter.YamlData).Assembly;
+
+        // A tagged TGA: header, version and block offset, raw image, then tfm, txd and end blocks.
+        internal static byte[] Tga(int width, int height, string format, byte[] txd)
+        {
+            var b = new List<byte> { 20, 0, 2, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+            b.AddRange(BitConverter.GetBytes((ushort)width));
+            b.AddRange(BitConverter.GetBytes((ushort)height));
+            b.AddRange(new byte[] { 32, 8 });
+            b.AddRange(Encoding.ASCII.GetBytes("VALLELIO_Tga Ver"));
+            b.AddRange(BitConverter.GetBytes(46u));
+            b.AddRange(new byte[8]);
+            Action<string, byte[]> block = (key, data) =>
+            {
+                b.AddRange(Encoding.ASCII.GetBytes(key));
+                b.AddRange(BitConverter.GetBytes((uint)(16 + data.Length)));
+                b.AddRange(data);
+            };
+            block("vallelio_tfm", Encoding.ASCII.GetBytes(format));
+            block("vallelio_txd", txd);
+            block("vallelio_end", new byte[0]);
+            return b.ToArray();
+        }
+
+        // NW4CTGARotator as ThemeWriter calls it, then the texture the converter takes from the result.
+        static byte[] Rotate(string path, string next)
+        {
+            object rotator = Activator.CreateInstance(ThemeMaker.GetType("NW4CTGARotator.Program"), true);
+            rotator.GetType().GetMethod("ConvertMain").Invoke(rotator, new object[] { path, next });
+            var args = new object[] { next, 0u };
+            return (byte[])ThemeMaker.GetType("ThemeBinaryConverter.Tga2Tex").GetMethod("convert").Invoke(null, args);
+        }
+
+        // ThemeWriter turns each L8 pattern image a quarter before converting: pixel (1,0) of the
+        // 8x8-tiled texture goes to (63,1), and four turns give the image back.
+        [Fact]
+        public void L8PatternIsTurnedAQuarter()
+        {
+            byte[] texture = new byte[64 * 64];
+            texture[1] = 9;
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, Tga(64, 64, "L8", texture));
+            var turned = new List<byte[]>();
+            for (int i = 0; i < 4; i++)
+            {
+                string next = Path.GetTempFileName();
+                turned.Add(Rotate(path, next));
+                path = next;
+            }
+            Assert.Equal(9, turned[0][7 * 64 + 23]);
+            Assert.Equal(1, Array.FindAll(turned[0], v => v != 0).Length);
+            Assert.Equal(texture, turned[3]);
+        }
+
+        // Other formats (here an Rgba8 image made by Bmp2Tga) are written back with their pixels.
+        [Fact]
+        public void OtherFormatsKeepTheirPixels()
+        {
+            string bmp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".bmp");
+            ConverterTests.Bmp(bmp, 64, 32, 1, 2, 3);
+            string tga = Path.ChangeExtension(bmp, ".tga");
+            var args = new object[] { tga, 0u };
+            byte[] texture = (byte[])ThemeMaker.GetType("ThemeBinaryConverter.Tga2Tex").GetMethod("convert").Invoke(null, args);
+            Assert.Equal(64 * 32 * 4, texture.Length);
+            Assert.Equal(new byte[] { 0xff, 1, 2, 3 }, new[] { texture[0], texture[1], texture[2], texture[3] });
+            string next = Path.GetTempFileName();
+            Assert.Equal(texture, Rotate(tga, next));
+            Assert.Contains("vallelio_tfm\x15\0\0\0Rgba8", Encoding.ASCII.GetString(File.ReadAllBytes(next)));
+        }
+    }
+}
