@@ -88,7 +88,7 @@ namespace BraraTia.ToolDevelopmentKit
         /// <typeparam name="TItem">配列の元となる型の指定</typeparam>
         /// <param name="source">コピー元の配列</param>
         /// <returns>新しく作成した配列</returns>
-        public static TItem[] CreateAndCopyIfExist<TItem>(TItem[] source)
+        public static TItem[] CreateAndCopyIfExist<TItem>(this TItem[] source)
         {
             if (source == null)
             {

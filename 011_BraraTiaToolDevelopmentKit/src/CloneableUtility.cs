@@ -13,7 +13,7 @@ namespace BraraTia.ToolDevelopmentKit
         /// <typeparam name="TCloneable"><see cref="ICloneable" />を実装したクラスの型</typeparam>
         /// <param name="cloneable">クローンの元になるオブジェクト</param>
         /// <returns>クローンオブジェクトを返します。</returns>
-        public static TCloneable Clone<TCloneable>(TCloneable cloneable)
+        public static TCloneable Clone<TCloneable>(this TCloneable cloneable)
             where TCloneable : ICloneable
         {
             if (cloneable == null)

@@ -48,7 +48,7 @@ namespace BraraTia.ToolDevelopmentKit
         /// <param name="value">チェックする値を指定します。</param>
         /// <param name="min">範囲の最小値を指定します。</param>
         /// <param name="max">範囲の最大値を指定します。</param>
-        public static bool Contains(int value, int min, int max)
+        public static bool Contains(this int value, int min, int max)
         {
             // Both bounds are inclusive, so for min 1 and max 3 the values 1 and 3 both return
             // true.

@@ -47,7 +47,7 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             }
         }
 
-        public static void Copy<TItem>(IEnumerable<TItem> source, IList<TItem> destination)
+        public static void Copy<TItem>(this IEnumerable<TItem> source, IList<TItem> destination)
         {
             // Clear and the nested Add share this outer suspension, so the clear and the refill
             // happen while notifications stay paused.
@@ -102,7 +102,7 @@ namespace BraraTia.ToolDevelopmentKit.Collections
         /// <param name="destination">
         /// コピー先のオブジェクトシーケンス
         /// </param>
-        public static void CloneCopy<TItem>(IEnumerable<TItem> source, IList<TItem> destination)
+        public static void CloneCopy<TItem>(this IEnumerable<TItem> source, IList<TItem> destination)
             where TItem : class, ICloneable
         {
             destination.Clear();
@@ -267,7 +267,7 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             return targetIndex;
         }
 
-        public static void StableSort<TItem>(IList<TItem> list, Comparison<TItem> comparer)
+        public static void StableSort<TItem>(this IList<TItem> list, Comparison<TItem> comparer)
         {
             Ensure.Argument.NotNull(list);
             Ensure.Argument.NotNull(comparer);
@@ -315,7 +315,7 @@ namespace BraraTia.ToolDevelopmentKit.Collections
         /// <summary>
         /// Two null lists count as equal; otherwise lengths and each position must match.
         /// </summary>
-        public static bool Equals<TItem>(IList<TItem> lhs, IList<TItem> rhs)
+        public static bool Equals<TItem>(this IList<TItem> lhs, IList<TItem> rhs)
         {
             if (lhs == null)
             {
@@ -359,7 +359,7 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             return true;
         }
 
-        public static int GetHashCode<TItem>(IList<TItem> array)
+        public static int GetHashCode<TItem>(this IList<TItem> array)
         {
             if (array == null)
             {

@@ -26,6 +26,9 @@ namespace BraraTia.ToolDevelopmentKit.Conversion
       ListSetOneByOne = 3,    //!<  List contents are set one by one.
           
       Set = 4,                //!<  Value is set.
+
+      Replace = ListSet,      //!<  Other name for ListSet.
+      Overwrite = ListSetOneByOne, //!<  Other name for ListSetOneByOne.
     }
 
     /// <summary>

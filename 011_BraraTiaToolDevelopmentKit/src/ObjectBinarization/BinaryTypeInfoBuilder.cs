@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BraraTia.ToolDevelopmentKit.ObjectBinarization.TypeInfo;
 
 namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
 {

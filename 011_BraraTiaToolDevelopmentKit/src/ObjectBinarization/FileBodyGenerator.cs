@@ -1,4 +1,3 @@
-using BraraTia.ToolDevelopmentKit.Exceptions;
 
 namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
 {

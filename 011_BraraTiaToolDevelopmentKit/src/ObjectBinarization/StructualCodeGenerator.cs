@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using BraraTia.ToolDevelopmentKit.Exceptions;
 
 namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
 {

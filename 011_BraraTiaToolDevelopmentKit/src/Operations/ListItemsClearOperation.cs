@@ -28,10 +28,10 @@ namespace BraraTia.ToolDevelopmentKit.Operations
             // A temporary copy is taken first because _target is overwritten before its old
             // contents are stored in _list.
             IList<TObject> swap = new List<TObject>();
-            ListUtility.Copy(from: _target, to: swap);
+            ListUtility.Copy(source: _target, destination: swap);
 
-            ListUtility.Copy(from: _list, to: _target);
-            ListUtility.Copy(from: swap, to: _list);
+            ListUtility.Copy(source: _list, destination: _target);
+            ListUtility.Copy(source: swap, destination: _list);
 
             return this;
         }

@@ -28,10 +28,10 @@ namespace BraraTia.ToolDevelopmentKit.Operations
             // The old contents must be copied out before _target is overwritten; otherwise they
             // would be lost.
             IList<TObject> swap = new List<TObject>();
-            ListUtility.Copy(from: _target, to: swap);
+            ListUtility.Copy(source: _target, destination: swap);
 
-            ListUtility.Copy(from: _list, to: _target);
-            ListUtility.Copy(from: swap, to: _list);
+            ListUtility.Copy(source: _list, destination: _target);
+            ListUtility.Copy(source: swap, destination: _list);
 
             return this;
         }

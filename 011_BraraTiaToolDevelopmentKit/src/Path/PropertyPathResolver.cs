@@ -59,7 +59,7 @@ namespace BraraTia.ToolDevelopmentKit.Path
       ICompositePathTracer<object> resolveTracer = new PropertyPathTracer( result );
 
       // 解決を開始。
-      while ( PathAnalyzeState.Terminate != resolver.State && null != retval )
+      while ( PathAnalyzeState.Finished != resolver.State && null != retval )
       {
         if ( PathAnalyzeState.Absolute == resolver.State ) { retval = resolveTracer.GetAbsolute( retval ); }
         else if ( PathAnalyzeState.Parent == resolver.State ) { retval = resolveTracer.GetParent( retval ); }

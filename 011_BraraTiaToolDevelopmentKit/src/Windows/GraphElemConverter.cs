@@ -1,5 +1,4 @@
 using BraraTia.ToolDevelopmentKit.Animation.Curve;
-using BraraTia.ToolDevelopmentKit.Animation.Primitive.Value;
 
 namespace BraraTia.ToolDevelopmentKit.Windows
 {

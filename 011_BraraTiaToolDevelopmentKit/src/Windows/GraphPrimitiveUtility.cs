@@ -1,6 +1,5 @@
 using BraraTia.ToolDevelopmentKit.Animation.Curve;
 using BraraTia.ToolDevelopmentKit.Animation.Primitive;
-using BraraTia.ToolDevelopmentKit.UndoRedo;
 
 namespace BraraTia.ToolDevelopmentKit.Windows
 {

@@ -1,6 +1,4 @@
 using BraraTia.ToolDevelopmentKit.Animation.Primitive;
-using BraraTia.ToolDevelopmentKit.Animation.Primitive.Value;
-using BraraTia.ToolDevelopmentKit.UndoRedo;
 
 namespace BraraTia.ToolDevelopmentKit.Windows
 {

@@ -1,4 +1,3 @@
-using BraraTia.ToolDevelopmentKit.Animation.General;
 using BraraTia.ToolDevelopmentKit.Animation.Primitive;
 using BraraTia.ToolDevelopmentKit.Collections;
 

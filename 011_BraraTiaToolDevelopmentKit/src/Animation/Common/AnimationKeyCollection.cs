@@ -1,3 +1,4 @@
+using BraraTia.ToolDevelopmentKit.Animation.Curve;
 namespace BraraTia.ToolDevelopmentKit.Animation.Common
 {
     using System.ComponentModel;

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using BraraTia.ToolDevelopmentKit.Animation.Common;
 
 namespace BraraTia.ToolDevelopmentKit.Animation.Curve
 {

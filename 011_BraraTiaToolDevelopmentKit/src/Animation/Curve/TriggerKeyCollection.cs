@@ -1,3 +1,4 @@
+using BraraTia.ToolDevelopmentKit.Animation.Common;
 namespace BraraTia.ToolDevelopmentKit.Animation.Curve
 {
     /// <summary>

@@ -1,0 +1,7 @@
+namespace BraraTia.ToolDevelopmentKit
+{
+    public interface IObjectFactory<TParam, TValue>
+    {
+        TValue Create(TParam param);
+    }
+}

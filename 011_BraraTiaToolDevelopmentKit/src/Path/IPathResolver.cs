@@ -1,0 +1,4 @@
+namespace BraraTia.ToolDevelopmentKit.Path
+{
+    public interface IPathResolver : ICompositePathResolver<object> { }
+}
