@@ -8,6 +8,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     using BraraTia.SoundFoundation.Windows.Forms.Windowless;
 
     using NWTabControl = BraraTia.SoundFoundation.Windows.Forms.Windowless.NWTabControl;
+    using NTabControlCore = BraraTia.SoundFoundation.Windows.Forms.Windowless.NWTabControl;
     using NWTabControlModel = BraraTia.SoundFoundation.Windows.Forms.Windowless.NWTabControl.Core;
     using NWTab = BraraTia.SoundFoundation.Windows.Forms.Windowless.NWTabControl.NWTab;
     using NWTabPagePanel = BraraTia.SoundFoundation.Windows.Forms.Windowless.NWTabControl.NWTabPagePanel;
@@ -418,7 +419,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             /// <summary>
             /// ドッキングウィンドウのタブパネルの処理を表すクラスを定義します。
             /// </summary>
-            public class DockingTabPanel : NTabControlCore.NTabPanel
+            public class DockingTabPanel : NTabControlCore.NWTabPanel
             {
                 #region コンストラクタ
 
@@ -492,7 +493,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             /// <summary>
             /// DockingTabControlCore クラスに固有のテンプレートを定義します。
             /// </summary>
-            public class DockingTabControlHostTemplate : NTabControlHostTemplate
+            public class DockingTabControlHostTemplate : NWTabControlHostTemplate
             {
                 #region コンストラクタ
 
@@ -538,7 +539,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             /// <summary>
             /// DockingTabControlクラスに固有のテンプレートを定義します。
             /// </summary>
-            public class DockingTabControlTemplate : NTabControlCoreTemplateBottom
+            public class DockingTabControlTemplate : NWTabControlTemplateBottom
             {
                 #region コンストラクタ
 
@@ -609,7 +610,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             /// <summary>
             /// DockingTabControlCoreクラスに固有のテンプレートを定義します。
             /// </summary>
-            public class DockingTabPanelTemplateHorizontal : NTabPanelTemplateHorizontal
+            public class DockingTabPanelTemplateHorizontal : NWTabPanelTemplateHorizontal
             {
                 #region 定数
 
@@ -863,7 +864,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             /// <summary>
             /// DockingTabControlCoreクラスに固有のテンプレートを定義します。
             /// </summary>
-            public class DockingTabControlTemplateHorizontalMinimized : NTabControlCoreTemplateHorizontalMinimized
+            public class DockingTabControlTemplateHorizontalMinimized : NWTabControlTemplateHorizontalMinimized
             {
                 #region コンストラクタ
 
@@ -946,7 +947,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             /// <summary>
             /// DockingTabControlCoreクラスに固有のテンプレートを定義します。
             /// </summary>
-            public class DockingTabPanelTemplateVertical : NTabPanelTemplateVertical
+            public class DockingTabPanelTemplateVertical : NWTabPanelTemplateVertical
             {
                 #region 定数
 
@@ -1209,7 +1210,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             /// <summary>
             /// DockingTabControlCoreクラスに固有のテンプレートを定義します。
             /// </summary>
-            public class DockingTabControlTemplateVerticalMinimized : NTabControlCoreTemplateVerticalMinimized
+            public class DockingTabControlTemplateVerticalMinimized : NWTabControlTemplateVerticalMinimized
             {
                 #region コンストラクタ
 

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using BraraTia.SoundFoundation.Windows.Forms.Windowless;
-using BraraTia.SoundFoundation.Windows.Forms.Windowless.NWTabControl;
+using static BraraTia.SoundFoundation.Windows.Forms.Windowless.NWTabControl;
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
@@ -505,8 +505,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         void ITabPage.Show()
         {
             if( OwnerTabControl != null 
-            && ( OwnerTabControl.TabControlStyle < NWTabControl.Style.TopDocking 
-            || OwnerTabControl.TabControlStyle > NWTabControl.Style.RightDocking ) )
+            && ( OwnerTabControl.TabControlStyle < NTabControlStyle.MinimizedTopTab 
+            || OwnerTabControl.TabControlStyle > NTabControlStyle.MinimizedRightTab ) )
             {
                 base.Show();
                 ((ITabPage)this).Select();
@@ -531,6 +531,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         Rectangle ITabPage.Bounds
         {
+            get
+            {
+                return base.Bounds;
+            }
+
             set
             {
                 base.Bounds = value;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using BraraTia.SoundFoundation;
 using BraraTia.SoundFoundation.Windows.Forms.Windowless;
+using NTabControlCore = BraraTia.SoundFoundation.Windows.Forms.Windowless.NWTabControl;
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
@@ -1258,10 +1259,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             public StyleMinimizableTop()
             {
-                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NTabControlHostTemplate.CreateInstance));
+                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NWTabControlHostTemplate.CreateInstance));
 
-                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NTabControlCoreTemplateTop.CreateInstance));
-                Add(typeof(NTabControlCore.NTabPanel), new NWControlTemplateFactory(NTabControlCore.NTabPanelTemplateTop.CreateInstance));
+                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NWTabControlTemplateTop.CreateInstance));
+                Add(typeof(NTabControlCore.NWTabPanel), new NWControlTemplateFactory(NTabControlCore.NWTabPanelTemplateTop.CreateInstance));
                 Add(typeof(NWTabControl.NWTab), new NWControlTemplateFactory(NWTabControl.NWTabTemplateTop.CreateInstance));
             }
         }
@@ -1274,10 +1275,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             public StyleMinimizableBottom()
             {
-                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NTabControlHostTemplate.CreateInstance));
+                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NWTabControlHostTemplate.CreateInstance));
 
-                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NTabControlCoreTemplateBottom.CreateInstance));
-                Add(typeof(NTabControlCore.NTabPanel), new NWControlTemplateFactory(NTabControlCore.NTabPanelTemplateBottom.CreateInstance));
+                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NWTabControlTemplateBottom.CreateInstance));
+                Add(typeof(NTabControlCore.NWTabPanel), new NWControlTemplateFactory(NTabControlCore.NWTabPanelTemplateBottom.CreateInstance));
                 Add(typeof(NWTabControl.NWTab), new NWControlTemplateFactory(NWTabControl.NWTabTemplateBottom.CreateInstance));
             }
         }
@@ -1290,10 +1291,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             public StyleMinimizableLeft()
             {
-                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NTabControlHostTemplate.CreateInstance));
+                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NWTabControlHostTemplate.CreateInstance));
 
-                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NTabControlCoreTemplateLeft.CreateInstance));
-                Add(typeof(NTabControlCore.NTabPanel), new NWControlTemplateFactory(NTabControlCore.NTabPanelTemplateLeft.CreateInstance));
+                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NWTabControlTemplateLeft.CreateInstance));
+                Add(typeof(NTabControlCore.NWTabPanel), new NWControlTemplateFactory(NTabControlCore.NWTabPanelTemplateLeft.CreateInstance));
                 Add(typeof(NWTabControl.NWTab), new NWControlTemplateFactory(NWTabControl.NWTabTemplateLeft.CreateInstance));
             }
         }
@@ -1310,10 +1311,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             public StyleMinimizedTop()
             {
-                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NTabControlHostTemplate.CreateInstance));
+                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NWTabControlHostTemplate.CreateInstance));
 
-                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NTabControlCoreTemplateHorizontalMinimized.CreateInstance));
-                Add(typeof(NTabControlCore.NTabPanel), new NWControlTemplateFactory(NTabControlCore.NTabPanelTemplateHorizontalMinimized.CreateInstance));
+                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NWTabControlTemplateHorizontalMinimized.CreateInstance));
+                Add(typeof(NTabControlCore.NWTabPanel), new NWControlTemplateFactory(NTabControlCore.NWTabPanelTemplateHorizontalMinimized.CreateInstance));
                 Add(typeof(NWTabControl.NWTab), new NWControlTemplateFactory(NWTabControl.NWTabTemplateBottom.CreateInstance));
             }
         }
@@ -1326,10 +1327,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             public StyleMinimizedBottom()
             {
-                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NTabControlHostTemplate.CreateInstance));
+                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NWTabControlHostTemplate.CreateInstance));
 
-                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NTabControlCoreTemplateHorizontalMinimized.CreateInstance));
-                Add(typeof(NTabControlCore.NTabPanel), new NWControlTemplateFactory(NTabControlCore.NTabPanelTemplateHorizontalMinimized.CreateInstance));
+                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NWTabControlTemplateHorizontalMinimized.CreateInstance));
+                Add(typeof(NTabControlCore.NWTabPanel), new NWControlTemplateFactory(NTabControlCore.NWTabPanelTemplateHorizontalMinimized.CreateInstance));
                 Add(typeof(NWTabControl.NWTab), new NWControlTemplateFactory(NWTabControl.NWTabTemplateTop.CreateInstance));
             }
         }
@@ -1342,10 +1343,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             public StyleMinimizedLeft()
             {
-                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NTabControlHostTemplate.CreateInstance));
+                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NWTabControlHostTemplate.CreateInstance));
 
-                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NTabControlCoreTemplateVerticalMinimized.CreateInstance));
-                Add(typeof(NTabControlCore.NTabPanel), new NWControlTemplateFactory(NTabControlCore.NTabPanelTemplateVerticalMinimized.CreateInstance));
+                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NWTabControlTemplateVerticalMinimized.CreateInstance));
+                Add(typeof(NTabControlCore.NWTabPanel), new NWControlTemplateFactory(NTabControlCore.NWTabPanelTemplateVerticalMinimized.CreateInstance));
                 Add(typeof(NWTabControl.NWTab), new NWControlTemplateFactory(NWTabControl.NWTabTemplateRight.CreateInstance));
             }
         }
@@ -1358,10 +1359,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             public StyleMinimizedRight()
             {
-                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NTabControlHostTemplate.CreateInstance));
+                Add(typeof(NWControlHost), new NWControlHostTemplateFactory(NTabControlCore.NWTabControlHostTemplate.CreateInstance));
 
-                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NTabControlCoreTemplateVerticalMinimized.CreateInstance));
-                Add(typeof(NTabControlCore.NTabPanel), new NWControlTemplateFactory(NTabControlCore.NTabPanelTemplateVerticalMinimized.CreateInstance));
+                Add(typeof(NTabControlCore), new NWControlTemplateFactory(NTabControlCore.NWTabControlTemplateVerticalMinimized.CreateInstance));
+                Add(typeof(NTabControlCore.NWTabPanel), new NWControlTemplateFactory(NTabControlCore.NWTabPanelTemplateVerticalMinimized.CreateInstance));
                 Add(typeof(NWTabControl.NWTab), new NWControlTemplateFactory(NWTabControl.NWTabTemplateLeft.CreateInstance));
             }
         }

@@ -292,9 +292,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             Show();
         }
 
-        void Windowless.NWTabControl.ITabPage.set_Bounds(Rectangle value)
+        Rectangle Windowless.NWTabControl.ITabPage.Bounds
         {
-            Bounds = value;
+            get { return Bounds; }
+            set { Bounds = value; }
         }
 
         bool Windowless.NWTabControl.ITabPage.Visible { get { return Visible; } }

@@ -17,7 +17,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                         return false;
 
                     // When ye is already the last index, there is nothing further to scroll to.
-                    if (ye == (Controls.Count - 1))
+                    if (_scrollOriginIndex == (Controls.Count - 1))
                         return false;
 
                     NWTab lastItem = Controls[Controls.Count - 1] as NWTab;
@@ -88,11 +88,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
             void OnModelItemRemoved(object sender, NWTabControlEventArgs e)
             {
-                NWTab tabComponent = yf[e.Tab];
+                NWTab tabComponent = _tabToNWTabMap[e.Tab];
                 // The control is removed before the map entry and before uninitializing. Removal
                 // triggers OnControlRemoved, which rebuilds yg.
                 Controls.Remove(tabComponent);
-                yf.Remove(e.Tab);
+                _tabToNWTabMap.Remove(e.Tab);
                 tabComponent.UninitializeComponent();
 
                 Parent.PerformLayout();
@@ -104,8 +104,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
             void OnModelItemSwapped(object sender, NWTabControlSwapEventArgs e)
             {
-                NWTab tabComponent1 = yf[e.Tab];
-                NWTab tabComponent2 = yf[e.Tab2];
+                NWTab tabComponent1 = _tabToNWTabMap[e.Tab];
+                NWTab tabComponent2 = _tabToNWTabMap[e.Tab2];
 
                 // Only the control order changes, since yf is keyed by Tab. The layout pass then
                 // reassigns positions from that order.
@@ -126,7 +126,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (!EnabledScrollUp)
                     return;
 
-                ScrollTo(ye - 1);
+                ScrollTo(_scrollOriginIndex - 1);
             }
 
             void OnScrollDownButtonClick(object sender, EventArgs e)
@@ -134,7 +134,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (!EnabledScrollDown)
                     return;
 
-                ScrollTo(ye + 1);
+                ScrollTo(_scrollOriginIndex + 1);
             }
 
             void OnDropDownButtonClick(object sender, EventArgs e)
@@ -184,7 +184,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
             public void EnsureVisible(Tab tab)
             {
-                EnsureVisible(yf[tab]);
+                EnsureVisible(_tabToNWTabMap[tab]);
             }
 
             public void EnsureVisible(NWTab tab)
@@ -212,7 +212,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // The tab lies past the right edge. Take the first control after ye whose left
                 // edge is less than one view width from the tab's right edge. With a width of 100,
                 // tab.Right 250, ye 0 and lefts 0, 60, 120, 180, this stops at index 3.
-                int index = ye + 1;
+                int index = _scrollOriginIndex + 1;
                 for (; index < Controls.Count; ++index)
                 {
                     if (tab.Right - Controls[index].Left < r.Width)
@@ -254,7 +254,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     }
                 }
 
-                if (ye > last)
+                if (_scrollOriginIndex > last)
                 {
                     ScrollTo(last);
                 }
@@ -265,7 +265,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             /// </summary>
             void ScrollTo(int index)
             {
-                if (index == ye)
+                if (index == _scrollOriginIndex)
                     return;
 
                 if (IsScrollLocked)
@@ -273,12 +273,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
                 // ye is stored before the -1 check, so -1 is recorded while ScrollPosition is left
                 // unchanged.
-                ye = index;
+                _scrollOriginIndex = index;
 
-                if (-1 == ye)
+                if (-1 == _scrollOriginIndex)
                     return;
 
-                Point p = new Point(Controls[ye].Left, Controls[ye].Top);
+                Point p = new Point(Controls[_scrollOriginIndex].Left, Controls[_scrollOriginIndex].Top);
 
                 // The first tab sits at the template padding of 2, so offsets of 2 or less snap to
                 // 0 and the leading gap stays visible.
@@ -322,7 +322,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     tabComponent.Selected = true;
 
                 Controls.Insert(index, tabComponent);
-                yf.Add(tab, tabComponent);
+                _tabToNWTabMap.Add(tab, tabComponent);
 
                 return tabComponent;
             }
@@ -330,8 +330,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             void UpdateClientControls()
             {
                 // Slot 0 of yg is left null; the controls occupy slots 1 to Count.
-                yg = new NWControl[Controls.Count + 1];
-                Controls.CopyTo(yg, 1);
+                _orderedControls = new NWControl[Controls.Count + 1];
+                Controls.CopyTo(_orderedControls, 1);
             }
         }
 
@@ -423,7 +423,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 NWTab control = Control.Controls[Control.Controls.Count - 1] as NWTab;
                 // The scroll button width is capped at ScrollButtonWidth, and it becomes 0 when
                 // offsetX is not positive.
-                int offsetX = newBounds.Width - ControlSpacing + ScrollButtonWidth + ControlSpacing;
+                int offsetX = newBounds.Width - (ControlSpacing + ScrollButtonWidth + ControlSpacing);
 
                 int maxWidth;
 

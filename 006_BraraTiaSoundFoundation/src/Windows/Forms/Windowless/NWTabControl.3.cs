@@ -734,7 +734,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (drawInfo is NWTabDrawInfo == false) return;
                 if (drawInfo.Control.Visible == false) return;
 
-                this.DrawControl(
+                this.DrawTab(
                     g,
                     drawInfo as NWTabDrawInfo);
             }

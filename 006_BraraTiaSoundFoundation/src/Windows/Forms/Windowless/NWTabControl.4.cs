@@ -33,19 +33,19 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // backRect holds the BackgroundRect of the previous call, so the rebuild below
                 // runs only on the first draw or when the tab's background rectangle has moved or
                 // resized.
-                if (b == null || drawInfo.BackgroundRect != backRect)
+                if (graphicsPath == null || drawInfo.BackgroundRect != backRect)
                 {
-                    if (b != null)
+                    if (graphicsPath != null)
                     {
-                        b.Dispose();
+                        graphicsPath.Dispose();
                     }
 
-                    b = CreateBackgroundPath(drawInfo);
+                    graphicsPath = CreateBackgroundPath(drawInfo);
                     // UpdateDrawComponent runs again after every rebuild, not only when something
                     // is missing, so c, d, e and f follow the new rectangle as well.
                     UpdateDrawComponent(drawInfo.Control);
                 }
-                else if (c == null || d == null || f == null || e == null)
+                else if (unselectedBrush == null || selectedBrush == null || textFont == null || textBrush == null)
                 {
                     UpdateDrawComponent(drawInfo.Control);
                 }
@@ -61,12 +61,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     if (drawInfo.Control.Selected || drawInfo.Control.Hot)
                     {
                         borderPen = new Pen(NWColor.ThemeBorder);
-                        backBrush = d;
+                        backBrush = selectedBrush;
                     }
                     else
                     {
                         borderPen = SystemPens.ControlDark;
-                        backBrush = c;
+                        backBrush = unselectedBrush;
                     }
                 }
                 else
@@ -80,7 +80,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // SelectionExpression is set. Every other tab uses the host owner's font.
                 if (drawInfo.Control.Selected && (drawInfo.Control.Root as NWTabControl).SelectionExpression)
                 {
-                    font = f;
+                    font = textFont;
                 }
                 else
                 {
@@ -95,7 +95,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 {
                     // Fill first, then the border, then text and image, so each layer is painted
                     // over the one before it.
-                    g.FillPath(backBrush, b);
+                    g.FillPath(backBrush, graphicsPath);
 
                     SmoothingMode mode = g.SmoothingMode;
                     // Anti-aliasing is switched on only for the border stroke. The previous mode
@@ -103,11 +103,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     // own setting.
                     g.SmoothingMode = SmoothingMode.AntiAlias;
                     {
-                        g.DrawPath(borderPen, b);
+                        g.DrawPath(borderPen, graphicsPath);
                     }
                     g.SmoothingMode = mode;
 
-                    g.DrawString(drawInfo.Control.Model.Text, font, e, drawInfo.TextRect, drawInfo.TextFormat);
+                    g.DrawString(drawInfo.Control.Model.Text, font, textBrush, drawInfo.TextRect, drawInfo.TextFormat);
 
                     if (drawInfo.Image != null)
                     { 
@@ -740,11 +740,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // other branch.
                 if (VisualStyleRenderer.IsSupported)
                 {
-                    h(g, drawInfo);
+                    DrawRightButtonVS(g, drawInfo);
                     return;
                 }
 
-                f(g, drawInfo);
+                DrawRightButtonNV(g, drawInfo);
             }
         }
     }

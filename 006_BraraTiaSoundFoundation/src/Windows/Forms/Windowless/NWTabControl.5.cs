@@ -29,7 +29,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             /// </summary>
             private void CoreCancelProcess( object s, CoreCancelEventArgs eventArgs )
             {
-                NWTabControlCancelEventArgs args = new NWTabControlCancelEventArgs( eventArgs.Tab, eventArgs.TabIndex, Action.Closing, d );
+                NWTabControlCancelEventArgs args = new NWTabControlCancelEventArgs( eventArgs.Tab, eventArgs.TabIndex, Action.Closing, _currentAction );
                 OnClosing( args );
                 eventArgs.Cancel = args.Cancel;
 
@@ -43,7 +43,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // before the next call so that call is only recorded.
                 SuspendRaiseEvent();
 
-                if ( agh.Count == 1 )
+                if ( _tabPages.Count == 1 )
                 {
                     // With h above zero this only records null as the pending selection, so
                     // closing the last tab leaves nothing selected once events resume. agh.Count
@@ -65,7 +65,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 int setIndex = -1;
 
                 // 選択中のページだった場合は選択解除し、別のページを選択
-                if ( eventArgs.Tab == e )
+                if ( eventArgs.Tab == _selectedTab )
                 {
                     // This raises the tab's SelectedChanged right away, before the deferred
                     // selection switch.
@@ -79,14 +79,14 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 }
 
                 // 必要なイベント通知を開始
-                OnRemoved( new NWTabControlEventArgs( eventArgs.Tab, eventArgs.TabIndex, Action.Removed, d ) );
+                OnRemoved( new NWTabControlEventArgs( eventArgs.Tab, eventArgs.TabIndex, Action.Removed, _currentAction ) );
 
                 // 開始した分終了
                 _ResumeRaiseEvent( setIndex, true );
 
                 // Closed comes last, after Removed and after any selection events raised by the
                 // resume.
-                OnClosed( new NWTabControlEventArgs( eventArgs.Tab, eventArgs.TabIndex, Action.Closed, d ) );
+                OnClosed( new NWTabControlEventArgs( eventArgs.Tab, eventArgs.TabIndex, Action.Closed, _currentAction ) );
             }
 
             #endregion
@@ -96,7 +96,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             private void CoreSwapProcess( object s, CoreSwapEventArgs eventArgs )
             {
                 // Each tab is paired with its position after the swap.
-                OnSwapped( new NWTabControlSwapEventArgs( eventArgs.Tab, eventArgs.TabIndex, eventArgs.Tab2, eventArgs.Tab2Index, d ) );
+                OnSwapped( new NWTabControlSwapEventArgs( eventArgs.Tab, eventArgs.TabIndex, eventArgs.Tab2, eventArgs.Tab2Index, _currentAction ) );
             }
 
             #endregion
@@ -112,8 +112,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // Suspensions nest, and only the outermost resume applies the pending selection. f
                 // starts as the current selection, so it stays put unless a new one is requested
                 // in between.
-                h++;
-                f = e;
+                _raiseEventLockCount++;
+                _lockedSelectedTab = _selectedTab;
             }
             #endregion
 
@@ -128,31 +128,31 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             {
                 // A resume with h already at zero does not go below zero and still applies any
                 // pending selection.
-                if ( h > 0 )
+                if ( _raiseEventLockCount > 0 )
                 {
-                    h--;
+                    _raiseEventLockCount--;
 
-                    if ( h > 0 )
+                    if ( _raiseEventLockCount > 0 )
                     {
                         return;
                     }
                 }
 
                 // There is nothing to apply unless a selection was requested while suspended.
-                if ( !g )
+                if ( !_flag )
                 {
                     return;
                 }
 
                 // h is zero here, so this call switches the selection and raises events. setIndex
                 // is the removed tab's index when called from CoreCompleteProcess, otherwise -1.
-                _SelectedTab( f, setIndex, raiseTabEvent );
+                _SelectedTab( _lockedSelectedTab, setIndex, raiseTabEvent );
 
                 // f's page is shown even when the call above returned early because f already was
                 // e, or when a cancel set f back to e.
-                if ( f != null )
+                if ( _lockedSelectedTab != null )
                 {
-                    f.Page.Show();
+                    _lockedSelectedTab.Page.Show();
                 }
             }
             #endregion
@@ -160,7 +160,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             public void SelectNextTab()
             {
                 // With zero or one tab there is nothing to step to.
-                if ( agh.Count <= 1 )
+                if ( _tabPages.Count <= 1 )
                 {
                     return;
                 }
@@ -172,12 +172,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     newIndex = 0;
                 }
 
-                SelectedTab = agh[newIndex];
+                SelectedTab = _tabPages[newIndex];
             }
 
             public void SelectPrevTab()
             {
-                if ( agh.Count <= 1 )
+                if ( _tabPages.Count <= 1 )
                 {
                     return;
                 }
@@ -186,10 +186,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // Wraps before the start: index 0 goes to the last index.
                 if ( newIndex < 0 )
                 {
-                    newIndex = agh.Count - 1;
+                    newIndex = _tabPages.Count - 1;
                 }
 
-                SelectedTab = agh[newIndex];
+                SelectedTab = _tabPages[newIndex];
             }
 
             /// <summary>
@@ -197,13 +197,13 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             /// </summary>
             public void CloseSelectedTab()
             {
-                if ( agh.Count == 0 )
+                if ( _tabPages.Count == 0 )
                 {
                     return;
                 }
                 // Removal goes through the collection, so ItemRemoving can still cancel it and the
                 // close events fire.
-                agh.RemoveAt( SelectedIndex );
+                _tabPages.RemoveAt( SelectedIndex );
             }
 
             private bool _SelectedTab( Tab newTab, bool raiseTabEvent )
@@ -214,25 +214,25 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
             private bool _SelectedTab( Tab newTab, int oldTabIndex, bool raiseTabEvent )
             {
-                if ( h > 0 )
+                if ( _raiseEventLockCount > 0 )
                 {
                     // イベント抑制中は選択予定のタブを記憶しておく
-                    g = true;
-                    f = newTab;
+                    _flag = true;
+                    _lockedSelectedTab = newTab;
                     return true;
                 }
 
                 // This clears the pending request, so a later resume does nothing unless another
                 // one is recorded.
-                g = false;
+                _flag = false;
 
                 // Reselecting the current tab raises no events.
-                if ( e == newTab )
+                if ( _selectedTab == newTab )
                 {
                     return true;
                 }
 
-                Tab oldTab = e;
+                Tab oldTab = _selectedTab;
                 // An explicit old index wins over SelectedIndex. It is used when the old tab has
                 // already left the collection and its position can no longer be looked up.
                 int oldIndex = ( oldTabIndex == -1 ) ? SelectedIndex : oldTabIndex;
@@ -241,7 +241,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // a later resume keeps the current tab.
                 if ( raiseTabEvent && !_SelectedTab( oldTab, newTab ) )
                 {
-                    f = e;
+                    _lockedSelectedTab = _selectedTab;
                     return false;
                 }
 
@@ -264,28 +264,28 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             {
                 // With no tabs left the pending selection stays as it was, which is null when the
                 // last tab closed.
-                if ( agh.Count == 0 )
+                if ( _tabPages.Count == 0 )
                 {
                     return;
                 }
 
                 // An index of -1 or a single remaining tab picks the first.
-                if ( agh.Count == 1 || removedIndex == -1 )
+                if ( _tabPages.Count == 1 || removedIndex == -1 )
                 {
-                    _SelectedTab( agh[0], true );
+                    _SelectedTab( _tabPages[0], true );
                     return;
                 }
 
                 // This prefers the tab that moved into the removed slot, else the new last one.
                 // With A, B, C, removing B at 1 leaves A, C and picks C at 1; removing C at 2
                 // leaves A, B and picks B.
-                if ( agh.Count > removedIndex )
+                if ( _tabPages.Count > removedIndex )
                 {
-                    _SelectedTab( agh[removedIndex], true );
+                    _SelectedTab( _tabPages[removedIndex], true );
                 }
                 else
                 {
-                    _SelectedTab( agh[agh.Count - 1], true );
+                    _SelectedTab( _tabPages[_tabPages.Count - 1], true );
                 }
             }
 
@@ -294,25 +294,25 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             /// </summary>
             private void SelectedTabPage( Tab newTab )
             {
-                Tab oldTab = e;
+                Tab oldTab = _selectedTab;
 
-                if ( e != null )
+                if ( _selectedTab != null )
                 {
-                    e.Selected = false;
+                    _selectedTab.Selected = false;
                 }
 
-                e = newTab;
+                _selectedTab = newTab;
 
                 // With null, nothing is shown and the old page is not hidden here.
-                if ( e == null )
+                if ( _selectedTab == null )
                 {
                     return;
                 }
 
-                e.Selected = true;
+                _selectedTab.Selected = true;
                 // The new page is shown before the old one is hidden, so there is no moment with
                 // neither visible.
-                e.Page.Show();
+                _selectedTab.Page.Show();
 
                 if ( oldTab != null )
                 {
@@ -322,11 +322,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
             private bool _SelectedTab( Tab oldTab, Tab newTab )
             {
-                int oldIndex = ( oldTab == null ) ? -1 : agh.IndexOf( oldTab );
-                int newIndex = ( newTab == null ) ? -1 : agh.IndexOf( newTab );
+                int oldIndex = ( oldTab == null ) ? -1 : _tabPages.IndexOf( oldTab );
+                int newIndex = ( newTab == null ) ? -1 : _tabPages.IndexOf( newTab );
 
                 // 選択解除前通知
-                NWTabControlCancelEventArgs deselArgs = new NWTabControlCancelEventArgs( oldTab, oldIndex, Action.Deselecting, d );
+                NWTabControlCancelEventArgs deselArgs = new NWTabControlCancelEventArgs( oldTab, oldIndex, Action.Deselecting, _currentAction );
                 // Deselecting is raised even when nothing was selected, with a null tab and index
                 // -1.
                 OnDeselecting( deselArgs );
@@ -338,10 +338,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // 選択前通知
                 if ( newTab != null )
                 {
-                    NWTabControlCancelEventArgs selArgs = new NWTabControlCancelEventArgs( newTab, newIndex, Action.Selecting, d );
+                    NWTabControlCancelEventArgs selArgs = new NWTabControlCancelEventArgs( newTab, newIndex, Action.Selecting, _currentAction );
                     OnSelecting( selArgs );
                     // A canceled Selecting is ignored when there is only one tab.
-                    if ( selArgs.Cancel && agh.Count > 1 )
+                    if ( selArgs.Cancel && _tabPages.Count > 1 )
                     {
                         return false;
                     }
@@ -349,20 +349,20 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
                 // SelectedTabChanging cannot be canceled and is raised only after both cancelable
                 // events have passed.
-                OnSelectedTabChanging( new NWTabControlEventArgs( newTab, newIndex, Action.Selecting, d ) );
+                OnSelectedTabChanging( new NWTabControlEventArgs( newTab, newIndex, Action.Selecting, _currentAction ) );
                 return true;
             }
 
             private bool _OnSelectedTab( Tab oldTab, int oldIndex, Tab newTab )
             {
-                int newIndex = ( newTab != null ) ? agh.IndexOf( newTab ) : -1;
+                int newIndex = ( newTab != null ) ? _tabPages.IndexOf( newTab ) : -1;
 
                 // Deselected is raised even when oldTab is null.
-                OnDeselected( new NWTabControlEventArgs( oldTab, oldIndex, Action.Deselected, d ) );
+                OnDeselected( new NWTabControlEventArgs( oldTab, oldIndex, Action.Deselected, _currentAction ) );
 
                 if ( newTab != null )
                 {
-                    OnSelected( new NWTabControlEventArgs( newTab, newIndex, Action.Selected, d ) );
+                    OnSelected( new NWTabControlEventArgs( newTab, newIndex, Action.Selected, _currentAction ) );
                 }
 
                 // ページ切り替え通知

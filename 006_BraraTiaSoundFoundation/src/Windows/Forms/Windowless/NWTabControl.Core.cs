@@ -189,14 +189,14 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (drawInfo.Control.Enabled == false)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Right, ButtonState.Inactive);
+                        System.Windows.Forms.ScrollButton.Right, ButtonState.Inactive);
                     return;
                 }
 
                 if (drawInfo.Control.Selected == true)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Right, ButtonState.Pushed);
+                        System.Windows.Forms.ScrollButton.Right, ButtonState.Pushed);
                     return;
                 }
 
@@ -205,12 +205,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (drawInfo.Control.Hot == true)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Right, ButtonState.Normal);
+                        System.Windows.Forms.ScrollButton.Right, ButtonState.Normal);
                     return;
                 }
 
                 ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                    ScrollButton.Right, ButtonState.Flat);
+                    System.Windows.Forms.ScrollButton.Right, ButtonState.Flat);
             }
 
             private void DrawLeftButtonNV(Graphics g, NWControlDrawInfo drawInfo)
@@ -218,26 +218,26 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (drawInfo.Control.Enabled == false)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Left, ButtonState.Inactive);
+                        System.Windows.Forms.ScrollButton.Left, ButtonState.Inactive);
                     return;
                 }
 
                 if (drawInfo.Control.Selected == true)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Left, ButtonState.Pushed);
+                        System.Windows.Forms.ScrollButton.Left, ButtonState.Pushed);
                     return;
                 }
 
                 if (drawInfo.Control.Hot == true)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Left, ButtonState.Normal);
+                        System.Windows.Forms.ScrollButton.Left, ButtonState.Normal);
                     return;
                 }
 
                 ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                    ScrollButton.Left, ButtonState.Flat);
+                    System.Windows.Forms.ScrollButton.Left, ButtonState.Flat);
             }
 
             private void DrawUpButtonNV(Graphics g, NWControlDrawInfo drawInfo)
@@ -245,26 +245,26 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (drawInfo.Control.Enabled == false)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Up, ButtonState.Inactive);
+                        System.Windows.Forms.ScrollButton.Up, ButtonState.Inactive);
                     return;
                 }
 
                 if (drawInfo.Control.Selected == true)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Up, ButtonState.Pushed);
+                        System.Windows.Forms.ScrollButton.Up, ButtonState.Pushed);
                     return;
                 }
 
                 if (drawInfo.Control.Hot == true)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Up, ButtonState.Normal);
+                        System.Windows.Forms.ScrollButton.Up, ButtonState.Normal);
                     return;
                 }
 
                 ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                    ScrollButton.Up, ButtonState.Flat);
+                    System.Windows.Forms.ScrollButton.Up, ButtonState.Flat);
             }
 
             private void DrawDownButtonNV(Graphics g, NWControlDrawInfo drawInfo)
@@ -272,26 +272,26 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (drawInfo.Control.Enabled == false)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Down, ButtonState.Inactive);
+                        System.Windows.Forms.ScrollButton.Down, ButtonState.Inactive);
                     return;
                 }
 
                 if (drawInfo.Control.Selected == true)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Down, ButtonState.Pushed);
+                        System.Windows.Forms.ScrollButton.Down, ButtonState.Pushed);
                     return;
                 }
 
                 if (drawInfo.Control.Hot == true)
                 {
                     ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                        ScrollButton.Down, ButtonState.Normal);
+                        System.Windows.Forms.ScrollButton.Down, ButtonState.Normal);
                     return;
                 }
 
                 ControlPaint.DrawScrollButton(g, drawInfo.Control.AbsoluteBounds,
-                    ScrollButton.Down, ButtonState.Flat);
+                    System.Windows.Forms.ScrollButton.Down, ButtonState.Flat);
             }
         }
 
@@ -428,9 +428,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 this._tabPages.ItemInserted += this.OnTabPagesItemInserted;
                 // Removal is hooked in both phases, before and after, while insert and swap are
                 // hooked only after the fact.
-                this._tabPages.ItemRemoving += this.OnTabPagesItemRemoving;
-                this._tabPages.ItemRemoved += this.OnTabPagesItemRemoved;
-                this._tabPages.ItemSwapped += this.OnTabPagesItemSwapped;
+                this._tabPages.ItemRemoving += this.CoreCancelProcess;
+                this._tabPages.ItemRemoved += this.CoreCompleteProcess;
+                this._tabPages.ItemSwapped += this.CoreSwapProcess;
             }
 
             public NWControlHost Host
@@ -506,7 +506,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 {
                     // Assignment is routed through SelectTab, and _selectedTab is not written
                     // directly here.
-                    this.SelectTab(value, true);
+                    this._SelectedTab(value, true);
                 }
             }
 
@@ -839,7 +839,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 {
                     // The cast makes the null bind to the Tab-typed UpdateSelectedTab parameter.
                     // The -1 is passed with it as the index that goes with no tab.
-                    this.UpdateSelectedTab((NWTabControl.Tab)(null), -1);
+                    this.SelectAlternativeTab((NWTabControl.Tab)(null), -1);
                 }
 
                 // The event carries the tab, its index in the collection, the Inserted action and

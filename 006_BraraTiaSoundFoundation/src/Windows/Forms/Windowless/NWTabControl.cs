@@ -677,7 +677,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 }
                 set
                 {
-                    this.SetScrollOriginIndex(value);
+                    this.ScrollTo(value);
                 }
             }
 
