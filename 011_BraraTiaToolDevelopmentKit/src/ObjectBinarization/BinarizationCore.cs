@@ -186,8 +186,16 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
             return Add(text, Encoding.UTF8);
         }
 
+        /// <summary>
+        /// A null text gives null, which is written as a null reference.
+        /// </summary>
         public StringObject Add(string text, Encoding encoding)
         {
+            if (text == null)
+            {
+                return null;
+            }
+
             var found = this.strings.Find(s => s.Text == text && s.Encoding.Equals(encoding));
             if (found != null)
             {

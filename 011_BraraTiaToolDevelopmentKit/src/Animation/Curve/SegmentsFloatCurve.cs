@@ -237,14 +237,16 @@ namespace BraraTia.ToolDevelopmentKit.Animation.Curve {
             return Segments.GetLastSegment().GetStartFrame() + Segments.GetLastSegment().GetDuration();
         }
         private float GetSegmentStartValue() {
-            // Assumes the first segment has at least one key.
-            return Segments.GetFirstSegment().Keys[0].Value;
+            // Assumes the first segment has at least one key. The segment's Scale and Offset
+            // apply, as in the segment's own Evaluate.
+            IFloatSegment segment = Segments.GetFirstSegment();
+            return segment.Keys[0].Value * segment.Scale + segment.Offset;
         }
         private float GetSegmentEndValue() {
             IFloatSegment segment = Segments.GetLastSegment();
             IFloatKeyCollection keys = segment.Keys;
             int lastKeyIndex = keys.Count - 1;
-            return keys[lastKeyIndex].Value;
+            return keys[lastKeyIndex].Value * segment.Scale + segment.Offset;
         }
     }
 }
