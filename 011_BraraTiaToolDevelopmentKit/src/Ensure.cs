@@ -27,6 +27,15 @@ namespace BraraTia.ToolDevelopmentKit
             }
 
 
+            public static void NotNull(object argument, string paramName)
+            {
+                if (argument == null)
+                {
+                    throw new ArgumentNullException(paramName);
+                }
+            }
+
+
             public static void StringNotEmpty(string stringArg)
             {
                 NotNull(stringArg);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using BraraTia.SoundFoundation.Windows.Forms;
@@ -8,6 +9,7 @@ namespace UiDemo
     /// <summary>
     /// Shows an NTabControl with three pages above a DockingFormContainer holding a docked and a
     /// floating page. "UiDemo.exe --screenshot out.png" saves the screen once shown and exits.
+    /// "--bank file.cbnk" adds a page with the key/velocity region map of the bank's first instrument.
     /// </summary>
     static class Program
     {
@@ -15,7 +17,18 @@ namespace UiDemo
         static void Main(string[] args)
         {
             Application.EnableVisualStyles();
-            Form form = new DemoForm();
+            DemoForm form = new DemoForm();
+            if (args.Length >= 2 && args[0] == "--project")
+            {
+                string tab = args.Length >= 4 && args[2] == "--tab" ? args[3] : "Wave sounds";
+                form.AddListPage(args[1], tab);
+                args = args.Skip(args.Length >= 4 && args[2] == "--tab" ? 4 : 2).ToArray();
+            }
+            if (args.Length >= 2 && args[0] == "--bank")
+            {
+                form.AddSampleMapPage(args[1]);
+                args = args.Skip(2).ToArray();
+            }
 
             if (args.Length == 2 && args[0] == "--screenshot")
             {
@@ -51,6 +64,34 @@ namespace UiDemo
 
     class DemoForm : Form
     {
+        private NTabControl tabs;
+
+        /// <summary>Adds the "Wave sounds" and "Project tree" pages of the project and shows the tab named tab.</summary>
+        public void AddListPage(string projectPath, string tab)
+        {
+            ListPage page = new ListPage(projectPath);
+            tabs.TabPages.Add(page);
+            TreePage tree = new TreePage(page.Service, page.History);
+            tabs.TabPages.Add(tree);
+            // The project is closed while the controls still live, with the tree detached first.
+            FormClosing += delegate { tree.Tree.ItemsSource = null; page.Service.Close(); };
+            // Ctrl+Z undoes the last edit or move of either page.
+            KeyPreview = true;
+            KeyDown += (sender, e) =>
+            {
+                if (e.Control && e.KeyCode == Keys.Z && page.History.Undo()) { page.List.Invalidate(); tree.Tree.UpdateInfos(); }
+            };
+            Shown += delegate { foreach (NTabPage p in tabs.TabPages) { if (p.Text == tab) { tabs.SelectedTab = p; } } };
+        }
+
+        public void AddSampleMapPage(string bankPath)
+        {
+            SampleMapPage page = new SampleMapPage(bankPath);
+            tabs.TabPages.Add(page);
+            tabs.SelectedTab = page;
+            Size = new Size(900, 600);
+        }
+
         public DemoForm()
         {
             Text = "UiDemo";
@@ -75,6 +116,7 @@ namespace UiDemo
             docked.DockVisible = true;
             floating.DockVisible = true;
 
+            this.tabs = tabs;
             Controls.Add(tabs);
             Controls.Add(container);
         }

@@ -106,7 +106,7 @@ namespace BraraTia.SoundFoundation.Binarization
 
             // No element is built here, so ParseElement falls back to storing the raw value.
             if (objAccessor.Accessor.Info.IsClass == false &&
-                TypeEx.IsStruct(objAccessor.Accessor.Info) == false)
+                Core.Reflection.TypeEx.IsStruct(objAccessor.Accessor.Info) == false)
             {
                 return null;
             }
@@ -344,7 +344,7 @@ namespace BraraTia.SoundFoundation.Binarization
                 return true;
             }
 
-            if (TypeEx.IsStruct(propObj.Accessor.ElementValueType))
+            if (Core.Reflection.TypeEx.IsStruct(propObj.Accessor.ElementValueType))
             {
                 return true;
             }

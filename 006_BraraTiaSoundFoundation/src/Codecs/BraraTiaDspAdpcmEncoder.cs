@@ -48,6 +48,7 @@ namespace BraraTia.SoundFoundation.Codecs
         private void InitializeFilters(WaveStream waveStream)
         {
             grabbers.Clear();
+            adpcmEncoders.Clear();
 
             source = new SourceStreamReader()
             {

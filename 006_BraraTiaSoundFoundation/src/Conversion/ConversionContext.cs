@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -6,7 +7,7 @@ namespace BraraTia.SoundFoundation.Conversion
     /// <summary>
     /// 変換状態を保持するクラスを表します。
     /// </summary>
-    public class ConversionContext
+    public class ConversionContext : IDisposable
     {
         //==========================================================================
         // インスタンス フィールド
@@ -127,6 +128,13 @@ namespace BraraTia.SoundFoundation.Conversion
             return Traits.IsLittleEndian ?
                 Core.IO.LittleEndianBinaryWriter.Create(stream) as BinaryWriter :
                 Core.IO.BigEndianBinaryWriter.Create(stream) as BinaryWriter;
+        }
+
+        /// <summary>
+        /// Callers hold the context in a using block; it owns nothing that needs releasing.
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         #endregion

@@ -39,7 +39,7 @@ namespace BraraTia.SoundFoundation.Conversion
         /// ConversionExceptionクラスのインスタンスを初期化します。
         /// </summary>
         /// <param name="lines">エラー情報の配列</param>
-        public ConversionException( OutputLine[] lines )
+        public ConversionException( params OutputLine[] lines )
         {
             // 値のチェック
             Ensure.Argument.NotNull( lines );

@@ -4,7 +4,7 @@ using System.IO;
 using BraraTia.SoundFoundation.Core;
 using BraraTia.SoundFoundation.Documents;
 using BraraTia.ToolDevelopmentKit;
-using BraraTia.ToolDevelopmentKit.Ensure;
+using static BraraTia.ToolDevelopmentKit.Ensure;
 using S = BraraTia.SoundFoundation.Legacies.FileFormat.NitroFileFormat;
 using F = BraraTia.SoundFoundation.Core.Resources;
 

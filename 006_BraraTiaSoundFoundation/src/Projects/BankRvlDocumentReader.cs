@@ -1,6 +1,6 @@
 using BraraTia.SoundFoundation.Core.Resources;
 using BraraTia.SoundFoundation.Documents;
-using BraraTia.ToolDevelopmentKit.Ensure;
+using static BraraTia.ToolDevelopmentKit.Ensure;
 using BraraTia.SoundFoundation.Legacies.FileFormat.Nw4rFileFormat;
 using F = BraraTia.SoundFoundation.Core.Resources;
 

@@ -13,7 +13,7 @@ namespace BraraTia.SoundFoundation.Projects
     /// Child list of a Component. Items are kept in a collection keyed by the item itself, so the
     /// same item cannot be held twice.
     /// </summary>
-    public class ComponentList : TreeObjectCollectionBase<Component>, ICollection<Component>, IReadOnlyCollection<IEventRoutable>
+    public class ComponentList : TreeObjectCollectionBase<Component>, ICollection<Component>, Core.Collections.IReadOnlyCollection<IEventRoutable>
     {
 
         #region class InnerCollectionImpl
@@ -186,7 +186,7 @@ namespace BraraTia.SoundFoundation.Projects
         /// <summary>
         /// An item that is not a Component is passed on as null and so is reported as absent.
         /// </summary>
-        bool IReadOnlyCollection<IEventRoutable>.Contains(IEventRoutable item)
+        bool Core.Collections.IReadOnlyCollection<IEventRoutable>.Contains(IEventRoutable item)
         {
             return this.Contains(item as Component);
         }

@@ -19,13 +19,13 @@ namespace BraraTia.SoundFoundation.Projects
         /// <see cref="DocumentReference"/> とリソースのキーの辞書を表します。
         /// </summary>
         private class DocumentReferenceDictionary<TDocument> :
-            Dictionary<string, DocumentReference>, IReadOnlyDictionary<string, TDocument>
+            Dictionary<string, DocumentReference>, Core.Collections.IReadOnlyDictionary<string, TDocument>
             where TDocument : Document
         {
             //--------------------------------------------------------------------------------
             #region IReadOnlyDictionary の実装
 
-            TDocument[] IReadOnlyDictionary<string, TDocument>.Values
+            TDocument[] Core.Collections.IReadOnlyDictionary<string, TDocument>.Values
             {
                 // Each reference is projected to its document and copied into a new array. Add
                 // accepts only TDocument, so the cast does not yield null for stored entries.
@@ -33,7 +33,7 @@ namespace BraraTia.SoundFoundation.Projects
                 { return Values.Cast<DocumentReference>().Select(docRef => docRef.Document as TDocument).ToArray(); }
             }
 
-            TDocument IReadOnlyDictionary<string, TDocument>.this[string resourceKey]
+            TDocument Core.Collections.IReadOnlyDictionary<string, TDocument>.this[string resourceKey]
             {
                 get { return this[resourceKey].Document as TDocument; }
             }
@@ -138,7 +138,7 @@ namespace BraraTia.SoundFoundation.Projects
         /// <summary>
         /// 管理している <see cref="SoundDocument"/> のディクショナリを取得します。
         /// </summary>
-        public IReadOnlyDictionary<string, SoundDocument> Documents
+        public Core.Collections.IReadOnlyDictionary<string, SoundDocument> Documents
         { get { return _documents; } }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace BraraTia.SoundFoundation.Projects
         IEventRoutable IEventRoutable.Parent
         { get { return null; } }
 
-        IReadOnlyCollection<IEventRoutable> IEventRoutable.Children
+        Core.Collections.IReadOnlyCollection<IEventRoutable> IEventRoutable.Children
         { get { return _children; } }
 
         EventRouter IEventRoutable.Router
@@ -386,8 +386,10 @@ namespace BraraTia.SoundFoundation.Projects
         {
             // Dirty flags are recomputed for every managed document, not only the one that
             // changed.
+            // A reference already closed by its finalizer (an unclosed service is closed from its own
+            // finalizer at exit) has no document left to update.
             foreach (var docRef in _documents.Values)
-                (docRef.Document as SoundDocument).UpdateComponentsDirty();
+                (docRef.Document as SoundDocument)?.UpdateComponentsDirty();
         }
 
         /// <summary>

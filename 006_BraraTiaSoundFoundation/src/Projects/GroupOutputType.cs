@@ -23,6 +23,7 @@ namespace BraraTia.SoundFoundation.Projects
         /// <para>Merges the children of <see cref="SoundObject"/> and <see cref="Group"/>.</para>
         /// </summary>
         Embedding,
+        Embedded = Embedding,
 
         #endregion
     }

@@ -14,6 +14,7 @@ namespace BraraTia.SoundFoundation.Projects
     using ToolDevelopmentKit;
     using System.IO;
     using System.Windows.Forms;
+    using FileResource = BraraTia.SoundFoundation.Core.Resources.FileResource;
 
     /// <summary>
     /// Holds a text sequence file as one string. The readers fill Text and the writer saves it
@@ -58,6 +59,11 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 this.text = value;
             }
+        }
+
+        public override object Clone()
+        {
+            return null;
         }
     }
 

@@ -11,6 +11,7 @@ using BraraTia.SoundFoundation.FileFormats.BraraTiaIntermediate;
 using BraraTia.SoundFoundation.Legacies.FileFormat.NitroFileFormat;
 using BraraTia.SoundFoundation.Resources;
 using BraraTia.ToolDevelopmentKit;
+using FileResource = BraraTia.SoundFoundation.Core.Resources.FileResource;
 
 namespace BraraTia.SoundFoundation.Projects
 {

@@ -182,7 +182,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 return
                     from soundSet in this.SoundSets
-                    from item in soundSet.Children
+                    from Component item in soundSet.Children
                     where item is StreamSoundPack
                     from StreamSound sound in item.Children
                     select sound;
@@ -195,7 +195,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 return
                     from soundSet in this.SoundSets
-                    from item in soundSet.Children
+                    from Component item in soundSet.Children
                     where item is WaveSoundSetPack
                     from WaveSoundSet waveSoundSet in item.Children
                     select waveSoundSet;
@@ -208,7 +208,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 return
                     ( from soundSet in this.SoundSets
-                      from item in soundSet.Children
+                      from Component item in soundSet.Children
                       where item is WaveSoundSetPack
                       from WaveSoundSet waveSoundSet in item.Children
                       from WaveSound sound in waveSoundSet.Children
@@ -222,7 +222,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 return
                     from soundSet in this.SoundSets
-                    from item in soundSet.Children
+                    from Component item in soundSet.Children
                     where item is SequenceSoundSetPack
                     from SequenceSoundSet sound in item.Children
                     select sound;
@@ -272,7 +272,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 return
                     from soundSet in this.SoundSets
-                    from item in soundSet.Children
+                    from Component item in soundSet.Children
                     where item is SoundSetBankPack
                     from SoundSetBank bank in item.Children
                     select bank;
@@ -285,7 +285,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 return
                     from soundSet in this.SoundSets
-                    from item in soundSet.Children
+                    from Component item in soundSet.Children
                     where item.Name == "@WaveArchives"
                     from WaveArchive wa in item.Children
                     select wa;
@@ -298,7 +298,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 return
                     from soundSet in this.SoundSets
-                    from item in soundSet.Children
+                    from Component item in soundSet.Children
                     where item is PlayerPack
                     from Player player in item.Children
                     select player;
@@ -311,7 +311,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 return
                     from soundSet in this.SoundSets
-                    from item in soundSet.Children
+                    from Component item in soundSet.Children
                     where item is GroupPack
                     from Group @group in item.Children
                     select @group;

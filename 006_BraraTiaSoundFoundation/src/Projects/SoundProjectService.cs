@@ -7,6 +7,7 @@ using BraraTia.SoundFoundation.Core;
 using BraraTia.SoundFoundation.Core.Resources;
 using BraraTia.SoundFoundation.Documents;
 using BraraTia.SoundFoundation.Resources;
+using FileResource = BraraTia.SoundFoundation.Core.Resources.FileResource;
 
 
 namespace BraraTia.SoundFoundation.Projects

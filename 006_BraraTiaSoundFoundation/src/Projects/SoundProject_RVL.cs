@@ -7,6 +7,7 @@ namespace BraraTia.SoundFoundation.Projects
     using Legacies.FileFormat;
     using ToolDevelopmentKit;
     using Resources;
+    using FileResource = BraraTia.SoundFoundation.Core.Resources.FileResource;
 
     /// <summary>
     /// Reads older console project files into a SoundProjectRvlDocument.

@@ -96,6 +96,14 @@ namespace BraraTia.SoundFoundation.Projects
 			}
 		}
 
+		/// <summary>
+		///   No copy is made; as <see cref="BankDocument"/>, returns null.
+		/// </summary>
+		public override object Clone()
+		{
+			return null;
+		}
+
 		#endregion
 
 		/// <summary>

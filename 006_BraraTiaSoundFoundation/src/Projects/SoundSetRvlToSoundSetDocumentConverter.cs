@@ -399,7 +399,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 Comment = inputGroup.Comment ?? string.Empty,
                 IsEnabled = inputGroup.Enabled,
-                OutputType = inputGroup.OutputFlag ? GroupOutputType.Output : GroupOutputType.Ignore,
+                OutputType = inputGroup.OutputFlag ? GroupOutputType.Embedding : GroupOutputType.None,
                 Name = inputGroup.Label,
                 ColorIndex = inputGroup.ColorIndex
             };

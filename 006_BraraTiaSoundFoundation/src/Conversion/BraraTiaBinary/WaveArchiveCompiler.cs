@@ -43,7 +43,7 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
             try
             {
                 // prepare bynary.
-                foreach(IOutput output in this.TargetComponent.GetItemOutputTargets())
+                foreach(IOutput output in (this.TargetComponent as SoundFoundation.Projects.WaveArchive).GetItemOutputTargets())
                 {
                     // Each item's data is read from its empty-key entry. The stream order follows
                     // the order of the item output targets.

@@ -2,6 +2,7 @@ using System.IO;
 using BraraTia.SoundFoundation.Binarization;
 using BraraTia.SoundFoundation.Codecs;
 using BraraTia.SoundFoundation.FileFormats.BraraTiaBinary;
+using BraraTia.SoundFoundation.FileFormats.BraraTiaBinary.WaveElements;
 using BraraTia.SoundFoundation.FileFormats.Wave;
 using BraraTia.SoundFoundation.Logs;
 using BraraTia.SoundFoundation.Projects;

@@ -17,11 +17,17 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
     {
         private string _waveSignature = string.Empty;
         private bool _isLittleEndian = true;
+        private BinaryVersion _version = new BinaryVersion(2, 1, 0, 0);
 
         public WaveConverter(string waveSignature, bool isLittleEndian)
         {
             _waveSignature = waveSignature;
             _isLittleEndian = isLittleEndian;
+        }
+        public WaveConverter(string waveSignature, BinaryVersion version, bool isLittleEndian)
+            : this(waveSignature, isLittleEndian)
+        {
+            _version = version;
         }
         public void Convert(string filePath, string outputFilePath, WaveEncoding waveEncoding, int loopStartFrame, int loopEndFrame)
         {
@@ -126,7 +132,7 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
                         }
                     }
 
-                    var waveBinary = new WaveFileBuilder(_waveSignature).Build(encoding, codecOutputArray);
+                    var waveBinary = new WaveFileBuilder(_waveSignature) { Version = _version }.Build(encoding, codecOutputArray);
                     var dom = new DomBuilder().Build(waveBinary);
                     new DomWriter(binaryWriter).Run(new DomObjectWriter(), dom);
                 }

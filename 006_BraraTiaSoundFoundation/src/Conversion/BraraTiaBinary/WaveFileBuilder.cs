@@ -27,6 +27,12 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
             set { this.m_signature = value; }
         }
 
+        public BinaryVersion Version
+        {
+            get { return this.m_version; }
+            set { this.m_version = value; }
+        }
+
         #endregion
         #region public methods
 
@@ -39,7 +45,7 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
             Ensure.Argument.NotNull(codecOutputs);
             Ensure.Argument.True(codecOutputs.Length > 0);
 
-            WaveBinary file = new WaveBinary(this.Signature, 2, 1, 0, 0);
+            WaveBinary file = new WaveBinary(this.Signature, this.Version.Major, this.Version.Minor, this.Version.Micro, this.Version.Release);
             // Only the first channel's format is read. The sampling rate and loop points of the
             // other channels are ignored.
             WaveFormat format = codecOutputs[0].Format;
@@ -143,6 +149,7 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
         #region data members
 
         private string m_signature;
+        private BinaryVersion m_version = new BinaryVersion(2, 1, 0, 0);
 
         #endregion
     }

@@ -80,6 +80,14 @@ namespace BraraTia.SoundFoundation.FileFormats.BraraTiaIntermediate
         }
         #endregion
 
+        /// <summary>
+        /// Tells whether a handler is registered for the name.
+        /// </summary>
+        public bool Contains( string paramName )
+        {
+            return this.table.ContainsKey( paramName );
+        }
+
         #region Xml2Model
         public void Xml2Model( XmlParameter paramXml, Core.Parameters.IParameterProvider dest )
         {

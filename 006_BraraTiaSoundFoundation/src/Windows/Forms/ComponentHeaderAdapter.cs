@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using BraraTia.SoundFoundation.Projects;
 using BraraTia.SoundFoundation.Core.Messages;
 
-using ProgramElement = BraraTia.SoundFoundation.Projects.ProgramElement;
+// using ProgramElement = BraraTia.SoundFoundation.Projects.ProgramElement; (unused; Projects has no such type)
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {

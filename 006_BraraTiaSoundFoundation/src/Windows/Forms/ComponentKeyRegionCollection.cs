@@ -2,8 +2,8 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
-using ProgramElement = BraraTia.SoundFoundation.Projects.ProgramElement;
-using SampleMap = BraraTia.SoundFoundation.Projects.SampleMap;
+using ProgramElement = BraraTia.SoundFoundation.Projects.Instrument; // a program is an instrument (no ProgramElement type exists)
+using SampleMap = BraraTia.SoundFoundation.Projects.ComponentList; // an instrument's key regions (no SampleMap type exists)
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {

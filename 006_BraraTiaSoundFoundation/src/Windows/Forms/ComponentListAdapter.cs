@@ -13,6 +13,7 @@ using System.Windows.Forms;
 using BraraTia.SoundFoundation.Operations;
 using BraraTia.SoundFoundation.Parameters;
 using BraraTia.SoundFoundation.Projects;
+using Component = BraraTia.SoundFoundation.Projects.Component;
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
@@ -336,7 +337,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 insertComponent = (nextSibling != null) ? nextSibling.Target : null;
                 // コンポーネントを挿入する
                 var insertOp = new InsertComponentOperation(ownerComponent,
-                    insertComponent,
+                    (insertComponent != null) ? ownerComponent.Children.IndexOf(insertComponent) : -1,
                     new[] { item.Target });
                 insertOp.Execute();
                 this.OnOperationExecuted(insertOp);

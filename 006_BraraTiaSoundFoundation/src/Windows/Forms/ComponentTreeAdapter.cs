@@ -265,7 +265,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             InsertComponentOperation insertComponentOperation = null;
             // The new component goes before the target of the next tree sibling, or gets a null
             // sibling when the item is last, so model order follows tree order.
-            insertComponentOperation = new InsertComponentOperation(parentComponent, nextSiblingComponent, new Component[] { item.Target });
+            insertComponentOperation = new InsertComponentOperation(parentComponent,
+                (nextSiblingComponent != null) ? parentComponent.Children.IndexOf(nextSiblingComponent) : -1, new Component[] { item.Target });
             insertComponentOperation.Execute();
             OnOperationExecuted(insertComponentOperation);
 

@@ -685,7 +685,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
           // Only the first header item with this name is resized.
           if (item.Name != name) continue;
 
-          item.Length = a(name, maxListItemValue, item.Length);
+          item.Length = GetFittedLength(name, maxListItemValue, item.Length);
           break;
         }
       }

@@ -459,10 +459,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 {
                 // Left and right presses share one path. The flag is true for the left button.
                 case MouseButtons.Left:
-                    return processMouseDown(e, true);
+                    return MouseDownProc(e, true);
 
                 case MouseButtons.Right:
-                    return processMouseDown(e, false);
+                    return MouseDownProc(e, false);
 
                 case MouseButtons.Middle:
                     break;
@@ -486,12 +486,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 switch (e.Button)
                 {
                 case MouseButtons.Left:
-                    return processLeftMouseUp(e);
+                    return MouseUpProc(e);
 
                 case MouseButtons.Right:
                     // The right-button release is processed before the context menu is shown.
-                    processRightMouseUp(e);
-                    processMenu(e);
+                    ApplySelectionProc(e);
+                    ShowContextMenu(e);
                     break;
 
                 case MouseButtons.Middle:
@@ -514,7 +514,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 // immediate-edit flags are cleared.
                 if (button != MouseButtons.Left) { return; }
 
-                processDlbClick(e);
+                DoubleClickProc(e);
 
                 // The immediate-edit flags are cleared after the double-click is handled, so a
                 // pending timer tick cannot start a second edit.
@@ -701,7 +701,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     // again. The synthetic event has no button and points at the top-left corner
                     // of the caret item's client bounds, so the handler sees the position as if
                     // that corner had been clicked.
-                    processDlbClick(new MouseEventArgs(MouseButtons.None, 0, rect.X, rect.Y, 0));
+                    DoubleClickProc(new MouseEventArgs(MouseButtons.None, 0, rect.X, rect.Y, 0));
                     break;
 
                 default: break;
@@ -774,7 +774,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 // with no mouse button set.
                 case Keys.Apps:
                     Rectangle rect = OwnerCtrl.GetCaretItemClientBounds();
-                    processMenu(new MouseEventArgs(MouseButtons.None, 0, rect.X, rect.Y, 0));
+                    ShowContextMenu(new MouseEventArgs(MouseButtons.None, 0, rect.X, rect.Y, 0));
                     break;
 
                 default:

@@ -22,7 +22,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             {
                 // Taken from the press point before the selection changes, and used by SelectItem
                 // below.
-                this.b = GetLogicalY(beginPoint.Y);
+                this.beginLogicalY = GetLogicalY(beginPoint.Y);
                 var result = OwnerCtrl.Collision(beginPoint.X, beginPoint.Y);
 
                 // An empty name means the press hit no item, so no drag starts and the point is
@@ -43,16 +43,16 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     }
                 }
 
-                SelectItem(this.b);
+                SelectItem(this.beginLogicalY);
                 // Evaluated after SelectItem so it sees the selection this press made. Drag-over
                 // and drop both do nothing when it is false.
-                this.a = OwnerCtrl.CanMoveSelectedItem();
+                this.canMove = OwnerCtrl.CanMoveSelectedItem();
                 DragDropEffects dragDropEffects = DragDropEffects.None;
-                // Copy and Link are always offered. Move is offered only when this.a is true.
+                // Copy and Link are always offered. Move is offered only when this.canMove is true.
                 dragDropEffects |= DragDropEffects.Copy;
                 dragDropEffects |= DragDropEffects.Link;
 
-                if (this.a)
+                if (this.canMove)
                 {
                     dragDropEffects |= DragDropEffects.Move;
                 }
@@ -82,7 +82,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
             protected internal override void OnDragDrop(DragEventArgs e)
             {
-                if (this.a == false)
+                if (this.canMove == false)
                 {
                     return;
                 }
@@ -102,7 +102,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
             protected internal override void OnDragOver(DragEventArgs e)
             {
-                if (this.a == false)
+                if (this.canMove == false)
                 {
                     e.Effect = DragDropEffects.None;
                     OwnerCtrl.DragMarker();

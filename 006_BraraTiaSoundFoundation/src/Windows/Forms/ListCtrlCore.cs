@@ -101,25 +101,25 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             {
                 if( this.headerCtrl != null )
                 {
-                    this.headerCtrl.OrderChanged -= this.HeaderCtrl_ItemsChanged;
-                    this.headerCtrl.SortOrderChanged -= this.ListCtrlCore_SortOrderChanged;
-                    headerCtrl.PositionChanged -= HeaderCtrl_PositionChanged;
-                    headerCtrl.ItemLengthChanged -= HeaderCtrl_ItemsChanged;
-                    headerCtrl.ItemVisibleChanged -= HeaderCtrl_ItemsChanged;
-                    headerCtrl.Resize -= HeaderCtrl_Resize;
-                    headerCtrl.VSplitDoubleClicked -= HeaderCtrl_VSplitDoubleClicked;
+                    this.headerCtrl.OrderChanged -= this.OnHeaderLayoutChanged;
+                    this.headerCtrl.SortOrderChanged -= this.OnSortRequested;
+                    headerCtrl.PositionChanged -= OnHeaderPositionChanged;
+                    headerCtrl.ItemLengthChanged -= OnHeaderLayoutChanged;
+                    headerCtrl.ItemVisibleChanged -= OnHeaderLayoutChanged;
+                    headerCtrl.Resize -= OnColumnInfosUpdateRequested;
+                    headerCtrl.VSplitDoubleClicked -= OnHeaderVSplitDoubleClick;
                 }
                 this.headerCtrl = value;
 
                 if( value != null )
                 {
-                    value.OrderChanged += HeaderCtrl_ItemsChanged;
-                    value.SortOrderChanged += ListCtrlCore_SortOrderChanged;
-                    value.PositionChanged += HeaderCtrl_PositionChanged;
-                    value.ItemLengthChanged += HeaderCtrl_ItemsChanged;
-                    value.ItemVisibleChanged += HeaderCtrl_ItemsChanged;
-                    value.Resize += HeaderCtrl_Resize;
-                    value.VSplitDoubleClicked += HeaderCtrl_VSplitDoubleClicked;
+                    value.OrderChanged += OnHeaderLayoutChanged;
+                    value.SortOrderChanged += OnSortRequested;
+                    value.PositionChanged += OnHeaderPositionChanged;
+                    value.ItemLengthChanged += OnHeaderLayoutChanged;
+                    value.ItemVisibleChanged += OnHeaderLayoutChanged;
+                    value.Resize += OnColumnInfosUpdateRequested;
+                    value.VSplitDoubleClicked += OnHeaderVSplitDoubleClick;
                 }
             }
         }

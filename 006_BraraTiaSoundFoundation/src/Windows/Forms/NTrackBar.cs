@@ -250,11 +250,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
                 if (code != 8)
                 {
-                    this.dispatchOnEndTrack = false;
+                    this.dispatchOnEndTrack = true;
                 }
                 else if (this.dispatchOnEndTrack)
                 {
-                    this.dispatchOnEndTrack = true;
+                    this.dispatchOnEndTrack = false;
                     this.valueSynchronizable.DispatchValueChangedEvent();
                 }
             }

@@ -738,7 +738,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 // set attributes that can be changed dinamically
                 combo.Width = item.Width;
                 combo.AutoSize = (item.Width <= 0);
-                ComboBoxStyle style = combo.DropDownStyle;
+                ComboBoxStyle style = (item as CommandBarComboBox).DropDownStyle == CommandBarComboBoxStyle.DropDownList ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
 
                 switch (style)
                 {

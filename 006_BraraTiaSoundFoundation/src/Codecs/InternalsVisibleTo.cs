@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The encoders are internal; tests/WaveConverter.Tests runs them directly.
+[assembly: InternalsVisibleTo("WaveConverter.Tests")]
