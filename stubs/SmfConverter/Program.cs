@@ -24,6 +24,10 @@ namespace BraraTia.Stubs.SmfConverter
 
             try
             {
+                if (Path.GetFullPath(args[0]) == Path.GetFullPath(args[2]))
+                {
+                    throw new IOException("the output path is the input file; a stand-in never writes over its input.");
+                }
                 int timeBase = args.Length > 4 && args[3] == "--timebase" ? int.Parse(args[4]) : 48;
                 string name = Regex.Replace(Path.GetFileNameWithoutExtension(args[0]), "[^A-Za-z0-9_]", "_");
                 string text = Convert(File.ReadAllBytes(args[0]), timeBase, name);

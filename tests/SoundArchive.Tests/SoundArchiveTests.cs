@@ -145,6 +145,26 @@ namespace BraraTia.SoundArchive.Tests
         }
 
         [Fact]
+        public void AnIncludedSequenceFileStaysADependency()
+        {
+            File.WriteAllText(Path.Combine(this.dir, "song.cseq"), "#include \"inc.cseq\"\nSEQ_MAIN:\n    fin\n");
+            File.WriteAllText(Path.Combine(this.dir, "inc.cseq"), "SEQ_SUB:\n    fin\n");
+            File.WriteAllText(Path.Combine(this.dir, "Main.csst"), File.ReadAllText(Path.Combine(this.dir, "Main.csst")).Replace("<SoundSetItemFolder Name=\"@SoundSetBanks\">",
+                "<SoundSetItemFolder Name=\"@SequenceSoundSets\"><Items><SequenceSoundSet Name=\"SEQSET\"><Items><SequenceSound Name=\"SEQ_SONG\"><Parameters>" +
+                "<FilePath>song.cseq</FilePath><SequenceSoundFileType>Text</SequenceSoundFileType><PlayerReference Target=\"PLAYER_BGM\" />" +
+                "<StartPosition>SEQ_MAIN</StartPosition></Parameters></SequenceSound></Items></SequenceSoundSet></Items></SoundSetItemFolder>" +
+                "<SoundSetItemFolder Name=\"@SoundSetBanks\">"));
+            Assert.Contains("song.bcseq", Convert());
+            Assert.DoesNotContain("song.bcseq", Convert());
+            Assert.Contains("../inc.cseq", File.ReadAllText(Path.Combine(this.dir, "cache/Demo.depend")));
+
+            // A changed include makes the cache dirty; its replacement must still know the include.
+            File.SetLastWriteTimeUtc(Path.Combine(this.dir, "inc.cseq"), DateTime.UtcNow.AddSeconds(1));
+            Assert.Contains("song.bcseq", Convert());
+            Assert.Contains("../inc.cseq", File.ReadAllText(Path.Combine(this.dir, "cache/Demo.depend")));
+        }
+
+        [Fact]
         public void ArchiveBlocksAndNameLookupsMatchTheHeader()
         {
             Convert();

@@ -170,9 +170,12 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
             IOutput sourceOutput = component.GetOutputTarget();
             IContentCompiler compiler = null;
 
-            // The source file is registered now. Files it includes are known only after compiling,
-            // so they are added in the StateChanged handler below.
+            // The source file is registered now, and a text source's includes too: a cache made
+            // dirty by an include is replaced by a new one, which must see that include to be dirty.
+            // An SMF sequence's includes are known only after compiling, so they are added in the
+            // StateChanged handler below.
             fileManager.RegisterDependedFile(component.GetOutputTarget(), component.FilePath);
+            if (component.FileType == SequenceSoundFileType.Text) { MergeDependenciesFromIntermediateFile(component); }
 
             switch (component.FileType)
             {
