@@ -275,11 +275,25 @@ namespace BraraTia.SoundFoundation.Projects
     }
 
     /// <summary>名前によるコンポーネントの参照です。</summary>
-    public class ComponentReference : NotifyPropertyObject
+    /// <summary>Its TargetName is a parameter too, so that a parameter list can edit it.</summary>
+    public class ComponentReference : INotifyPropertyChanged, IParameterProvider
     {
-        private string targetName = string.Empty;
+        private readonly ParameterDictionary parameters = new ParameterDictionary();
 
-        public string TargetName { get { return targetName; } set { SetProperty(ref targetName, value, "TargetName"); } }
+        public ComponentReference()
+        {
+            parameters.AddValue("TargetName", new TextParameterValue());
+            parameters.ParameterValueChanged += (sender, e) =>
+            {
+                if (PropertyChanged != null) { PropertyChanged(this, new PropertyChangedEventArgs(e.Key)); }
+            };
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public IParameterDictionary Parameters { get { return parameters; } }
+
+        public string TargetName { get { return (string)parameters["TargetName"].Value; } set { parameters["TargetName"].Value = value; } }
     }
 
     /// <summary>コンポーネントのバインディングです。</summary>
