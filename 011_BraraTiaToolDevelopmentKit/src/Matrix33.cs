@@ -111,18 +111,7 @@ namespace BraraTia.ToolDevelopmentKit
         /// </summary>
         public static Matrix33 operator *(Matrix33 lhs, Matrix33 rhs)
         {
-            Ensure.Argument.NotNull(lhs);
-            Ensure.Argument.NotNull(rhs);
-            return new Matrix33(
-                lhs[0, 0] * rhs[0, 0] + lhs[0, 1] * rhs[1, 0] + lhs[0, 2] * rhs[2, 0],
-                lhs[0, 0] * rhs[0, 1] + lhs[0, 1] * rhs[1, 1] + lhs[0, 2] * rhs[2, 1],
-                lhs[0, 0] * rhs[0, 2] + lhs[0, 1] * rhs[1, 2] + lhs[0, 2] * rhs[2, 2],
-                lhs[1, 0] * rhs[0, 0] + lhs[1, 1] * rhs[1, 0] + lhs[1, 2] * rhs[2, 0],
-                lhs[1, 0] * rhs[0, 1] + lhs[1, 1] * rhs[1, 1] + lhs[1, 2] * rhs[2, 1],
-                lhs[1, 0] * rhs[0, 2] + lhs[1, 1] * rhs[1, 2] + lhs[1, 2] * rhs[2, 2],
-                lhs[2, 0] * rhs[0, 0] + lhs[2, 1] * rhs[1, 0] + lhs[2, 2] * rhs[2, 0],
-                lhs[2, 0] * rhs[0, 1] + lhs[2, 1] * rhs[1, 1] + lhs[2, 2] * rhs[2, 1],
-                lhs[2, 0] * rhs[0, 2] + lhs[2, 1] * rhs[1, 2] + lhs[2, 2] * rhs[2, 2]);
+            return (Matrix33)MatrixSquareFunction<Matrix33>.Multiply(lhs, rhs);
         }
         /// <summary>
         /// Transforms the vector by the matrix.

@@ -114,25 +114,7 @@ namespace BraraTia.ToolDevelopmentKit
         /// </summary>
         public static Matrix44 operator *(Matrix44 lhs, Matrix44 rhs)
         {
-            Ensure.Argument.NotNull(lhs);
-            Ensure.Argument.NotNull(rhs);
-            return new Matrix44(
-                lhs[0, 0] * rhs[0, 0] + lhs[0, 1] * rhs[1, 0] + lhs[0, 2] * rhs[2, 0] + lhs[0, 3] * rhs[3, 0],
-                lhs[0, 0] * rhs[0, 1] + lhs[0, 1] * rhs[1, 1] + lhs[0, 2] * rhs[2, 1] + lhs[0, 3] * rhs[3, 1],
-                lhs[0, 0] * rhs[0, 2] + lhs[0, 1] * rhs[1, 2] + lhs[0, 2] * rhs[2, 2] + lhs[0, 3] * rhs[3, 2],
-                lhs[0, 0] * rhs[0, 3] + lhs[0, 1] * rhs[1, 3] + lhs[0, 2] * rhs[2, 3] + lhs[0, 3] * rhs[3, 3],
-                lhs[1, 0] * rhs[0, 0] + lhs[1, 1] * rhs[1, 0] + lhs[1, 2] * rhs[2, 0] + lhs[1, 3] * rhs[3, 0],
-                lhs[1, 0] * rhs[0, 1] + lhs[1, 1] * rhs[1, 1] + lhs[1, 2] * rhs[2, 1] + lhs[1, 3] * rhs[3, 1],
-                lhs[1, 0] * rhs[0, 2] + lhs[1, 1] * rhs[1, 2] + lhs[1, 2] * rhs[2, 2] + lhs[1, 3] * rhs[3, 2],
-                lhs[1, 0] * rhs[0, 3] + lhs[1, 1] * rhs[1, 3] + lhs[1, 2] * rhs[2, 3] + lhs[1, 3] * rhs[3, 3],
-                lhs[2, 0] * rhs[0, 0] + lhs[2, 1] * rhs[1, 0] + lhs[2, 2] * rhs[2, 0] + lhs[2, 3] * rhs[3, 0],
-                lhs[2, 0] * rhs[0, 1] + lhs[2, 1] * rhs[1, 1] + lhs[2, 2] * rhs[2, 1] + lhs[2, 3] * rhs[3, 1],
-                lhs[2, 0] * rhs[0, 2] + lhs[2, 1] * rhs[1, 2] + lhs[2, 2] * rhs[2, 2] + lhs[2, 3] * rhs[3, 2],
-                lhs[2, 0] * rhs[0, 3] + lhs[2, 1] * rhs[1, 3] + lhs[2, 2] * rhs[2, 3] + lhs[2, 3] * rhs[3, 3],
-                lhs[3, 0] * rhs[0, 0] + lhs[3, 1] * rhs[1, 0] + lhs[3, 2] * rhs[2, 0] + lhs[3, 3] * rhs[3, 0],
-                lhs[3, 0] * rhs[0, 1] + lhs[3, 1] * rhs[1, 1] + lhs[3, 2] * rhs[2, 1] + lhs[3, 3] * rhs[3, 1],
-                lhs[3, 0] * rhs[0, 2] + lhs[3, 1] * rhs[1, 2] + lhs[3, 2] * rhs[2, 2] + lhs[3, 3] * rhs[3, 2],
-                lhs[3, 0] * rhs[0, 3] + lhs[3, 1] * rhs[1, 3] + lhs[3, 2] * rhs[2, 3] + lhs[3, 3] * rhs[3, 3]);
+            return (Matrix44)MatrixSquareFunction<Matrix44>.Multiply(lhs, rhs);
         }
         /// <summary>
         /// Transforms the vector by the matrix.

@@ -116,6 +116,10 @@ namespace UiDemo
             docked.DockVisible = true;
             floating.DockVisible = true;
 
+            // Mono moves the floating form to its default place while showing it, after it is
+            // visible, and DockingForm records that move as the page's FloatingBounds; so the
+            // form is put beside this one once both are shown.
+            Shown += delegate { ((Control)floating).FindForm().Location = new Point(Right + 10, Top); };
             this.tabs = tabs;
             Controls.Add(tabs);
             Controls.Add(container);

@@ -3,12 +3,6 @@
 using System;
 using System.Windows.Forms;
 
-namespace Microsoft.DirectX
-{
-    // Only here so the namespace exists for `using Microsoft.DirectX;`.
-    public class DirectXException : Exception { }
-}
-
 namespace Microsoft.DirectX.DirectSound
 {
     public enum CooperativeLevel { Priority = 2 }
@@ -35,7 +29,6 @@ namespace Microsoft.DirectX.DirectSound
 
     public class BufferDescription
     {
-        public BufferDescription() { }
         public BufferDescription(WaveFormat format) { Format = format; }
         public WaveFormat Format { get; set; }
         public BufferDescriptionFlags Flags { get; set; }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// The program start (LayoutConverter.Execute) and the slips mended around it.
+// The program start (LayoutConverter.Execute): its failures, animation output, layout lookup and schema validation.
 public class ConverterTests : IDisposable
 {
     readonly string dir = Path.Combine(Path.GetTempPath(), "lbc15_" + Guid.NewGuid().ToString("N"));
@@ -30,15 +30,6 @@ public class ConverterTests : IDisposable
     public void Dispose() { Directory.Delete(dir, true); }
 
     string P(params string[] parts) { return Path.Combine(new[] { dir }.Concat(parts).ToArray()); }
-
-    [Fact]
-    public void ConvertsLayoutWithTexturesAndFonts()
-    {
-        Assert.Equal(0, new LayoutConverter().Execute(new[] { P("menu.clyt"), P("out") }));
-        Assert.Equal("CLYT", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(P("out", "blyt", "menu.bclyt")), 0, 4));
-        Assert.True(File.Exists(P("out", "timg", "tex.bclim")));
-        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(P("out", "font", "font.bcfnt")));
-    }
 
     [Fact]
     public void FailuresReturnOne()

@@ -68,9 +68,12 @@ public class LayoutWritersTests : IDisposable
     }
 
     [Fact]
-    public void WriteLayoutWritesLayoutTextureAndFont()
+    public void ConvertsLayoutWithTexturesAndFonts()
     {
-        byte[] b = File.ReadAllBytes(WriteLayout());
+        string clyt = Path.Combine(dir, "menu.clyt");
+        File.WriteAllText(clyt, LayoutLoadTests.Clyt());
+        Assert.Equal(0, new LayoutConverter().Execute(new[] { clyt, outDir }));
+        byte[] b = File.ReadAllBytes(Path.Combine(outDir, "blyt", "menu.bclyt"));
 
         Assert.Equal("CLYT", Tag(b, 0));
         Assert.Equal(b.Length, BitConverter.ToInt32(b, 12));

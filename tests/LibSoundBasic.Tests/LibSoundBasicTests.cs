@@ -149,4 +149,21 @@ public class LibSoundBasicTests
         Assert.True(d.ReadFile(Aiff("s.aif", 2, bits, 8000, Pcm(2, bits, true, i => -3 - i, i => 5))));
         Assert.Equal(new double[] { -3, -4, 5, 5 }, d[0].Concat(d[1]));
     }
+    [Fact]
+    public void LoudnessRateBringsASineToTheTarget()
+    {
+        Func<double, SoundData> sine = a =>
+        {
+            var data = new SoundData();
+            Assert.True(data.ReadFile(Wav("s" + a + ".wav", 1, 48000,
+                Pcm(48000, 16, false, n => (int)(a * 32767 * Math.Sin(2 * Math.PI * 1000 * n / 48000.0))))));
+            return data;
+        };
+        var checker = new LoudnessChecker();
+        double half = checker.calcLoundness(sine(0.5));
+        // A 1 kHz sine at half scale lies near -9 (full scale gives about -3).
+        Assert.InRange(half, -10.0, -8.0);
+        double rate = checker.getTargetVolumeRate(half, -24);
+        Assert.Equal(-24, checker.calcLoundness(sine(0.5 * rate)), 1);
+    }
 }

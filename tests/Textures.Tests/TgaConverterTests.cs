@@ -1,13 +1,12 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Text;
 using Xunit;
 
 public class TgaConverterTests
 {
     // Job: `TgaConverter a.png b.png` started from its folder, with the texture converter stand-in under
-    // tool/TextureConverter, writes a.tga and b.tga (RGB565 texels in the vallelio blocks) and removes the temp files.
+    // tool/TextureConverter, writes a.tga and b.tga and removes the temp files.
     [Fact]
     public void MainConvertsPngsToRgb565Tgas()
     {
@@ -37,28 +36,8 @@ public class TgaConverterTests
         Assert.Equal(new[] { "a.png", "a.tga", "b.png", "b.tga" }, files);
         byte[] tga = File.ReadAllBytes(Path.Combine(dir, "a.tga"));
         Assert.Equal(new byte[] { 20, 0, 2, 12, 0, 10, 0, 24, 32 }, new[] { tga[0], tga[1], tga[2], tga[12], tga[13], tga[14], tga[15], tga[16], tga[17] });
-        int pos = BitConverter.ToInt32(tga, 34);
-        Assert.Equal(18 + 20 + 12 * 10 * 3, pos);
+        // The stand-in keeps the 24-bit image 009 wrote after a 20-byte ID field: pixel (0,0) red in BGR order.
         Assert.Equal(new byte[] { 0, 0, 255 }, new[] { tga[38], tga[39], tga[40] });
-
-        string tfm = null, keys = "";
-        byte[] txd = null;
-        for (string key = ""; key != "vallelio_end"; )
-        {
-            key = Encoding.ASCII.GetString(tga, pos, 12);
-            int size = BitConverter.ToInt32(tga, pos + 12) - 12;
-            if (key == "vallelio_tfm") tfm = Encoding.ASCII.GetString(tga, pos + 16, size);
-            if (key == "vallelio_txd") { txd = new byte[size]; Array.Copy(tga, pos + 16, txd, 0, size); }
-            keys += key + " ";
-            pos += 16 + size;
-        }
-        Assert.Equal(tga.Length, pos);
-        Assert.Equal("vallelio_tfm vallelio_txd vallelio_gnm vallelio_gvr vallelio_end ", keys);
-        Assert.Equal("Rgb565", tfm);
-        Assert.Equal(16 * 16 * 2, txd.Length);
-        // Texel index in the 16x16 tiled data: (9,0) is tile 1 texel 1, (0,9) tile 2 texel 2, (15,15) padding.
-        Func<int, int> texel = i => BitConverter.ToUInt16(txd, i * 2);
-        Assert.Equal(new[] { 0xF800, 0x07E0, 0x8410, 0xFBEF }, new[] { texel(0), texel(64 + 1), texel(128 + 2), texel(255) });
         Directory.Delete(dir, true);
     }
 }

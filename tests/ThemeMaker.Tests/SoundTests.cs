@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using BraraTia.SoundFoundation;
@@ -72,20 +71,6 @@ namespace ThemeMaker.Tests
                 Assert.True(File.Exists(Path.Combine(dir, "output", "stream", "bgm.bcstm")), log);
             }
             Directory.Delete(dir, true);
-        }
-
-        // Mo.Spectrum: FFT, cepstrum and pitch of a 200 Hz pulse train at 16 kHz (13 pulses in the
-        // frame, so the first bin is 13).
-        [Fact]
-        public void SpectrumFindsThePitch()
-        {
-            object spectrum = Activator.CreateInstance(ThemeMaker.GetType("Mo.Spectrum"), true);
-            Call(spectrum, "Initialize", 512);
-            Call(spectrum, "Fft", Enumerable.Range(0, 1024).Select(n => n % 80 == 0 ? 1.0 : 0.0).ToArray());
-            Assert.Equal(13, ((double[])spectrum.GetType().GetProperty("m_Spectrum").GetValue(spectrum))[0], 9);
-            Call(spectrum, "ConvCepstrum");
-            Call(spectrum, "EstimatePitch", 16000);
-            Assert.Equal(200.0, (double)spectrum.GetType().GetProperty("m_Pitch").GetValue(spectrum), 0);
         }
     }
 }

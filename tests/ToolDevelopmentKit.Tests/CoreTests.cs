@@ -23,11 +23,6 @@ public class EnsureTests
         Assert.Throws<InvalidOperationException>(() => Ensure.Operation.ObjectNotNull(null));
         Ensure.Argument.StringNotEmpty(" ");
         Ensure.Operation.ObjectNotNull(new object());
-    }
-
-    [Fact]
-    public void DividerNotZeroRejectsNearZero()
-    {
         Assert.Throws<DivideByZeroException>(() => Ensure.Operation.DividerNotZero(1e-7f));
         Ensure.Operation.DividerNotZero(1e-3f);
     }

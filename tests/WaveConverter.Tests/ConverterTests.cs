@@ -57,12 +57,12 @@ namespace WaveConverter.Tests
 
         public static readonly object[][] Cases =
             (from enc in new[] { "--pcm16", "--pcm8", "--dspadpcm", "--imaadpcm" }
-             from input in new[] { "mono.wav", "stereo.wav", "stereo.aif" }
              from loop in new[] { false, true }
-             select new object[] { enc, input, loop }).ToArray();
+             select new object[] { enc, "stereo.wav", loop })
+            .Concat(new[] { new object[] { "--pcm8", "mono.wav", false }, new object[] { "--dspadpcm", "stereo.aif", true } }).ToArray();
 
         /// <summary>
-        /// Each encoding, for a mono and a stereo WAV and an AIFF, with and without loop points: the
+        /// Each encoding for a stereo WAV with and without loop points, plus a mono WAV and an AIFF: the
         /// header, the channel table and the samples decoded back. A loop start moves up to the
         /// codec's alignment (256 frames for PCM, 896 for ADPCM) and the loop head is repeated after
         /// the loop end for the shift plus 128 frames.

@@ -4,8 +4,7 @@ using System.IO;
 namespace ThemeMaker
 {
     /// <summary>
-    /// File helpers of the theme maker, written from their callers; the file and process work is
-    /// handed on to Mo.Common.
+    /// File helpers of the theme maker; the file and process work is handed on to Mo.Common.
     /// </summary>
     static class Util
     {

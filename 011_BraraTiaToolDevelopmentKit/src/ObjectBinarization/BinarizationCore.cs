@@ -148,7 +148,6 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         public void PushObject(object obj) { this.objectList.Add(obj); }
         public void PushTable(FieldObjectAccessor table) { this.tableList.Add(table); }
         public void PushDictionarizer(FieldObjectAccessor dictionary) { this.dictionarizerList.Add(dictionary); }
-        public void PushString(StringObject str) { this.stringList.Add(str); }
     }
 
     /// <summary>

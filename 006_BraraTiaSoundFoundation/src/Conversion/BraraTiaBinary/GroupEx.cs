@@ -17,7 +17,7 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
             Ensure.Argument.NotNull(group);
 
             //AutoShared以外はEmbeddedで共有できない
-            if (group.OutputType != GroupOutputType.Embedding)
+            if (group.OutputType != GroupOutputType.Embedded)
             {
                  return false;
             }

@@ -359,7 +359,7 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
                 // Only embedded groups get child entries, which list their item files at the
                 // addresses they occupy inside the group. Every other file is a leaf.
                 var group = item.Components[ 0 ] as Group;
-                if ( null == group || GroupOutputType.Embedding != group.OutputType )
+                if ( null == group || GroupOutputType.Embedded != group.OutputType )
                 {
                     fileElementMap.Items.Add( fileElementItemMap );
                     continue;

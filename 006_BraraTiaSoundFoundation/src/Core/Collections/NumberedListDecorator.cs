@@ -13,12 +13,6 @@ namespace BraraTia.SoundFoundation.Core.Collections
         {
         }
 
-        /// <summary>Gets the number of the item, or -1 when the list does not hold it.</summary>
-        public int GetNumber(TItem item)
-        {
-            return this.IndexOf(item);
-        }
-
         /// <summary>
         /// Numbers follow the positions, so they are always current; kept for callers that
         /// renumber after reordering.

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
-    // Header control types, written from their callers (HeaderCtrl, ComponentHeaderAdapter, CompList.cs).
+    // Header control types, used by HeaderCtrl, ComponentHeaderAdapter and CompList.cs.
 
     public enum HeaderItemType { LeftFixed, Free, RightFixed }
 

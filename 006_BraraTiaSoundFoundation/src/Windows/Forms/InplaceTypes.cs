@@ -2,8 +2,8 @@ using System.Drawing;
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
-    // In-place editing types, written from their callers (PortableControls.cs, the *InplaceEditor files,
-    // ListCtrlCore and TreeCtrlCore, which own the editors).
+    // In-place editing types, used by PortableControls.cs, the *InplaceEditor files,
+    // ListCtrlCore and TreeCtrlCore, which own the editors.
 
     public interface IInplaceOwner
     {

@@ -7,7 +7,7 @@ using BraraTia.SoundFoundation.Core.Parameters;
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
-    // List control types, written from their callers (ListCtrl, ListCtrlCore, the list adapters).
+    // List control types, used by ListCtrl, ListCtrlCore, the list adapters.
 
     public delegate void OperationExecutedEventHandler(object sender, OperationExecutedEventArgs e);
 

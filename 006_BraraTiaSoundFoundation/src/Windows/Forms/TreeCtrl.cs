@@ -7,7 +7,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 {
     /// <summary>
     /// The tree control: a UserControl holding one TreeCtrlCore, as ListCtrl holds its ListCtrlCore.
-    /// Written from what TreeCtrlCore asks of its owner.
+    /// It gives TreeCtrlCore what that asks of its owner.
     /// </summary>
     public class TreeCtrl : UserControl, ITreeCtrlContainer
     {

@@ -6,7 +6,7 @@ using BraraTia.SoundFoundation.Core.Parameters;
 
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
-    // Tree control types, written from their callers (TreeCtrlCore, TreeDrawer, TreeImplements, the tree adapters).
+    // Tree control types, used by TreeCtrlCore, TreeDrawer, TreeImplements and the tree adapters.
 
     public enum TreeItemInPosition { None, Upper, Center, Lower }
 

@@ -5,7 +5,7 @@ using BraraTia.SoundFoundation.Projects;
 
 namespace BraraTia.SoundFoundation.Parameters
 {
-    // Operations on parameters, written from their callers (ParameterListAdapter); SetParameterOperation is in SetParameterOperation.cs.
+    // Operations on parameters, used by ParameterListAdapter; SetParameterOperation is in SetParameterOperation.cs.
 
     /// <summary>
     /// Inserts references in front of a reference of the list (at the end when it is null).

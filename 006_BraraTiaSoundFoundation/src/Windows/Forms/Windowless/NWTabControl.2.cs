@@ -16,7 +16,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     if (!ScrollDownButton.Visible)
                         return false;
 
-                    // When ye is already the last index, there is nothing further to scroll to.
+                    // When _scrollOriginIndex is already the last index, there is nothing further to scroll to.
                     if (_scrollOriginIndex == (Controls.Count - 1))
                         return false;
 
@@ -90,7 +90,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             {
                 NWTab tabComponent = _tabToNWTabMap[e.Tab];
                 // The control is removed before the map entry and before uninitializing. Removal
-                // triggers OnControlRemoved, which rebuilds yg.
+                // triggers OnControlRemoved, which rebuilds _orderedControls.
                 Controls.Remove(tabComponent);
                 _tabToNWTabMap.Remove(e.Tab);
                 tabComponent.UninitializeComponent();
@@ -107,7 +107,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 NWTab tabComponent1 = _tabToNWTabMap[e.Tab];
                 NWTab tabComponent2 = _tabToNWTabMap[e.Tab2];
 
-                // Only the control order changes, since yf is keyed by Tab. The layout pass then
+                // Only the control order changes, since _tabToNWTabMap is keyed by Tab. The layout pass then
                 // reassigns positions from that order.
                 Controls.Swap(Controls.IndexOf(tabComponent1), Controls.IndexOf(tabComponent2));
 
@@ -209,9 +209,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     return;
                 }
 
-                // The tab lies past the right edge. Take the first control after ye whose left
+                // The tab lies past the right edge. Take the first control after _scrollOriginIndex whose left
                 // edge is less than one view width from the tab's right edge. With a width of 100,
-                // tab.Right 250, ye 0 and lefts 0, 60, 120, 180, this stops at index 3.
+                // tab.Right 250, _scrollOriginIndex 0 and lefts 0, 60, 120, 180, this stops at index 3.
                 int index = _scrollOriginIndex + 1;
                 for (; index < Controls.Count; ++index)
                 {
@@ -223,7 +223,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             }
 
             /// <summary>
-            /// Finds the lowest start index from which the last tab still fits. If ye is past it,
+            /// Finds the lowest start index from which the last tab still fits. If _scrollOriginIndex is past it,
             /// scrolls back so no empty space is left after the last tab.
             /// </summary>
             void SelectScrollOrigin()
@@ -271,7 +271,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 if (IsScrollLocked)
                     return;
 
-                // ye is stored before the -1 check, so -1 is recorded while ScrollPosition is left
+                // _scrollOriginIndex is stored before the -1 check, so -1 is recorded while ScrollPosition is left
                 // unchanged.
                 _scrollOriginIndex = index;
 
@@ -329,7 +329,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
             void UpdateClientControls()
             {
-                // Slot 0 of yg is left null; the controls occupy slots 1 to Count.
+                // Slot 0 of _orderedControls is left null; the controls occupy slots 1 to Count.
                 _orderedControls = new NWControl[Controls.Count + 1];
                 Controls.CopyTo(_orderedControls, 1);
             }

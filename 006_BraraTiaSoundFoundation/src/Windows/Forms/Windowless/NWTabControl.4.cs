@@ -42,7 +42,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
                     graphicsPath = CreateBackgroundPath(drawInfo);
                     // UpdateDrawComponent runs again after every rebuild, not only when something
-                    // is missing, so c, d, e and f follow the new rectangle as well.
+                    // is missing, so the brushes and the font follow the new rectangle as well.
                     UpdateDrawComponent(drawInfo.Control);
                 }
                 else if (unselectedBrush == null || selectedBrush == null || textFont == null || textBrush == null)

@@ -45,8 +45,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
                 if ( _tabPages.Count == 1 )
                 {
-                    // With h above zero this only records null as the pending selection, so
-                    // closing the last tab leaves nothing selected once events resume. agh.Count
+                    // With _raiseEventLockCount above zero this only records null as the pending selection, so
+                    // closing the last tab leaves nothing selected once events resume. _tabPages.Count
                     // still includes the closing tab here, so 1 means it is the last one.
                     _SelectedTab( null, true );
                 }
@@ -70,7 +70,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     // This raises the tab's SelectedChanged right away, before the deferred
                     // selection switch.
                     eventArgs.Tab.Selected = false;
-                    // Events are still suspended here, so this only records the replacement in f.
+                    // Events are still suspended here, so this only records the replacement in _lockedSelectedTab.
                     // The switch and its events happen in _ResumeRaiseEvent below.
                     SelectAlternativeTab( eventArgs.Tab, eventArgs.TabIndex );
                     // The removed tab is no longer in the collection, so its old position is
@@ -109,8 +109,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             /// </summary>
             protected internal void SuspendRaiseEvent()
             {
-                // Suspensions nest, and only the outermost resume applies the pending selection. f
-                // starts as the current selection, so it stays put unless a new one is requested
+                // Suspensions nest, and only the outermost resume applies the pending selection.
+                // _lockedSelectedTab starts as the current selection, so it stays put unless a new one is requested
                 // in between.
                 _raiseEventLockCount++;
                 _lockedSelectedTab = _selectedTab;
@@ -126,7 +126,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
             private void _ResumeRaiseEvent( int setIndex, bool raiseTabEvent )
             {
-                // A resume with h already at zero does not go below zero and still applies any
+                // A resume with _raiseEventLockCount already at zero does not go below zero and still applies any
                 // pending selection.
                 if ( _raiseEventLockCount > 0 )
                 {
@@ -144,12 +144,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                     return;
                 }
 
-                // h is zero here, so this call switches the selection and raises events. setIndex
+                // The count is zero here, so this call switches the selection and raises events. setIndex
                 // is the removed tab's index when called from CoreCompleteProcess, otherwise -1.
                 _SelectedTab( _lockedSelectedTab, setIndex, raiseTabEvent );
 
-                // f's page is shown even when the call above returned early because f already was
-                // e, or when a cancel set f back to e.
+                // _lockedSelectedTab's page is shown even when the call above returned early because it
+                // already was _selectedTab, or when a cancel set it back to _selectedTab.
                 if ( _lockedSelectedTab != null )
                 {
                     _lockedSelectedTab.Page.Show();
@@ -237,7 +237,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // already left the collection and its position can no longer be looked up.
                 int oldIndex = ( oldTabIndex == -1 ) ? SelectedIndex : oldTabIndex;
 
-                // The cancelable events run before anything changes. On cancel, f is reset to e so
+                // The cancelable events run before anything changes. On cancel, _lockedSelectedTab is reset to _selectedTab so
                 // a later resume keeps the current tab.
                 if ( raiseTabEvent && !_SelectedTab( oldTab, newTab ) )
                 {

@@ -504,7 +504,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
                 set
                 {
-                    // Assignment is routed through SelectTab, and _selectedTab is not written
+                    // Assignment is routed through _SelectedTab, and _selectedTab is not written
                     // directly here.
                     this._SelectedTab(value, true);
                 }
@@ -837,7 +837,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // an existing selection leaves that selected tab unchanged.
                 if (-1 == this.SelectedIndex)
                 {
-                    // The cast makes the null bind to the Tab-typed UpdateSelectedTab parameter.
+                    // The cast makes the null bind to the Tab-typed SelectAlternativeTab parameter.
                     // The -1 is passed with it as the index that goes with no tab.
                     this.SelectAlternativeTab((NWTabControl.Tab)(null), -1);
                 }
