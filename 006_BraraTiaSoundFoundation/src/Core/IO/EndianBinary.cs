@@ -13,21 +13,7 @@ namespace BraraTia.SoundFoundation.Core.IO
 
         public static LittleEndianBinaryReader Create(Stream input, Encoding encoding)
         {
-            return BitConverter.IsLittleEndian ? new LittleEndianBinaryReader(input, encoding) : new SwappedReader(input, encoding);
-        }
-
-        private class SwappedReader : LittleEndianBinaryReader
-        {
-            public SwappedReader(Stream input, Encoding encoding) : base(input, encoding) { }
-
-            public override short ReadInt16() { return (short)EndianSwap.Swap((ushort)base.ReadInt16()); }
-            public override ushort ReadUInt16() { return EndianSwap.Swap(base.ReadUInt16()); }
-            public override int ReadInt32() { return (int)EndianSwap.Swap((uint)base.ReadInt32()); }
-            public override uint ReadUInt32() { return EndianSwap.Swap(base.ReadUInt32()); }
-            public override long ReadInt64() { return (long)EndianSwap.Swap((ulong)base.ReadInt64()); }
-            public override ulong ReadUInt64() { return EndianSwap.Swap(base.ReadUInt64()); }
-            public override float ReadSingle() { return BitConverter.ToSingle(BitConverter.GetBytes(ReadUInt32()), 0); }
-            public override double ReadDouble() { return BitConverter.Int64BitsToDouble(ReadInt64()); }
+            return new LittleEndianBinaryReader(input, encoding);
         }
     }
 
@@ -40,7 +26,7 @@ namespace BraraTia.SoundFoundation.Core.IO
 
         public static BigEndianBinaryReader Create(Stream input, Encoding encoding)
         {
-            return BitConverter.IsLittleEndian ? new SwappedReader(input, encoding) : new BigEndianBinaryReader(input, encoding);
+            return new SwappedReader(input, encoding);
         }
 
         private class SwappedReader : BigEndianBinaryReader
@@ -67,21 +53,7 @@ namespace BraraTia.SoundFoundation.Core.IO
 
         public static LittleEndianBinaryWriter Create(Stream output, Encoding encoding)
         {
-            return BitConverter.IsLittleEndian ? new LittleEndianBinaryWriter(output, encoding) : new SwappedWriter(output, encoding);
-        }
-
-        private class SwappedWriter : LittleEndianBinaryWriter
-        {
-            public SwappedWriter(Stream output, Encoding encoding) : base(output, encoding) { }
-
-            public override void Write(short value) { base.Write(EndianSwap.Swap((ushort)value)); }
-            public override void Write(ushort value) { base.Write(EndianSwap.Swap(value)); }
-            public override void Write(int value) { base.Write(EndianSwap.Swap((uint)value)); }
-            public override void Write(uint value) { base.Write(EndianSwap.Swap(value)); }
-            public override void Write(long value) { base.Write(EndianSwap.Swap((ulong)value)); }
-            public override void Write(ulong value) { base.Write(EndianSwap.Swap(value)); }
-            public override void Write(float value) { Write(BitConverter.ToUInt32(BitConverter.GetBytes(value), 0)); }
-            public override void Write(double value) { Write(BitConverter.DoubleToInt64Bits(value)); }
+            return new LittleEndianBinaryWriter(output, encoding);
         }
     }
 
@@ -94,7 +66,7 @@ namespace BraraTia.SoundFoundation.Core.IO
 
         public static BigEndianBinaryWriter Create(Stream output, Encoding encoding)
         {
-            return BitConverter.IsLittleEndian ? new SwappedWriter(output, encoding) : new BigEndianBinaryWriter(output, encoding);
+            return new SwappedWriter(output, encoding);
         }
 
         private class SwappedWriter : BigEndianBinaryWriter
