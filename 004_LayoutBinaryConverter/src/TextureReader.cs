@@ -18,13 +18,15 @@ public class TextureInfo
 /// <summary>
 /// Reads the tagged TGA written by the texture tools: the 18-byte TGA header, an ID field holding a
 /// 16-byte version text and the absolute offset of the tag blocks, then blocks made of a 12-byte
-/// key, a size counting 12 plus the data, and the data, up to the vallelio_end block.
+/// key, a size counting the 16-byte block header plus the data, and the data, up to the vallelio_end
+/// block (as 010's Bmp2Tga writes them).
 /// </summary>
 public class TextureReader
 {
     private const int HeaderSize = 18;
     private const int IdFieldSize = 20;
     private const int KeySize = 12;
+    private const int BlockHeaderSize = KeySize + 4;
 
     /// <summary>
     /// Returns null when the file carries no tag blocks; throws MalformedDataException when the
@@ -49,22 +51,22 @@ public class TextureReader
 
         while (true)
         {
-            if (pos + KeySize + 4 > data.Length)
+            if (pos + BlockHeaderSize > data.Length)
             {
                 throw new MalformedDataException();
             }
             string key = Encoding.ASCII.GetString(data, (int)pos, KeySize);
             long size = BitConverter.ToUInt32(data, (int)pos + KeySize);
-            int start = (int)pos + KeySize + 4;
+            int start = (int)pos + BlockHeaderSize;
             if (key == "vallelio_end")
             {
                 break;
             }
-            if (size < KeySize || start + size - KeySize > data.Length)
+            if (size < BlockHeaderSize || pos + size > data.Length)
             {
                 throw new MalformedDataException();
             }
-            int length = (int)size - KeySize;
+            int length = (int)size - BlockHeaderSize;
             if (key == "vallelio_tfm")
             {
                 info.b = Encoding.ASCII.GetString(data, start, length).TrimEnd('\0');

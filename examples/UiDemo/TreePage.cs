@@ -11,42 +11,36 @@ namespace UiDemo
     /// </summary>
     class TreePage : NTabPage
     {
-        /// <summary>Captions edit the component name.</summary>
+        /// <summary>Captions edit the component name; an item with children can be expanded.</summary>
         class NameTreeAdapter : ComponentTreeAdapter
         {
             public override string NameConvert(string name)
             {
                 return name == "Caption" ? "Name" : name;
             }
+
+            protected override ComponentTreeItem CreateTreeItem(Component component)
+            {
+                ComponentTreeItem item = base.CreateTreeItem(component);
+                item.Container = item.Expander = component.Children.Count > 0;
+                return item;
+            }
         }
 
         public readonly TreeCtrl Tree = new TreeCtrl { Dock = DockStyle.Fill };
 
+        /// <summary>The project is the root item; the adapter builds each sound set's subtree, as it does for
+        /// a component added later, so building records no operations.</summary>
         public TreePage(SoundProjectService service, OperationHistory history) : base("Project tree")
         {
-            ComponentTreeItem root = Item(service.Project);
-            foreach (SoundSetDocument document in service.SoundSetDocuments)
-            {
-                root.Children.Add(Item(document.SoundSet));
-            }
             var adapter = new NameTreeAdapter { OperationHistory = history };
-            root.Adapter = adapter;
-            adapter.Items.Add(root);
+            adapter.Items.Add(new ComponentTreeItem(service.Project) { Container = true, Expander = true, Expanded = true });
+            foreach (Component soundSet in service.Project.Children)
+            {
+                adapter.AddItem(soundSet);
+            }
             Tree.ItemsSource = adapter;
             Controls.Add(Tree);
-        }
-
-        /// <summary>A tree item for the component and, below it, its children (built before the adapter is set,
-        /// so building records no operations).</summary>
-        static ComponentTreeItem Item(Component component)
-        {
-            var item = new ComponentTreeItem(component);
-            item.Container = item.Expander = item.Expanded = component.Children.Count > 0;
-            foreach (Component child in component.Children)
-            {
-                item.Children.Add(Item(child));
-            }
-            return item;
         }
     }
 }

@@ -82,11 +82,11 @@ static class TextureConverter
         return ms.ToArray();
     }
 
-    // As in Bmp2Tga: the ASCII key, then a size of 12 plus the data length, then the data.
+    // As in Bmp2Tga: the 12-character ASCII key, then a size of the 16-byte block header plus the data length, then the data.
     static void WriteBlock(BinaryWriter w, string key, byte[] data)
     {
         w.Write(Encoding.ASCII.GetBytes(key));
-        w.Write((uint)(12 + data.Length));
+        w.Write((uint)(16 + data.Length));
         w.Write(data);
     }
 }

@@ -14,7 +14,8 @@ public class ConverterTests : IDisposable
         Directory.CreateDirectory(Path.Combine(dir, "font"));
         File.WriteAllText(Path.Combine(dir, "menu.clyt"), LayoutLoadTests.Clyt());
         File.WriteAllBytes(Path.Combine(dir, "font", "font.bcfnt"), new byte[] { 1, 2, 3 });
-        // A tagged 2x2 TGA: header with a 20-byte ID field (version text, offset of the tag blocks), then the blocks.
+        // A tagged 2x2 TGA: header with a 20-byte ID field (version text, offset of the tag blocks), then the blocks
+        // (key, size of the 16-byte block header plus the data, data), as 010's Bmp2Tga writes them.
         var tga = new byte[18 + 20];
         tga[0] = 20; tga[2] = 2; tga[12] = 2; tga[14] = 2; tga[16] = 32;
         BitConverter.GetBytes(38u).CopyTo(tga, 34);
@@ -24,7 +25,7 @@ public class ConverterTests : IDisposable
 
     static byte[] Block(string key, byte[] data)
     {
-        return System.Text.Encoding.ASCII.GetBytes(key).Concat(BitConverter.GetBytes(12 + data.Length)).Concat(data).ToArray();
+        return System.Text.Encoding.ASCII.GetBytes(key).Concat(BitConverter.GetBytes(16 + data.Length)).Concat(data).ToArray();
     }
 
     public void Dispose() { Directory.Delete(dir, true); }
@@ -49,9 +50,11 @@ public class ConverterTests : IDisposable
             "<lan animType='TexturePattern' convertStartFrame='0' convertEndFrame='10' animLoop='OneTime'><animContent name='picMat'><animTexPatternTarget target='Image'>" +
             "<key xsi:type='StepU16' frame='0' value='0' slopeType='Step'/><key xsi:type='StepU16' frame='5' value='1' slopeType='Step'/>" +
             "<refRes name='tex'/><refRes name='gone'/></animTexPatternTarget></animContent></lan>" +
-            "<animTag name='open' startFrame='0' endFrame='10' animLoop='OneTime' outputEnabled='true' outputTexturePattern='true'/></body></document>");
-        Assert.Equal(0, new LayoutConverter().Execute(new[] { "-split-tag", dir, P("out") }));
+            "<animTag name='open' startFrame='0' endFrame='10' animLoop='OneTime'/></body></document>");
+        // A tag without output flags is written with all its curves; -whole-tag adds the whole-animation file.
+        Assert.Equal(0, new LayoutConverter().Execute(new[] { "-whole-tag", dir, P("out") }));
         Assert.True(File.Exists(P("out", "anim", "menu_open.bclan")));
+        Assert.True(File.Exists(P("out", "anim", "menu.bclan")));
         Assert.Equal(new[] { "tex.bclim" }, Directory.GetFiles(P("out", "timg")).Select(Path.GetFileName));
     }
 

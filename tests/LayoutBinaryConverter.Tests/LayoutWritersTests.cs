@@ -24,8 +24,8 @@ public class LayoutWritersTests : IDisposable
     }
     public void Dispose() { Directory.Delete(dir, true); }
 
-    // A 16x8 tagged TGA laid out as the texture tools write it: header, ID field (version text and
-    // block offset), image, then 12-byte key + size (12 + data) blocks up to vallelio_end.
+    // A 16x8 tagged TGA laid out as 010's Bmp2Tga writes it: header, ID field (version text and
+    // block offset), image, then 12-byte key + size (16 + data) blocks up to vallelio_end.
     static byte[] TaggedTga(string format, byte[] texels, int idLength = 20)
     {
         var s = new MemoryStream();
@@ -37,7 +37,7 @@ public class LayoutWritersTests : IDisposable
         foreach (var block in new[] { Tuple.Create("vallelio_tfm", Encoding.ASCII.GetBytes(format)), Tuple.Create("vallelio_txd", texels), Tuple.Create("vallelio_end", new byte[0]) })
         {
             w.Write(Encoding.ASCII.GetBytes(block.Item1));
-            w.Write((uint)(12 + block.Item2.Length));
+            w.Write((uint)(16 + block.Item2.Length));
             w.Write(block.Item2);
         }
         return s.ToArray();
@@ -157,9 +157,9 @@ public class LayoutWritersTests : IDisposable
             "<key xsi:type='StepU16' frame='2' value='0'/><refRes name='tex'/></animTexPatternTarget></animContent></lan>" +
             "<lan animType='Visibility' convertEndFrame='10' animLoop='OneTime'><animContent name='txt'><animVisibilityTarget target='Visibility'>" +
             "<key frame='0' value='0'/><key frame='8' value='1'/></animVisibilityTarget></animContent></lan>" +
-            "<animTag name='in' endFrame='10' animLoop='OneTime' outputEnabled='true' outputPaneSRT='true' outputTexturePattern='true'><group name='G1'/></animTag>" +
-            "<animTag name='off' endFrame='10' animLoop='OneTime' outputVisibility='true'/>" +
-            "<animTag name='blink' startFrame='5' endFrame='10' animLoop='Loop' outputEnabled='true' outputVisibility='true'/>" +
+            "<animTag name='in' endFrame='10' animLoop='OneTime' outputEnabled='true' outputPaneSRT='true' outputVisibility='false' outputTexturePattern='true'><group name='G1'/></animTag>" +
+            "<animTag name='off' endFrame='10' animLoop='OneTime' outputEnabled='false' outputVisibility='true'/>" +
+            "<animTag name='blink' startFrame='5' endFrame='10' animLoop='Loop' outputEnabled='true' outputPaneSRT='false' outputVisibility='true' outputTexturePattern='false'/>" +
             "<animShare><animShareInfo srcPaneName='pic' targetGroupName='G1'/></animShare>" +
             "</body></document>").Replace('\'', '"'));
 

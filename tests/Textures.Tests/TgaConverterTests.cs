@@ -38,6 +38,8 @@ public class TgaConverterTests
         Assert.Equal(new byte[] { 20, 0, 2, 12, 0, 10, 0, 24, 32 }, new[] { tga[0], tga[1], tga[2], tga[12], tga[13], tga[14], tga[15], tga[16], tga[17] });
         // The stand-in keeps the 24-bit image 009 wrote after a 20-byte ID field: pixel (0,0) red in BGR order.
         Assert.Equal(new byte[] { 0, 0, 255 }, new[] { tga[38], tga[39], tga[40] });
+        // The first tag block, at the offset of the ID field: its size counts the 16-byte block header, as in 010's Bmp2Tga.
+        Assert.Equal("vallelio_tfm\x16\0\0\0Rgb565", System.Text.Encoding.ASCII.GetString(tga, BitConverter.ToInt32(tga, 34), 22));
         Directory.Delete(dir, true);
     }
 }

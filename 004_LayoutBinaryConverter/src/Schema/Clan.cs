@@ -145,14 +145,15 @@ namespace VALLELIO.LayoutBinaryConverter.Schema.Clan
         [XmlAttribute] public int startFrame;
         [XmlAttribute] public int endFrame;
         [XmlAttribute] public AnimLoopType animLoop;
-        [XmlAttribute] public bool outputEnabled;
-        [XmlAttribute] public bool outputPaneSRT;
-        [XmlAttribute] public bool outputVisibility;
-        [XmlAttribute] public bool outputVertexColor;
-        [XmlAttribute] public bool outputMaterialColor;
-        [XmlAttribute] public bool outputTextureSRT;
-        [XmlAttribute] public bool outputTexturePattern;
-        [XmlAttribute] public bool outputIndTextureSRT;
+        // An absent output flag is true, so an unmarked tag, and the one CreateAnimTag builds, is written with all its curves.
+        [XmlAttribute] public bool outputEnabled = true;
+        [XmlAttribute] public bool outputPaneSRT = true;
+        [XmlAttribute] public bool outputVisibility = true;
+        [XmlAttribute] public bool outputVertexColor = true;
+        [XmlAttribute] public bool outputMaterialColor = true;
+        [XmlAttribute] public bool outputTextureSRT = true;
+        [XmlAttribute] public bool outputTexturePattern = true;
+        [XmlAttribute] public bool outputIndTextureSRT = true;
         [XmlElement("group")] public GroupRef[] group;
 
         /// <summary>The number of frames, set by AnimationSet from the range and loop type.</summary>

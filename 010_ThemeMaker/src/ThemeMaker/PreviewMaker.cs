@@ -5,7 +5,8 @@ namespace ThemeMaker
     /// <summary>
     /// Makes the preview of the theme: LayoutManager writes the themed menu layouts (the _00 copies
     /// of the DEMO layouts). Showing and capturing them needs the external layout viewer, which is
-    /// not part of this repository: those calls are plain stand-ins that do nothing.
+    /// not part of this repository: those calls are plain stand-ins that do nothing, except that
+    /// CaptureReportImage writes blank screens where the viewer's capture would be.
     /// </summary>
     class PreviewMaker
     {
@@ -24,7 +25,24 @@ namespace ThemeMaker
             }
         }
 
-        public void CaptureReportImage(ref Theme theme, string filePathBase) { }
+        /// <summary>
+        /// Writes the upper (400x240) and lower (320x240) screen as filePathBase + "_upper.bmp" and
+        /// "_lower.bmp", blank, as the viewer's plain stand-in.
+        /// </summary>
+        public void CaptureReportImage(ref Theme theme, string filePathBase)
+        {
+            SaveBlankBmp(filePathBase + "_upper.bmp", 400, 240);
+            SaveBlankBmp(filePathBase + "_lower.bmp", 320, 240);
+        }
+
+        static void SaveBlankBmp(string filePath, int width, int height)
+        {
+            using (var bitmap = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            {
+                bitmap.Save(filePath, System.Drawing.Imaging.ImageFormat.Bmp);
+            }
+        }
+
         public void OpenPreview() { }
         public void ClosePreview() { }
         public void ReloadPreviewImage() { }

@@ -136,7 +136,7 @@ namespace ThemeMaker.Views
 		}
 		#region 変数
 
-		TemplateColors templateColors = new TemplateColors();
+		TemplateColors templateColors = TemplateColors.Load(System.IO.Path.Combine(App.tmakeRootPath, "TemplateColors.xml"));
 
 		System.Windows.Media.SolidColorBrush enableBorderBrush = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(100, 100, 100));
 		System.Windows.Media.SolidColorBrush disableBorderBrush = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(200, 200, 200));

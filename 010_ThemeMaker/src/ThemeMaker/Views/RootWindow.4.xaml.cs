@@ -61,6 +61,18 @@ namespace ThemeMaker.Views
             settingWindow.ShowDialog();
         }
 
+        private void MenuItem_OpenHelp_Click(object sender, RoutedEventArgs e)
+        {
+            HelpWindow helpWindow = new HelpWindow();
+            helpWindow.ShowDialog();
+        }
+
+        private void MenuItem_About_Click(object sender, RoutedEventArgs e)
+        {
+            AboutWindow aboutWindow = new AboutWindow();
+            aboutWindow.ShowDialog();
+        }
+
         //----------
         private void CloseTheme()
         {

@@ -491,8 +491,8 @@ namespace ThemeMaker.Views
 		/// window; without one, registration fails. The order of the Add calls is the layout order.
 		/// In the DockPanel, the menu and the capture button dock to the top, and the tab control
 		/// is added last, so it takes the remaining space under the panel's default LastChildFill.
-		/// menu1 has to exist before any AddMenuItem call, since items are appended to it. The
-		/// history entries therefore come before the setting and quit items. Every later control is
+		/// menu1 has to exist before the menu items, which are appended to it or its headings. The
+		/// history entries sit under Open Recent, before the setting and quit items. Every later control is
 		/// added as a direct child of one StackPanel, so the named Grid and GroupBox elements are
 		/// siblings of the controls listed after them, not their parents. Each file-path button and
 		/// its TextBox get the same drag-over and drop pair, so dropping on either one is handled
@@ -510,14 +510,14 @@ namespace ThemeMaker.Views
 			PreviewDragOver += Window_PreviewDragOver;
 			Drop += Window_Drop;
 
-			AddCommandBinding(new CommandBinding(), CommandBinding_Executed, CommandBinding_CanExecute);
+			AddCommandBinding(new CommandBinding(ApplicationCommands.Save), CommandBinding_Executed, CommandBinding_CanExecute);
 			AddCommandBinding(new CommandBinding(ApplicationCommands.New), CommandBinding_New_Executed, CommandBinding_New_CanExecute);
 			AddCommandBinding(new CommandBinding(ApplicationCommands.SaveAs), CommandBinding_SaveAs_Executed, CommandBinding_SaveAs_CanExecute);
 			AddCommandBinding(new CommandBinding(ApplicationCommands.Open), CommandBinding_Open_Executed, CommandBinding_Open_CanExecute);
 			AddCommandBinding(new CommandBinding(ApplicationCommands.Close), CommandBinding_Close_Executed, CommandBinding_Close_CanExecute);
-			AddCommandBinding(new CommandBinding(), CommandBinding_BinaryExport_Executed, CommandBinding_BinaryExport_CanExecute);
-			AddCommandBinding(new CommandBinding(), CommandBinding_StartPreview_Executed, CommandBinding_StartPreview_CanExecute);
-			AddCommandBinding(new CommandBinding(), CommandBinding_StartCapture_Executed, CommandBinding_StartCapture_CanExecute);
+			AddCommandBinding(new CommandBinding(BinaryExportCommand), CommandBinding_BinaryExport_Executed, CommandBinding_BinaryExport_CanExecute);
+			AddCommandBinding(new CommandBinding(StartPreviewCommand), CommandBinding_StartPreview_Executed, CommandBinding_StartPreview_CanExecute);
+			AddCommandBinding(new CommandBinding(StartCaptureCommand), CommandBinding_StartCapture_Executed, CommandBinding_StartCapture_CanExecute);
 
 			DockPanel rootPanel = new DockPanel();
 			Content = rootPanel;
@@ -525,18 +525,32 @@ namespace ThemeMaker.Views
 			menu1 = CreateElement<Menu>("menu1");
 			DockPanel.SetDock(menu1, Dock.Top);
 			rootPanel.Children.Add(menu1);
-			MenuItem_History0 = AddMenuItem("MenuItem_History0", MenuItem_OpenRecent_Click);
-			MenuItem_History1 = AddMenuItem("MenuItem_History1", MenuItem_OpenRecent_Click);
-			MenuItem_History2 = AddMenuItem("MenuItem_History2", MenuItem_OpenRecent_Click);
-			MenuItem_History3 = AddMenuItem("MenuItem_History3", MenuItem_OpenRecent_Click);
-			MenuItem_History4 = AddMenuItem("MenuItem_History4", MenuItem_OpenRecent_Click);
-			MenuItem_History5 = AddMenuItem("MenuItem_History5", MenuItem_OpenRecent_Click);
-			MenuItem_History6 = AddMenuItem("MenuItem_History6", MenuItem_OpenRecent_Click);
-			MenuItem_History7 = AddMenuItem("MenuItem_History7", MenuItem_OpenRecent_Click);
-			MenuItem_History8 = AddMenuItem("MenuItem_History8", MenuItem_OpenRecent_Click);
-			MenuItem_History9 = AddMenuItem("MenuItem_History9", MenuItem_OpenRecent_Click);
-			AddMenuItem(null, MenuItem_Setting_Click);
-			AddMenuItem(null, MenuItem_Quit_Click);
+			MenuItem fileMenu = AddCommandItem(menu1, Properties.Resources.MenuItem_File, null);
+			AddCommandItem(fileMenu, Properties.Resources.MenuItem_New, ApplicationCommands.New);
+			AddCommandItem(fileMenu, Properties.Resources.MenuItem_Open, ApplicationCommands.Open);
+			MenuItem openRecentMenu = AddCommandItem(fileMenu, Properties.Resources.MenuItem_OpenRecent, null);
+			MenuItem_History0 = AddMenuItem(openRecentMenu, "MenuItem_History0", MenuItem_OpenRecent_Click);
+			MenuItem_History1 = AddMenuItem(openRecentMenu, "MenuItem_History1", MenuItem_OpenRecent_Click);
+			MenuItem_History2 = AddMenuItem(openRecentMenu, "MenuItem_History2", MenuItem_OpenRecent_Click);
+			MenuItem_History3 = AddMenuItem(openRecentMenu, "MenuItem_History3", MenuItem_OpenRecent_Click);
+			MenuItem_History4 = AddMenuItem(openRecentMenu, "MenuItem_History4", MenuItem_OpenRecent_Click);
+			MenuItem_History5 = AddMenuItem(openRecentMenu, "MenuItem_History5", MenuItem_OpenRecent_Click);
+			MenuItem_History6 = AddMenuItem(openRecentMenu, "MenuItem_History6", MenuItem_OpenRecent_Click);
+			MenuItem_History7 = AddMenuItem(openRecentMenu, "MenuItem_History7", MenuItem_OpenRecent_Click);
+			MenuItem_History8 = AddMenuItem(openRecentMenu, "MenuItem_History8", MenuItem_OpenRecent_Click);
+			MenuItem_History9 = AddMenuItem(openRecentMenu, "MenuItem_History9", MenuItem_OpenRecent_Click);
+			AddCommandItem(fileMenu, Properties.Resources.MenuItem_Save, ApplicationCommands.Save);
+			AddCommandItem(fileMenu, Properties.Resources.MenuItem_SaveAs, ApplicationCommands.SaveAs);
+			AddCommandItem(fileMenu, Properties.Resources.MenuItem_Export, BinaryExportCommand);
+			AddCommandItem(fileMenu, Properties.Resources.MenuItem_Close, ApplicationCommands.Close);
+			AddMenuItem(fileMenu, null, MenuItem_Setting_Click).Header = Properties.Resources.MenuItem_Settings;
+			AddMenuItem(fileMenu, null, MenuItem_Quit_Click).Header = Properties.Resources.MenuItem_Quit;
+			MenuItem previewMenu = AddCommandItem(menu1, Properties.Resources.MenuItem_Preview, null);
+			AddCommandItem(previewMenu, Properties.Resources.MenuItem_StartPreview, StartPreviewCommand);
+			AddCommandItem(previewMenu, Properties.Resources.Menu_Capture, StartCaptureCommand);
+			MenuItem helpMenu = AddCommandItem(menu1, Properties.Resources.MenuItem_Help, null);
+			AddMenuItem(helpMenu, null, MenuItem_OpenHelp_Click).Header = Properties.Resources.MenuItem_OpenHelp;
+			AddMenuItem(helpMenu, null, MenuItem_About_Click).Header = Properties.Resources.MenuItem_About;
 
 			Button captureSettingButton = new Button();
 			captureSettingButton.Click += Button_CaptureSetting_Click;
@@ -1310,14 +1324,27 @@ namespace ThemeMaker.Views
 		}
 
 		/// <summary>
-		/// Appends to menu1, which must already be assigned. A null name gives an unregistered item
+		/// Appends to parent, menu1 or one of its items. A null name gives an unregistered item
 		/// that can only be reached through its click handler.
 		/// </summary>
-		private MenuItem AddMenuItem(string name, RoutedEventHandler click)
+		private MenuItem AddMenuItem(ItemsControl parent, string name, RoutedEventHandler click)
 		{
 			MenuItem item = CreateElement<MenuItem>(name);
 			item.Click += click;
-			menu1.Items.Add(item);
+			parent.Items.Add(item);
+			return item;
+		}
+
+		/// <summary>
+		/// Appends an item with the given header that raises command; with a null command it is a
+		/// heading whose own items open under it.
+		/// </summary>
+		private MenuItem AddCommandItem(ItemsControl parent, string header, ICommand command)
+		{
+			MenuItem item = CreateElement<MenuItem>(null);
+			item.Header = header;
+			item.Command = command;
+			parent.Items.Add(item);
 			return item;
 		}
 
