@@ -7,7 +7,8 @@ namespace UiDemo
 {
     /// <summary>
     /// A tab page with the project tree: the project, its sound sets and their items in a TreeCtrl. A caption
-    /// edits the component's name (F2 / double-click), dragging moves items, both as undoable operations.
+    /// edits the component's name (Enter, a double-click, or a second click on a selected caption), dragging
+    /// moves items, both as undoable operations.
     /// </summary>
     class TreePage : NTabPage
     {

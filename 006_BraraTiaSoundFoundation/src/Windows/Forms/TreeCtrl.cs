@@ -130,6 +130,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         public void OnEditEnded()
         {
+            // The editor has gone, so the control draws the new value; under Mono focus leaves
+            // with the editor's box, so the core takes it back for the keys that follow.
+            core.Invalidate();
+            core.Focus();
             if (EditEnded != null) { EditEnded(this, EventArgs.Empty); }
         }
 
