@@ -75,6 +75,9 @@ namespace LibSoundBasic
             {
                 return false;
             }
+
+            // The header's channel count follows the number of arrays actually written.
+            _channel = soundData.Count;
             
             // FileMode.Create replaces an existing file.
             FileStream _fs = new FileStream(filepath, FileMode.Create, FileAccess.Write);

@@ -139,6 +139,16 @@ public class LibSoundBasicTests
         Assert.Equal(new byte[] { 0, 127, 128, 255 }, File.ReadAllBytes(path).Skip(44).ToArray());
     }
 
+    [Fact]
+    public void MonoOverloadWithDefaultArgumentWritesOneChannel()
+    {
+        string path = Path.Combine(dir, "mono.wav");
+        SaveSoundFile.CreateWaveFile(path, new double[] { 1, 2, 3, 4 }, new SaveSoundFile.CreateArg { sampleRate = 8000 });
+        var info = new SoundInfo();
+        Assert.True(info.ReadFile(path));
+        Assert.Equal(new uint[] { 1, 4 }, new uint[] { info.channel, info.sampleNum });
+    }
+
     [Theory]
     [InlineData(8)]
     [InlineData(16)]
