@@ -149,6 +149,18 @@ public class LibSoundBasicTests
         Assert.Equal(new uint[] { 1, 4 }, new uint[] { info.channel, info.sampleNum });
     }
 
+    [Fact]
+    public void FmtExtensionBytesAreRead()
+    {
+        byte[] wav = File.ReadAllBytes(Wav("ext.wav", 1, 8000, Pcm(4, 16, false, i => i)));
+        var m = new MemoryStream(); var w = new BinaryWriter(m);
+        w.Write(wav, 0, 16); Put(w, 20, 4); w.Write(wav, 20, 16); Put(w, 2, 2); Put(w, 0, 2); w.Write(wav, 36, wav.Length - 36);
+        byte[] ext = m.ToArray(); Put(new BinaryWriter(new MemoryStream(ext, 4, 4)), ext.Length - 8, 4);
+        var info = new SoundInfo();
+        Assert.True(info.ReadFile(Save("ext20.wav", new MemoryStream(ext))));
+        Assert.Equal(new uint[] { 1, 8000, 4 }, new[] { info.channel, info.sampleRate, info.sampleNum });
+    }
+
     [Theory]
     [InlineData(8)]
     [InlineData(16)]

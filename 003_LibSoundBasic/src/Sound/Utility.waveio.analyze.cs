@@ -107,7 +107,7 @@ namespace LibSoundBasic.Sound
             //小細工チックだけどまあいいか・・・
             //拡張部分を格納
             mExtended = new byte[mExtendedSize];
-            Array.Copy(buffer, 8 + offset, mExtended, 0, mExtendedSize);
+            Array.Copy(buffer, offset, mExtended, 0, mExtendedSize);
             offset+=mExtendedSize;
 
             mFlag = true;
