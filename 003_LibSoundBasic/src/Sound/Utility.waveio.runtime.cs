@@ -70,6 +70,7 @@ namespace LibSoundBasic.Sound
 			        waveChunkInfo.RefChunk(str).size = staticSize;
 		        }
 		
+		        if ((UInt64)pos + staticSize + 8 >= UInt32.MaxValue) break;
 		        pos += staticSize+8;
 	        }
 		
