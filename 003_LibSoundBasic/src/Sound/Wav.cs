@@ -93,8 +93,8 @@ namespace LibSoundBasic.Sound
                 return false;
             }
             aiffChunkInfo.AddChunk(strHeadChunck);
-            aiffChunkInfo.RefChunk("FORM").pos = nAddr;
-            aiffChunkInfo.RefChunk("FORM").size = 0;
+            aiffChunkInfo.RefChunk("AIFF").pos = nAddr;
+            aiffChunkInfo.RefChunk("AIFF").size = 0;
             nAddr += 4;
 
             by = new byte[8]; // ファイルを読み込むためのバッファ
