@@ -174,6 +174,10 @@ namespace LibSoundBasic
             
             // This must come before the conversion, which fills the arrays it creates.
             ChangeDataSize(samples);
+            while (mData.Count < mChannelNum)
+            {
+                mData.Add(new double[samples]);
+            }
 			
             // L+Rで分けられたデータをデータ格納配列へ
             switch(mChannelNum)
