@@ -163,6 +163,9 @@ namespace LibSoundBasic
             mBit = 0;
             mSampleNum = 0;
             mBlockAlign = 0;
+            mIsLoop = false;
+            mLoopStart = 0;
+            mLoopEnd = 0;
             // An empty array so Array.Sort and callers never see null when a file has no markers.
             mMarkerList = new SMarker[0];
         }

@@ -161,6 +161,16 @@ public class LibSoundBasicTests
         Assert.Equal(new uint[] { 1, 8000, 4 }, new[] { info.channel, info.sampleRate, info.sampleNum });
     }
 
+    [Fact]
+    public void AiffReadAfterLoopedWavHasNoLoop()
+    {
+        var info = new SoundInfo();
+        Assert.True(info.ReadFile(Wav("loop.wav", 1, 8000, Pcm(100, 16, false, i => i), 16, new uint[] { 10, 90 })));
+        Assert.True(info.isLoop);
+        Assert.True(info.ReadFile(Aiff("plain.aif", 1, 16, 8000, Pcm(100, 16, true, i => i))));
+        Assert.Equal(new object[] { false, 0u, 0u }, new object[] { info.isLoop, info.loopStart, info.loopEnd });
+    }
+
     [Theory]
     [InlineData(8)]
     [InlineData(16)]
