@@ -162,8 +162,12 @@ namespace LibSoundBasic
                     break;
                 
                 case 2 :  // ステレオ再生
-                    // The stereo case ignores offset and samples and converts both whole arrays.
-                    Utility.ChangeSoundArrayType(data, dataR, bit, mWaveData, bit, Utility.EndianType.LITTLE_ENDIAN);
+                    // The stereo case copies the requested range of both arrays before converting.
+                    double[] _left = new double[samples];
+                    double[] _right = new double[samples];
+                    Array.Copy(data, offset, _left, 0, samples);
+                    Array.Copy(dataR, offset, _right, 0, samples);
+                    Utility.ChangeSoundArrayType(_left, _right, bit, mWaveData, bit, Utility.EndianType.LITTLE_ENDIAN);
                     break;
             }
 
