@@ -138,7 +138,7 @@ internal class AnimGroupBuilder
 		Int32 index =
 			getAnimationTypeInfo(AnimationType.TexturePattern, out contentType);
 
-		foreach (AnimTargetItem item in this.entries)
+		foreach (AnimTargetItem item in this.entries ?? new AnimTargetItem[0])
 		{
 			if (item.contentType != contentType)
 				continue;
