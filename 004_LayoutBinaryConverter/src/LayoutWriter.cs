@@ -270,8 +270,12 @@ internal class LayoutWriter
             throw new ConversionException(Resources.ErrorCantUserExtUserData);
         }
 
+        var posBeforeUserData = this.Stream.Position;
         this.Write_Extuserdata(pane);
-        this._DataWriteCount++;
+        if (this.Stream.Position != posBeforeUserData)
+        {
+            this._DataWriteCount++;
+        }
     }
 
     private void Write_Extuserdata(Pane pane)

@@ -130,6 +130,16 @@ public class LayoutWritersTests : IDisposable
     }
 
     [Fact]
+    public void BlankExtendedUserDataWritesNoBlockAndIsNotCounted()
+    {
+        byte[] b = File.ReadAllBytes(WriteLayout(LayoutLoadTests.Panes.Replace("<intList name='n'>1 2</intList>", "<intList name='n'> </intList>")));
+
+        var blocks = Blocks(b);
+        Assert.DoesNotContain(blocks, x => x.Item1 == "usd1");
+        Assert.Equal(blocks.Count, BitConverter.ToUInt16(b, 16));
+    }
+
+    [Fact]
     public void WindowFramesAreWrittenInSlotOrder()
     {
         string frames = string.Concat(new[] { "CornerRB", "CornerLT", "CornerLB", "CornerRT" }.Select(t => "<frame frameType='" + t + "'><material name='m" + t + "'/></frame>"));
