@@ -284,7 +284,7 @@ public class TgaDecoder
 				green = (byte)((entry & 992) >> 2 | (entry & 896) >> 7);
 				blue = (byte)((entry & 31) << 3 | (entry & 28) >> 2);
 				alpha = 0;
-				if ((entry & 32768) == 0)
+				if ((entry & 32768) == 32768)
 				{
 					alpha = 255;
 				}
