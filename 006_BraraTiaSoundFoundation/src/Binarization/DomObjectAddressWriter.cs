@@ -33,6 +33,7 @@ namespace BraraTia.SoundFoundation.Binarization
 			// The address is relative to the origin when both resolve: a reference at 0x120 and an
 			// origin at 0x100 give 0x20. Otherwise it is absolute.
 			if (OriginReference != null && OriginReference.Object != null &&
+				OriginReference.Address != ObjectReference.InvalidValue &&
 				this.Reference.Address != ObjectReference.InvalidValue)
 			{
 				return context.CreateAddress(this.Reference.Address - OriginReference.Address);
