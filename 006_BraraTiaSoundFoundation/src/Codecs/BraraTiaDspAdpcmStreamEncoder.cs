@@ -27,6 +27,7 @@ namespace BraraTia.SoundFoundation.Codecs
         {
             // Reset so that CreateOutput never reads a grabber from an earlier graph.
             grabber = null;
+            adpcmEncoders.Clear();
 
             var readers = new List<SourceStreamReader>();
             var encoders = new List<OutputConnectionPoint>();
