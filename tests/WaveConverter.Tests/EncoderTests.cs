@@ -28,5 +28,18 @@ namespace WaveConverter.Tests
             var fresh = (DspAdpcmData)new BraraTiaDspAdpcmEncoder().Run(Mono(0.01))[0].CodecData;
             Assert.Equal(fresh.Coef, second.Coef);
         }
+
+        /// <summary>
+        /// A stream of two 8-bit tracks of different lengths: the shorter track is padded to the
+        /// longer one's frame count, so both reach the channel mixer with the same length.
+        /// </summary>
+        [Fact]
+        public void StreamOfTwo8BitTracksOfDifferentLengths()
+        {
+            var format = new WaveFormat { Encoding = "PCM", SamplingRate = 32000, ChannelCount = 1, BitsPerSample = 8, IsLittleEndian = true, IsSigned = false };
+            Func<int, WaveStream> track = frames => new WaveStream(format, new MemoryStream(Enumerable.Range(0, frames).Select(i => (byte)(128 + 100 * Math.Sin(i * 0.05))).ToArray()));
+            var output = new BraraTiaLinearPcmStreamEncoder().Run(new[] { track(3000), track(2000) })[0];
+            Assert.Equal(3000, output.FrameCount);
+        }
     }
 }

@@ -68,7 +68,7 @@ namespace BraraTia.SoundFoundation.Codecs
             }
             else
             {
-                length = FrameCount * format.FrameLength;
+                length = FrameCount * InputFormat.FrameLength;
             }
 
             return new[]
@@ -155,7 +155,7 @@ namespace BraraTia.SoundFoundation.Codecs
 
         private int CalculateFrameCount(int length)
         {
-            return CalculateBufferSize(length) / InputFormat.FrameLength;
+            return length / InputFormat.FrameLength;
         }
 
         private WaveFormat NewFormat()
@@ -169,9 +169,9 @@ namespace BraraTia.SoundFoundation.Codecs
 
         private int CalculateRestFrameCount(int sentFrameCount)
         {
-            // A FrameCount of 0 counts against the output length from CreateOutputs; a positive
+            // A FrameCount of 0 or below counts against the output length from CreateOutputs; a positive
             // one counts against FrameCount itself. A result of 0 or less means nothing is padded.
-            if (FrameCount == 0)
+            if (FrameCount <= 0)
             {
                 return OutputStreamInformation.Length / OutputFormat.FrameLength - sentFrameCount;
             }
