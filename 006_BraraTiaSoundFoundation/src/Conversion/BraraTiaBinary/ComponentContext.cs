@@ -172,9 +172,9 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
         {
             Ensure.Argument.NotNull(output);
 
-            // This checks only the compiler under the empty output ID, not whether the output has
-            // any compiler at all.
-            return ContainsCompiler(output, "");
+            // This checks whether the output has any compiler under any output ID.
+            Dictionary<string, IComponentCompiler> dic = null;
+            return compilerMap.TryGetValue(output, out dic) && dic.Count > 0;
         }
         /// <summary>
         /// 指定した出力、指定した出力 ID に関連付けられたコンパイラーが存在するか調べる。
