@@ -236,6 +236,14 @@ namespace BraraTia.SoundFoundation.Conversion
                         return true;
                     }
                 }
+                else if (IsFailed)
+                {
+                    // Without IsErrorQuit, a failed run ends once nothing is queued or running.
+                    lock (lockObject)
+                    {
+                        return m_compilerQueue.Count == 0 && m_comilersInExecution.Count == 0;
+                    }
+                }
 
                 return IsSucceeded;
             }
@@ -474,8 +482,11 @@ namespace BraraTia.SoundFoundation.Conversion
             finally
             {
                 // This is set in finally, so Wait and Cancel return even if a Completed handler
-                // throws.
-                processExited.Set();
+                // throws. A run started by a handler sets it when that run ends.
+                if (null == endQueueMonitorThread)
+                {
+                    processExited.Set();
+                }
             }
         }
 
