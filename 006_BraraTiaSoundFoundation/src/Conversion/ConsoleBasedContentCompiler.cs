@@ -81,10 +81,15 @@ namespace BraraTia.SoundFoundation.Conversion
                 // The overload with no timeout also waits for the asynchronous output handlers, so
                 // every line is logged before m_context is cleared.
                 process.WaitForExit();
+
+                if (0 != process.ExitCode)
+                {
+                    throw new Exception("internal error : compile process exited with code " + process.ExitCode + ".");
+                }
             }
             finally
             {
-                // The exit code is never read. Only lines the tool writes reach the log.
+                // A nonzero exit code raises an exception. Only lines the tool writes reach the log.
                 process.Close();
                 m_context = null;
             }

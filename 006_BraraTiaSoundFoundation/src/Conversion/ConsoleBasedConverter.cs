@@ -101,6 +101,11 @@ namespace BraraTia.SoundFoundation.Conversion
                 // The parameterless wait also waits for the redirected streams to end, so all
                 // output is logged before the context is cleared.
                 process.WaitForExit();
+
+                if ( process.ExitCode != 0 )
+                {
+                    throw new Exception( "internal error : compile process exited with code " + process.ExitCode + "." );
+                }
             }
             finally
             {
