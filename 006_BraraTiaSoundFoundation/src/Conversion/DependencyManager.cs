@@ -1238,7 +1238,7 @@ namespace BraraTia.SoundFoundation.Conversion
 
                 if (xmlElement == null)
                 {
-                    return null;
+                    continue;
                 }
 
                 dependenciesXmlElement.AppendChild(xmlElement);
@@ -2474,6 +2474,11 @@ namespace BraraTia.SoundFoundation.Conversion
 
                 this.userKeyMaps[userKeyMapID].Remove(userKey);
 
+                if (output == null)
+                {
+                    return;
+                }
+
                 // The map entry is removed first, then a reference is dropped. When no references
                 // remain, the output's files are deleted and it leaves the collection. Example: an
                 // output mapped under two keys has count 2; the first removal leaves 1 and keeps
@@ -2580,9 +2585,23 @@ namespace BraraTia.SoundFoundation.Conversion
                 // or removed from the output later on.
                 base.InsertItem(index, item);
 
-                foreach (var i in item.OutputItems)
+                var addedNames = new List<string>();
+                try
                 {
-                    this.outputItems.Add(i.Name, i);
+                    foreach (var i in item.OutputItems)
+                    {
+                        this.outputItems.Add(i.Name, i);
+                        addedNames.Add(i.Name);
+                    }
+                }
+                catch
+                {
+                    foreach (var name in addedNames)
+                    {
+                        this.outputItems.Remove(name);
+                    }
+                    base.RemoveItem(index);
+                    throw;
                 }
 
                 var output = item as DependentOutput;
