@@ -75,6 +75,7 @@ namespace BraraTia.SoundFoundation.Conversion {
         _soundProjectService.Closed -= ClosedServiceEventHandler;
       }
 
+      UnloadXmlSoundEffect();
       _fileIDAggregateFactory = null;
       _soundProjectService = null;
     }
