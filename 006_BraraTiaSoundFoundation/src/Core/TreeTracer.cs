@@ -19,7 +19,7 @@ namespace BraraTia.SoundFoundation.Core
 
         public TreeTracer(char separator)
         {
-            this.separator = '/';
+            this.separator = separator;
         }
 
         #endregion
@@ -112,7 +112,7 @@ namespace BraraTia.SoundFoundation.Core
 
             if (!tmpIsHead)
             {
-                for (int tmpJ = tmpHeadLength; tmpJ < tmpBaseList.Count; tmpJ++)
+                for (int tmpJ = tmpHeadLength + 1; tmpJ < tmpBaseList.Count; tmpJ++)
                 {
                     tmpFormer = tmpFormer + ".." + Separator;
                 }
