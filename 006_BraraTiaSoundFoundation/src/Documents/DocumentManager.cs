@@ -183,6 +183,10 @@ namespace BraraTia.SoundFoundation.Documents
 		private bool Remove_Internal( DocumentReference docRef )
 		{
 			bool result = false;
+			if ( docRef.Document == null )
+			{
+				return result;
+			}
 			string key = docRef.Document.Resource.Key;
 
 			if ( m_Table.TryGetValue( key, out List<DocumentReference> listOfDocRef ) )
@@ -201,8 +205,8 @@ namespace BraraTia.SoundFoundation.Documents
 						docRef.Document.Close();
 					}
 
-					// After this the reference cannot be passed to Remove again, because reading
-					// its key needs Document.
+					// After this, passing the reference to Remove again does nothing, because it
+					// no longer holds a Document.
 					docRef.Document = null;
 				}
 			}
