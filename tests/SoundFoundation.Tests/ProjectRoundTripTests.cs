@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using BraraTia.SoundFoundation.Conversion.BraraTiaReport;
@@ -133,6 +134,29 @@ namespace BraraTia.SoundFoundation.Tests
             }
             SaveAll();
             Assert.Equal(firstSave, files.Select(f => File.ReadAllText(Path.Combine(this.dir, f))).ToArray());
+        }
+
+        [Fact]
+        public void PitchIsReadAndWrittenWithAPointWhateverTheCulture()
+        {
+            string projectPath = WriteProject("Main.csst");
+            WriteSoundSetAndBank();
+            string soundSetPath = Path.Combine(this.dir, "Main.csst");
+            File.WriteAllText(soundSetPath, File.ReadAllText(soundSetPath).Replace("<Pan>32</Pan>", "<Pan>32</Pan><Pitch>0.5</Pitch>"));
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                this.projectService.Open(projectPath);
+                Assert.Equal(0.5f, this.projectService.WaveSounds.Single().Pitch);
+                SaveAll();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Contains("<Pitch>0.5</Pitch>", File.ReadAllText(soundSetPath));
         }
 
         private void AssertContents()

@@ -172,8 +172,8 @@ namespace BraraTia.SoundFoundation.FileFormats.BraraTiaIntermediate
             XmlParameter xmlParameter = Activator.CreateInstance( xmlParamType ) as XmlParameter;
             xmlParameter.Name = paramName;
             // The value is written through ToString, so the XML parameter type must be able to
-            // parse that text back.
-            xmlParameter.XmlValue = value.ToString();
+            // parse that text back. A float is written in the invariant culture, as XmlFloatParam reads it.
+            xmlParameter.XmlValue = value.Value is float ? ( ( float )value.Value ).ToString( System.Globalization.CultureInfo.InvariantCulture ) : value.ToString();
 
             if ( dest.Parameters == null )
             {

@@ -14,11 +14,11 @@ namespace BraraTia.SoundFoundation.FileFormats.BraraTiaIntermediate
 			: base(default(float)) { }
 
 		/// <summary>
-		/// Uses the current culture, as Parse does, so 0.5 may be written as "0,5".
+		/// Uses the invariant culture, as Parse does, so 0.5 is always written as "0.5".
 		/// </summary>
 		protected override string ValueToString(float value)
 		{
-			return value.ToString();
+			return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -26,7 +26,7 @@ namespace BraraTia.SoundFoundation.FileFormats.BraraTiaIntermediate
 		/// </summary>
 		protected override float Parse(string text)
 		{
-			return float.Parse(text);
+			return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		#endregion
