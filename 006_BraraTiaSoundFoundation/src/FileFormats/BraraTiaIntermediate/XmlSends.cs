@@ -37,7 +37,7 @@ namespace BraraTia.SoundFoundation.FileFormats.BraraTiaIntermediate
     [XmlRoot("Sends", Namespace = "BraraTia.SoundFoundation.FileFormats.BraraTia", IsNullable = false)]
     public class XmlSends
     {
-        [XmlElement("Sends")]
+        [XmlElement("Send")]
         public XmlSend[] Sends { get; set; }
     }
 }
