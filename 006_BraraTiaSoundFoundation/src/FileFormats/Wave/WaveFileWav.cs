@@ -183,7 +183,7 @@ namespace BraraTia.SoundFoundation.FileFormats.Wave
                     {
                         this.m_sampleLoops = new SampleLoop[] { new SampleLoop() };
                     }
-                    this.m_sampleLoops[0].EndFrame = (Int32)value; // loop_endではなくstart_lengthを保存しているみたいです。
+                    this.m_sampleLoops[0].EndFrame = (Int32)(value - 1); // loop_endではなくstart_lengthを保存しているみたいです。
                 }
             }
 
