@@ -198,7 +198,7 @@ namespace BraraTia.SoundFoundation.Operations
             {
                 // A failed undo is answered by executing again to restore the executed state. This
                 // call is not guarded, so its exceptions reach the caller.
-                this.Execute();
+                this.ExecuteInternal();
             }
 
             return result;
