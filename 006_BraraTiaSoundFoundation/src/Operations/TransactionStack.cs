@@ -163,6 +163,7 @@ namespace BraraTia.SoundFoundation.Operations
                     throw ex;
                 }
                 this.OnItemsChanged(EventArgs.Empty);
+                this.OnCurrentItemChanged(EventArgs.Empty);
             }
         }
 
