@@ -83,5 +83,16 @@ namespace BraraTia.SoundFoundation.Tests
             Assert.Equal(InstrumentEnvelopeMode.VelocityRegion, instruments[2].EnvelopeMode);
             Assert.Equal(new[] { "36-36", "38-38" }, instruments[3].Children.Cast<KeyRegion>().Select(k => k.KeyMin + "-" + k.KeyMax));
         }
+
+        [Fact]
+        public void NtrDrumSetKeepsTheEnvelopeOfEachDrum()
+        {
+            Write("sets/Kit.sarc", "@WaveArcList\nWA_D\n@BankList\nBANK_D: FilePath=d.bnk, WaveArcLabel=WA_D\n");
+            Write("sets/d.bnk", "@InstList\nDRUMS: Type=DrumSet, Index=0 {\n  : Type=Pcm, Index=36, SrcFilePath=kick.wav, Attack=100\n" +
+                "  : Type=Pcm, Index=38, SrcFilePath=snare.wav, Attack=50\n}\n");
+            var drums = (Instrument)ImportNtr("sets/Kit.sarc").Select(r => r.Document).OfType<BankDocument>().Single().Bank.Children[0];
+            Assert.Equal(InstrumentEnvelopeMode.VelocityRegion, drums.EnvelopeMode);
+            Assert.Equal(new[] { 100, 50 }, drums.Children.Cast<KeyRegion>().Select(k => ((VelocityRegion)k.Children[0]).Envelope.Attack));
+        }
     }
 }

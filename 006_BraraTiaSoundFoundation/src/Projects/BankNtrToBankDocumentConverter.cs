@@ -189,6 +189,11 @@ namespace BraraTia.SoundFoundation.Projects
         this.GenerateVelocityRegions(convertedInstrument, instruments, 
             directory, sourceKeySplit.KeyMax);
         this.SetInstrumentEnvelope(convertedInstrument);
+        if (convertedInstrument.Children.Count > 1)
+        {
+          convertedInstrument.EnvelopeMode = 
+              InstrumentEnvelopeMode.VelocityRegion;
+        }
       }
       else
       {
