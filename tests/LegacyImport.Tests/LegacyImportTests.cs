@@ -175,5 +175,16 @@ namespace BraraTia.SoundFoundation.Tests
             exception = Assert.Throws<FileNotSupportedException>(() => ImportRvl());
             Assert.Equal(Path.Combine(this.Dir, "sets", "Main.rsst"), exception.FilePath);
         }
+
+        [Fact]
+        public void RvlInstrumentWithOneKeyRegionKeepsItsRegionEnvelopes()
+        {
+            WriteRvlProject("");
+            Write("sets/b.rbnk", "<Bank><InstList><Inst Label=\"PIANO\" PrgNo=\"3\"><KeyRegion RangeMin=\"0\" RangeMax=\"127\">" +
+                "<VelRegion RangeMax=\"63\" FilePath=\"p.wav\"><AdsrEnvelope Attack=\"10\"/></VelRegion>" +
+                "<VelRegion RangeMin=\"64\" RangeMax=\"127\" FilePath=\"f.wav\"><AdsrEnvelope Attack=\"90\"/></VelRegion></KeyRegion></Inst></InstList></Bank>");
+            var piano = (Instrument)ImportRvl().Select(r => r.Document).OfType<BankDocument>().Single().Bank.Children[0];
+            Assert.Equal(InstrumentEnvelopeMode.VelocityRegion, piano.EnvelopeMode);
+        }
     }
 }

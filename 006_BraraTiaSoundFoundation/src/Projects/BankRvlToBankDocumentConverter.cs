@@ -183,16 +183,15 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 outputInstrument.Envelope = this.ConvertAdsrEnvelopeToEnvelope(inputNw4rXmlBankInst.AdsrEnvelope);
             }
-            else if (isUsedEnvelope && inputNw4rXmlBankInst.KeyRegionCount > 1)
+            else if (isUsedEnvelope && inputNw4rXmlBankInst.KeyRegionCount > 0)
             {
-                // More than one key region carries region envelopes, so each velocity region keeps
+                // At least one key region carries region envelopes, so each velocity region keeps
                 // its own.
                 outputInstrument.EnvelopeMode = InstrumentEnvelopeMode.VelocityRegion;
             }
             else
             {
-                // This is reached when no region envelope was used, or when there is at most one
-                // key region. A single key region with envelopes still gives Instrument mode.
+                // This is reached when no region envelope was used.
                 outputInstrument.EnvelopeMode = InstrumentEnvelopeMode.Instrument;
             }
 
