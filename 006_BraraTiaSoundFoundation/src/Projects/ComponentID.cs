@@ -53,12 +53,14 @@ namespace BraraTia.SoundFoundation.Projects
 
         public static bool operator ==(ComponentID valueA, ComponentID valueB)
         {
+            if (ReferenceEquals(valueA, valueB)) return true;
+            if ((object)valueA == null || (object)valueB == null) return false;
             return (valueA.Value == valueB.Value);
         }
 
         public static bool operator !=(ComponentID valueA, ComponentID valueB)
         {
-            return (valueA.Value != valueB.Value);
+            return !(valueA == valueB);
         }
 
         // Properties
