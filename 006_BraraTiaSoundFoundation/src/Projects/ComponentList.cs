@@ -59,7 +59,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 throw new ArgumentNullException("item");
             }
-            else if (item.Parent == null || this == item.Parent.Children)
+            else if (item.Parent == null || this != item.Parent.Children)
             {
                 throw new ArgumentException("item's parant is invalid.");
             }
@@ -76,7 +76,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 throw new ArgumentNullException("targetItem");
             }
-            else if (targetItem.Parent == null || this == targetItem.Parent.Children)
+            else if (targetItem.Parent == null || this != targetItem.Parent.Children)
             {
                 throw new ArgumentException("targetItem's parant is invalid.");
             }
@@ -89,7 +89,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 throw new ArgumentNullException("targetItem");
             }
-            else if (targetItem.Parent == null || this == targetItem.Parent.Children)
+            else if (targetItem.Parent == null || this != targetItem.Parent.Children)
             {
                 throw new ArgumentException("targetItem's parant is invalid.");
             }
@@ -117,16 +117,24 @@ namespace BraraTia.SoundFoundation.Projects
 
             foreach (var item in items)
             {
-                if (item.Parent == null || this == item.Parent.Children)
+                if (item.Parent == null || this != item.Parent.Children)
                 {
                     throw new ArgumentException("item's parant is invalid.");
                 }
 
                 var index = IndexOf(item);
+                // Taking out an item from before the previous one moves that one back by one, so
+                // this item goes to the previous one's former position, just after it.
+                if (insertIndex > targetIndex && index < insertIndex)
+                {
+                    insertIndex--;
+                }
+
                 // An item already at the insert position is left there and the insert position
-                // stays as it is.
+                // moves past it.
                 if (index == insertIndex)
                 {
+                    insertIndex++;
                     continue;
                 }
 
@@ -134,10 +142,7 @@ namespace BraraTia.SoundFoundation.Projects
 
                 // Example: A B C D, moving A to 2 gives B C A D. Raising the position to 3 puts
                 // the next item after A.
-                if (index < insertIndex)
-                {
-                    insertIndex++;
-                }
+                insertIndex++;
 
                 resetEvent = true;
             }
@@ -157,7 +162,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 throw new ArgumentNullException("targetItem");
             }
-            else if (targetItem.Parent == null || this == targetItem.Parent.Children)
+            else if (targetItem.Parent == null || this != targetItem.Parent.Children)
             {
                 throw new ArgumentException("targetItem's parant is invalid.");
             }
@@ -182,6 +187,8 @@ namespace BraraTia.SoundFoundation.Projects
             }
 
             this.innerCollection = newInnerCollection;
+
+            OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
         }
         /// <summary>
         /// An item that is not a Component is passed on as null and so is reported as absent.

@@ -1,0 +1,34 @@
+using System.Linq;
+using BraraTia.SoundFoundation.Projects;
+using Xunit;
+
+namespace BraraTia.SoundFoundation.Tests
+{
+    /// <summary>Moving components within their parent's child list.</summary>
+    public class ComponentMoveTests
+    {
+        private static Instrument Parent(params string[] names)
+        {
+            var parent = new Instrument();
+            foreach (string name in names) { parent.Children.Add(new KeyRegion { Name = name }); }
+            return parent;
+        }
+
+        private static string Order(Component parent)
+        {
+            return string.Concat(parent.Children.Cast<Component>().Select(c => c.Name));
+        }
+
+        [Fact]
+        public void SeveralItemsMoveAsOneGroupInTheirOrder()
+        {
+            Instrument parent = Parent("A", "B", "C", "D", "E");
+            parent.Children.Move(new[] { parent.Children[3], parent.Children[4] }, 1);
+            Assert.Equal("ADEBC", Order(parent));
+
+            parent = Parent("A", "B", "C", "D");
+            parent.Children.Move(new[] { parent.Children[0], parent.Children[1] }, parent.Children[2]);
+            Assert.Equal("CABD", Order(parent));
+        }
+    }
+}
