@@ -83,6 +83,10 @@ namespace BraraTia.SoundFoundation.Projects
                         this.valueType = type;
                     }
                     this.BuildParameters(this.parameters);
+                    if (value != null)
+                    {
+                        this.UpdateParameterValues(value);
+                    }
                 }
 
                 this.currentValue = value;
@@ -137,7 +141,7 @@ namespace BraraTia.SoundFoundation.Projects
                 return accessor;
             }
 
-            accessor = (new AccessorManager(BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.SetProperty)).GetAccessor(typeof(TValue));
+            accessor = (new AccessorManager(BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.SetProperty)).GetAccessor(this.valueType);
             DynamicParameterProvider<TValue>.accessorCache.Add(this.valueType, accessor);
 
             return accessor;
@@ -205,6 +209,8 @@ namespace BraraTia.SoundFoundation.Projects
         /// </summary>
         private void SetPropertyValueSilently(string key, object value)
         {
+            if (this.currentValue == null) return;
+
             this.currentValue.PropertyChanged -= new PropertyChangedEventHandler(this.OnValuePropertyChanged);
             this.SetPropertyValue(key, value);
             this.currentValue.PropertyChanged += new PropertyChangedEventHandler(this.OnValuePropertyChanged);
@@ -235,6 +241,15 @@ namespace BraraTia.SoundFoundation.Projects
         /// </summary>
         private void OnValuePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (string.IsNullOrEmpty(e.PropertyName))
+            {
+                this.UpdateParameterValues(this.currentValue);
+                this.OnValueChanged(EventArgs.Empty);
+                return;
+            }
+
+            if (!this.parameters.Keys.Contains(e.PropertyName)) return;
+
             this.UpdateParameterValue(e.PropertyName);
             this.OnValueChanged(new ParameterEventArgs(e.PropertyName, this.parameters[e.PropertyName]));
         }
