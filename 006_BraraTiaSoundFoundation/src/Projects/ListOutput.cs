@@ -50,6 +50,7 @@ namespace BraraTia.SoundFoundation.Projects {
         public ListOutput Clone() {
             var clone = new ListOutput();
             clone.Name = String.Copy(this.Name);
+            clone.IsOutput = this.IsOutput;
 
             foreach(ListColumnOutput columnOutput in this.ColumnOutputs) {
                 clone.ColumnOutputs.Add(columnOutput.Clone());
