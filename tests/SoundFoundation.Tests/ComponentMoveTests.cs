@@ -30,5 +30,16 @@ namespace BraraTia.SoundFoundation.Tests
             parent.Children.Move(new[] { parent.Children[0], parent.Children[1] }, parent.Children[2]);
             Assert.Equal("CABD", Order(parent));
         }
+
+        [Fact]
+        public void UndoingTheMoveOfOneComponentPutsItBack()
+        {
+            Instrument parent = Parent("A", "B", "C");
+            var operation = new MoveComponentOperation(parent.Children[0], 2);
+            operation.Execute();
+            Assert.Equal("BCA", Order(parent));
+            operation.Rollback();
+            Assert.Equal("ABC", Order(parent));
+        }
     }
 }

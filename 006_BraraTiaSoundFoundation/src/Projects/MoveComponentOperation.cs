@@ -16,7 +16,7 @@ namespace BraraTia.SoundFoundation.Projects
         int targetIndex = -1;
         Component parent;
         /// <summary>
-        /// Holds each component's index from before a multi-component move. Rollback moves only the
+        /// Holds each component's index from before a move. Rollback moves only the
         /// components found here.
         /// </summary>
         Dictionary<Component,int> undoData = new Dictionary<Component,int>();
@@ -176,6 +176,7 @@ namespace BraraTia.SoundFoundation.Projects
             {
                 if (1 == this.targetComponents.Length)
                 {
+                    this.undoData[this.targetComponents[0]] = this.parent.Children.IndexOf(this.targetComponents[0]);
                     this.parent.Children.Move(this.targetComponents[0], this.targetIndex);
                 }
                 else
