@@ -63,7 +63,7 @@ namespace BraraTia.SoundFoundation.Projects {
 		public bool LinkedSoundSetBank {
 			// False between a reference change and the next binding update, unless there are no
 			// references. With zero references it is always true.
-			get { return _SoundSetBanks.Count == SoundSetBankReferences.Count; }
+			get { return _SoundSetBanks.Count == SoundSetBankReferences.Count && !_SoundSetBanks.Contains(null); }
 		}
 
 		#endregion
