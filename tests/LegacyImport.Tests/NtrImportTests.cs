@@ -94,5 +94,16 @@ namespace BraraTia.SoundFoundation.Tests
             Assert.Equal(InstrumentEnvelopeMode.VelocityRegion, drums.EnvelopeMode);
             Assert.Equal(new[] { 100, 50 }, drums.Children.Cast<KeyRegion>().Select(k => ((VelocityRegion)k.Children[0]).Envelope.Attack));
         }
+
+        [Fact]
+        public void NtrSequenceIncludesSharingAnExtensionAreRenamedOnce()
+        {
+            Write("sets/Seq.sarc", "@SeqList\nSEQ_A: FilePath=s.smft\n");
+            Write("sets/s.smft", "#include \"a.h\"\n#include \"b.h\"\nSEQ_A:\n  fin\n");
+            Write("sets/a.h", "A = 1\n");
+            Write("sets/b.h", "B = 2\n");
+            var sequence = ImportNtr("sets/Seq.sarc").Select(r => r.Document).OfType<TextSequenceSoundDocument>().Single(d => d.Resource.Key.EndsWith("s.cseq"));
+            Assert.StartsWith("#include \"a.h.cseq\"\r\n#include \"b.h.cseq\"\r\n", sequence.Text);
+        }
     }
 }

@@ -431,6 +431,7 @@ namespace BraraTia.SoundFoundation.Projects
             }
 
             List<DocumentReference> results = new List<DocumentReference>();
+            HashSet<string> replacedExtensions = new HashSet<string>();
 
             foreach (string dependFilePath in lexer.DependFiles)
             {
@@ -464,7 +465,10 @@ namespace BraraTia.SoundFoundation.Projects
 
                 if (dependExtension != string.Empty)
                 {
-                    document.Text = document.Text.Replace(dependExtension, newDependExtension);
+                    if (replacedExtensions.Add(dependExtension))
+                    {
+                        document.Text = document.Text.Replace(dependExtension, newDependExtension);
+                    }
                 }
                 else
                 {
