@@ -277,5 +277,20 @@ namespace BraraTia.SoundFoundation.Tests
             Assert.Contains("Missing.csst", e.Message);
             Assert.Null(this.projectService.ProjectDocument);
         }
+
+        [Fact]
+        public void NewSoundSetIsAnnouncedOnce()
+        {
+            string projectPath = WriteProject("Main.csst");
+            WriteSoundSetAndBank();
+            this.projectService.Open(projectPath);
+            int added = 0;
+            this.projectService.SoundSetAdded += (sender, e) => added++;
+
+            this.projectService.AddNewSoundSet(Path.Combine(this.dir, "Extra.csst"));
+
+            Assert.Equal(1, added);
+            Assert.Equal(2, this.projectService.Project.Bindings.Count);
+        }
     }
 }

@@ -372,7 +372,6 @@ namespace BraraTia.SoundFoundation.Projects
                 this.DocumentService.SaveDocument(documentRef.Document);
 
                 this.AddSoundSet(documentRef);
-                this.OnSoundSetAdded(new SoundDocumentEventArgs(documentRef.Document as SoundDocument));
             }
             finally
             {
