@@ -246,6 +246,16 @@ namespace BraraTia.SoundFoundation.Projects
 
         private void value_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            // A null or empty name means all properties changed.
+            if (string.IsNullOrEmpty(e.PropertyName))
+            {
+                UpdateParameters(Value);
+                OnValueChanged(EventArgs.Empty);
+                return;
+            }
+
+            if (!Parameters.ContainsKey(e.PropertyName)) return;
+
             UpdateParameter(e.PropertyName);
 
             // e.PropertyName is used directly as the parameter key.
