@@ -305,10 +305,10 @@ namespace BraraTia.SoundFoundation.Projects
 				Release  = 127
 			} );
 
-			// Both bounds default to 0. Each is clamped to 0 to 127 on its own, and nothing here
+			// Min defaults to 0 and Max to 127. Each is clamped to 0 to 127 on its own, and nothing here
 			// keeps Min at or below Max.
 			this.SetInstanceIntValue( "VelocityMin", 0, 0, 127 );
-			this.SetInstanceIntValue( "VelocityMax", 0, 0, 127 );
+			this.SetInstanceIntValue( "VelocityMax", 127, 0, 127 );
 
 			// Same volume and pan ranges and defaults as a stream sound track.
 			this.SetInstanceIntValue( "Volume", 127, 0, 255 );
