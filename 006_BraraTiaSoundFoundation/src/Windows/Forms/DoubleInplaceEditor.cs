@@ -25,6 +25,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             OwnerCtrl.Focus();
             OwnerCtrl.Controls.Remove(TextBox);
             TextBox.Hide();
+            TextBox.Dispose();
             TextBox = null;
 
         }

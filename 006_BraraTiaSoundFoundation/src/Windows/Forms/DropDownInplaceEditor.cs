@@ -64,6 +64,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             OwnerCtrl.Focus();
             OwnerCtrl.Controls.Remove(ComboBox);
             ComboBox.Hide();
+            ComboBox.Dispose();
             ComboBox = null;
         }
 

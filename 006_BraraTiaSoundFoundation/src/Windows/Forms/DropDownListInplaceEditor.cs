@@ -43,6 +43,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             OwnerCtrl.Focus();
             OwnerCtrl.Controls.Remove( this.comboBox );
             this.comboBox.Hide();
+            this.comboBox.Dispose();
             this.comboBox = null;
         }
 

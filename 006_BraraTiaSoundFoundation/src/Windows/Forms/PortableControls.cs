@@ -446,6 +446,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             OwnerCtrl.Focus();
             OwnerCtrl.Controls.Remove(_EditControl);
             _EditControl.Hide();
+            _EditControl.Dispose();
             _EditControl = null;
         }
 
@@ -544,6 +545,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 			OwnerCtrl.Focus();
 			OwnerCtrl.Controls.Remove(_EditControl);
 			_EditControl.Hide();
+			_EditControl.Dispose();
 			_EditControl = null;
 		}
 
@@ -668,6 +670,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 			OwnerCtrl.Focus();
 			OwnerCtrl.Controls.Remove(_EditControl);
 			_EditControl.Hide();
+			_EditControl.Dispose();
 			_EditControl = null;
 		}
 
