@@ -84,8 +84,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
             // Both values are compared through their text form and parsed again by the handler for
             // the column's data type.
-            xStr = xValue.ToString();
-            yStr = yValue.ToString();
+            xStr = xValue != null ? xValue.ToString() : null;
+            yStr = yValue != null ? yValue.ToString() : null;
 
             // Null text is treated as empty, so the string fallback in each handler can call
             // CompareTo without a null receiver.
