@@ -87,6 +87,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         #region "Methods"
         public void SetupSampleMap(ComponentList keyResionCollection)
         {
+            if (Children != null)
+            {
+                Children.CollectionChanged -= Children_CollectionChanged;
+            }
             Children = keyResionCollection;
             if (keyResionCollection != null)
             {
