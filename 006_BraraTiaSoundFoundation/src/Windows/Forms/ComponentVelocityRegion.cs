@@ -19,12 +19,17 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         private IKeyRegion parent;
 
         /// <summary>
-        /// Only subscribes here; the cached fields keep their defaults until the backing region
-        /// first raises ParameterValueChanged.
+        /// Caches the current values of the backing region, then subscribes to its
+        /// ParameterValueChanged event.
         /// </summary>
         public ComponentVelocityRegion(VelocityRegion target)
         {
             backing = target;
+            filePath = backing.FilePath;
+            encode = backing.Encoding;
+            originalKey = backing.OriginalKey;
+            velocityMin = backing.VelocityMin;
+            velocityMax = backing.VelocityMax;
             backing.Parameters.ParameterValueChanged += new ParameterEventHandler(Parameters_ParameterValueChanged);
         }
 
