@@ -158,6 +158,15 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
             OnCollectionChanged(CreateEventArgsRemove(region, index));
         }
+        protected override void SetItem(int index, IKeyRegion region)
+        {
+            IKeyRegion oldRegion = this[index];
+
+            base.SetItem(index, region);
+
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(
+                NotifyCollectionChangedAction.Replace, region, oldRegion, index));
+        }
         #endregion
         #region method
         protected NotifyCollectionChangedEventArgs 

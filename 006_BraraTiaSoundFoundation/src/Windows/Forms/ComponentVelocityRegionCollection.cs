@@ -172,6 +172,17 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         }
 
         /// <summary>
+        /// Replaces the element at the specified index of the <see cref="ComponentVelocityRegionCollection"/>.
+        /// </summary>
+        protected override void SetItem(int index, IVelocityRegion region)
+        {
+            IVelocityRegion oldRegion = this[index];
+            base.SetItem(index, region);
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(
+                NotifyCollectionChangedAction.Replace, region, oldRegion, index));
+        }
+
+        /// <summary>
         /// Create the instance Of the <see cref="NotifyCollectionChangedEventArgs"/> class when the <see cref="ComponentVelocityRegionCollection"/> is reset.
         /// </summary>
         protected NotifyCollectionChangedEventArgs CreateEventArgsReset()
