@@ -173,5 +173,18 @@ namespace SoundFoundationWindows.Tests
             Assert.False(_container.IsMinimized);
             Assert.True(selected.Visible);
         }
+
+        [Fact]
+        public void ClearingPagesClosesTheirFloatingFormsAndAClearedPageCanBeAddedAgain()
+        {
+            _pages[0].DockState = DockingPageState.Floating;
+            Form floating = ((Control)_pages[0]).FindForm();
+
+            _container.Pages.Clear();
+
+            Assert.True(floating.IsDisposed || !floating.Visible);
+            _container.Pages.Add(_pages[0]);
+            Assert.Contains(_pages[0], _container.Pages);
+        }
     }
 }

@@ -133,7 +133,14 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 {
                     ItemClearing(this, new EventArgs());
                 }
+                // DockContainer is reset only once the pages are out of the list, since its setter
+                // removes a page from its container's Pages.
+                List<IDockingPage> pages = new List<IDockingPage>(this.Items);
                 base.ClearItems();
+                foreach (IDockingPage page in pages)
+                {
+                    page.DockContainer = null;
+                }
             }
 
             protected override void SetItem(int index, IDockingPage item)
@@ -471,15 +478,20 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         private void OnPageClearing(object sender, EventArgs e)
         {
-            // Only the page event hooks are undone here. mPages still holds the pages at this
-            // point, since ItemClearing is raised before the clear.
+            // The page event hooks are undone and the floating forms closed here. mPages still holds
+            // the pages at this point, since ItemClearing is raised before the clear.
             foreach (IDockingPage page in mPages)
             {
                 page.DockStateChanged -= new EventHandler(this.OnPageDockStateChanged);
                 page.DockVisibleChanged -= new EventHandler(this.OnPageDockVisibleChanged);
             }
             mTabControl.TabPages.Clear();
+            List<DockingForm> forms = new List<DockingForm>(mForms);
             mForms.Clear();
+            foreach (DockingForm form in forms)
+            {
+                form.Close();
+            }
         }
 
         private void OnTabCloseButtonClick(object sender, EventArgs e)
@@ -731,7 +743,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             {
                 this.Restore();
             }
-            else
+            else if ((e.TabPage as IDockingPage).IsEnableDockingState(DockingPageState.Floating))
             {
                 (e.TabPage as IDockingPage).DockState = DockingPageState.Floating;
             }
