@@ -38,6 +38,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         public DockingFormContainerTitle()
         {
             this.InitializeComponent();
+            this.UpdateMinimizeButtonImage();
             // This runs after InitializeComponent, so the gradient brush is sized from the 20x20
             // MinimumSize set there, and the pen and brush exist before the first paint.
             this.OnSystemColorsChanged();
