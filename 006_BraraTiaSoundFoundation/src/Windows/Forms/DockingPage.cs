@@ -91,6 +91,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             set
             {
                 _image = value;
+
+                OnImageChanged( new EventArgs() );
             }
         }
 
