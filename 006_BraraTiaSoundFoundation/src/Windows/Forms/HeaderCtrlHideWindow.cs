@@ -129,7 +129,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             {
                 _cursorFlag = true;
                 _dragedPosition = checkedListBox.SelectedIndex;
-                _isCkecked = checkedListBox.GetItemChecked(_dragedPosition);
+                _isCkecked = _dragedPosition >= 0 && checkedListBox.GetItemChecked(_dragedPosition);
                 this.Cursor = Cursors.Default;
                 return;
             }
@@ -190,7 +190,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         private void downButton_Click(object sender, System.EventArgs e)
         {
-            if (_dropPosition < checkedListBox.Items.Count - 1)
+            if (0 <= _dropPosition && _dropPosition < checkedListBox.Items.Count - 1)
             {
                 Change(_dropPosition, _dropPosition + 1);
                 _dropPosition++;
