@@ -119,5 +119,18 @@ namespace SoundFoundationWindows.Tests
             Assert.Equal(new[] { "WSD_A", "WSD_B", "WSD_C" }, set.Children.Cast<Component>().Select(c => c.Name).ToArray());
             form.Close();
         }
+
+        [Fact]
+        public void ANewItemsSourceDropsTheOldSelection()
+        {
+            Form form;
+            ListCtrl list = Show(MakeSet(), null, out form);
+            list.SelectAll();
+
+            list.ItemsSource = new ComponentListAdapter();
+
+            Assert.Empty(list.SelectedItems);
+            form.Close();
+        }
     }
 }

@@ -478,9 +478,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
           itemsSource.Updated += Src_Updated;
         }
-        // Only the infos are rebuilt here. Selection entries for items that are missing from the
-        // new source stay until an Updated event prunes them.
+        // The infos are rebuilt here, and selection entries for items that are missing from the
+        // new source are pruned.
         UpdateInfos();
+        UpdateSelectedItems();
       }
     }
 
@@ -961,6 +962,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     /// <returns> IInplaceEditorArgument を返します。</returns>
     public virtual IInplaceEditorArgument GetEditorArgument(ListColumnStyle style, IListItem item)
     {
+      if (style.Argument == null)
+        return null;
       return style.Argument.EditorArgument;
     }
 
@@ -1170,7 +1173,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       {
         return;
       }
-      prt = fcc.Parent;
+      prt = fcc.Parent.Parent;
       sc = new SplitContainer();
       sc.Orientation = orientation;
       // The SplitContainer takes the focused pane's place inside that pane's parent. It must be
@@ -1178,7 +1181,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       sc.Parent = prt;
       sc.Dock = DockStyle.Fill;
       sc.Show();
-      fcc.Parent = sc.Panel1;
+      fcc.Parent.Parent = sc.Panel1;
       // The new pane fills Panel2 and is appended to cols, so cols[0] stays the first pane ever
       // created.
       Ctor(sc.Panel2);
