@@ -319,7 +319,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     protected bool MoveCaretSubItem(string[] names, bool first)
     {
       int index = -1;
-      if (names == null)
+      if (names == null || names.Length == 0)
       {
         return false;
       }
@@ -459,9 +459,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         source.BeginTransaction();
       }
       var selected = GetSelectedItems();
+      var originalTarget = targetItem;
       foreach (var item in selected)
       {
-        if (item != targetItem)
+        if (item != originalTarget)
         {
           source.Items.Remove(item);
           int index = source.Items.IndexOf(targetItem) + 1;
