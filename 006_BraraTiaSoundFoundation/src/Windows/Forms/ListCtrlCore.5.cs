@@ -46,7 +46,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 // selected drawing.
                 info.Selected = true;
                 info.Parameter = parameter;
-                info.Bounds = new Rectangle(0, 0, height, 0);
+                info.Bounds = new Rectangle(0, 0, 0, height);
 
                 ////////////////////////////////
                 // 各パーツを取得する。
