@@ -132,5 +132,26 @@ namespace SoundFoundationWindows.Tests
             Assert.Empty(list.SelectedItems);
             form.Close();
         }
+
+        private static ListCtrlCore Core(ListCtrl list)
+        {
+            return (ListCtrlCore)typeof(ListCtrl).GetProperty("ActiveCoreCtrl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+        }
+
+        [Fact]
+        public void ClickingBelowTheRowsKeepsTheSelection()
+        {
+            Form form;
+            ListCtrl list = Show(MakeSet(), null, out form);
+            ListCtrlCore core = Core(list);
+            list.GetItemSelecteds().Select(list.ToItem(1), true);
+            var click = new MouseEventArgs(MouseButtons.Left, 1, 10, 200, 0);
+
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(core, new object[] { click });
+            typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(core, new object[] { click });
+
+            Assert.Equal(new[] { list.ToItem(1) }, list.SelectedItems);
+            form.Close();
+        }
     }
 }

@@ -7,9 +7,15 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     {
         private partial class ExchangeOperator : ListCtrlCoreOperator
         {
+            // Set by a press on empty space that only a drag may act on: a click there then leaves
+            // the selection as it is.
+            private bool keepSelectionOnClick;
+
             // ================================================================
             private bool MouseDownProc(MouseEventArgs args, bool acceptAction)
             {
+                keepSelectionOnClick = false;
+
                 // Hit-test the press. An empty name means the press fell on no part of any item.
                 ListCollisionResult l_result = OwnerCtrl.Collision(args.X, args.Y);
 
@@ -21,9 +27,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                         return true;
                     }
 
-                    // Empty space still arms ada and records the press point, so mouse-up applies
-                    // a row selection at the release row.
+                    // Empty space arms ada and records the press point, so a drag starts a rubber
+                    // band. A click applies a row selection at the release row only when unselecting
+                    // outside is on or Ctrl is held.
                     ada = true;
+                    keepSelectionOnClick = (OwnerCtrl.ClickedOutsideUnselectItem == false && PressedControlKey == false);
                     acy.X = args.X;
                     acy.Y = args.Y;
 
@@ -189,7 +197,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
                 // The band collapses to the release row. The snapshot is taken before any change
                 // so IsChangedSelectedState can compare against it.
-                if (ada == true)
+                if (ada == true && keepSelectionOnClick == false)
                 {
                     i = GetLogicalY(args.Y);
                     k = i;
@@ -283,7 +291,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             {
                 bool l_isChangedSelectState = false;
 
-                if (ada == true)
+                if (ada == true && keepSelectionOnClick == false)
                 {
                     // An item that was already selected at press time (m) keeps the whole
                     // selection untouched. Only the caret marker is applied.
