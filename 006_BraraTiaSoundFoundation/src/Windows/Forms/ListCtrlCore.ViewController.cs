@@ -586,7 +586,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             mCaretItem = item;
             mCaretName = name;
 
-            OnCaretMoved(enabledFollow);
+            OnCaretMoved(true, enabledFollow);
 
             return true;
         }
