@@ -38,6 +38,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             ListItemSelectedState state = null;
 
             state = new ListItemSelectedState();
+            state.Selected = this.Selected;
             foreach (string name in this.SubSelected)
             {
                 state.SubSelected.Add(name);
