@@ -326,7 +326,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         public int DrawWidth(ListDrawDescriptor desc)
         {
+            var arg = desc.DrawerArgument as ListDecimalDrawerArgument;
             string str = desc.Parameter.ToString();
+            if (arg != null)
+            {
+                str = ((double)desc.Parameter.Value).ToString("F" + arg.EffectivePlace.ToString());
+            }
             SizeF textSize = desc.Gc.MeasureString(str, desc.Font);
             return ((int)textSize.Width) + 2;
         }
@@ -379,7 +384,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         public int DrawWidth(ListDrawDescriptor desc)
         {
+            var arg = desc.DrawerArgument as ListDecimalDrawerArgument;
             string str = desc.Parameter.ToString();
+            if (arg != null)
+            {
+                str = ((float)desc.Parameter.Value).ToString("F" + arg.EffectivePlace.ToString());
+            }
             SizeF textSize = desc.Gc.MeasureString(str, desc.Font);
             return ((int)textSize.Width) + 2;
         }
