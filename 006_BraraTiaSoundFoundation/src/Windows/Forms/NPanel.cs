@@ -36,6 +36,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             set
             {
                 customizeFrame = value;
+                if (!value)
+                {
+                    base.BorderStyle = borderStyle;
+                }
                 UpdateFrame();
             }
         }

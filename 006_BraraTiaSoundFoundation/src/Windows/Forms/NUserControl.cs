@@ -43,6 +43,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             {
                 _customizeFrame = value;
 
+                if( !value )
+                {
+                    base.BorderStyle = _borderStyle;
+                }
+
                 AdjustBorderStyle();
             }
         }
