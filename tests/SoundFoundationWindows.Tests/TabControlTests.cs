@@ -250,5 +250,13 @@ namespace SoundFoundationWindows.Tests
             _tabs.Click(strip.ScrollUpButton.AbsoluteBounds);
             Assert.Equal(1, strip.ScrollOriginIndex);
         }
+
+        [Fact]
+        public void PagesCopyToAnArrayOfPages()
+        {
+            List<INTabPage> pages = new List<INTabPage>(_tabs.TabPages);
+
+            Assert.Equal(new[] { "A", "B", "C" }, pages.ConvertAll(p => p.Text));
+        }
     }
 }

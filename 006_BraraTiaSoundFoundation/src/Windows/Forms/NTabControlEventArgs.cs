@@ -536,9 +536,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
             int i = index;
 
-            foreach (Windowless.NWTabControl.ITabPage p in tabs_)
+            foreach (NWTabControl.Tab t in tabs_)
             {
-                array.SetValue(p, i++);
+                array.SetValue(t.Page as INTabPage, i++);
             }
         }
         #endregion
