@@ -144,6 +144,17 @@ namespace SoundFoundationWindows.Tests
                 Assert.Equal(2, count);
             }
         }
+
+        /// <summary>With one decimal place a value is scaled by ten, whatever the Increment.</summary>
+        [Fact]
+        public void TrackBarValueIsScaledByItsDecimalPlaces()
+        {
+            var bar = new NTrackBar { DecimalPlaces = 1, Minimum = 1, Increment = 1 };
+
+            bar.Value = 10;
+
+            Assert.Equal(10m, bar.Value);
+        }
     }
 
     public class CommandBarTests

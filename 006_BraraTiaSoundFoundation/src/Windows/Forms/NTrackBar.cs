@@ -191,12 +191,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         protected int ToInternalValue(decimal value)
         {
-            if ((value * this.Increment) == base.Maximum)
+            if ((value * Convert.ToDecimal(Math.Pow(10.0, (double)this.decimalPlaces))) == base.Maximum)
             {
                 return base.Maximum;
             }
 
-            if ((value * this.Increment) == base.Minimum)
+            if ((value * Convert.ToDecimal(Math.Pow(10.0, (double)this.decimalPlaces))) == base.Minimum)
             {
                 return base.Minimum;
             }
