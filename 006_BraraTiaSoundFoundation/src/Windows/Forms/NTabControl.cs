@@ -993,7 +993,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             if (ClientRectangle.Width <= 0) return;
             if (ClientRectangle.Height <= 0) return;
 
-            _bufferedGraphics = BufferedGraphicsManager.Current.Allocate(CreateGraphics(), ClientRectangle);
+            using (Graphics targetGraphics = CreateGraphics())
+            {
+                _bufferedGraphics = BufferedGraphicsManager.Current.Allocate(targetGraphics, ClientRectangle);
+            }
         }
 
         private void DisposeImage()

@@ -258,7 +258,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 return;
             }
 
-            _bufferedGraphics = BufferedGraphicsManager.Current.Allocate( CreateGraphics(), ClientRectangle );
+            using( Graphics TargetGraphics = CreateGraphics() )
+            {
+                _bufferedGraphics = BufferedGraphicsManager.Current.Allocate( TargetGraphics, ClientRectangle );
+            }
         }
 
         /// <summary>
@@ -301,7 +304,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             // Both styles draw the same flat one-pixel line in BorderColor. There is no 3D effect.
             case BorderStyle.Fixed3D:
             case BorderStyle.FixedSingle:
-                ControlPaint.DrawBorder( e.Graphics, e.ClipRectangle, _borderColor, ButtonBorderStyle.Solid );
+                ControlPaint.DrawBorder( e.Graphics, ClientRectangle, _borderColor, ButtonBorderStyle.Solid );
                 break;
             default:
                 break;
