@@ -362,7 +362,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         void _floatingBar_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Clearing the reference lets the next button click create a fresh bar.
-            _floating_bar = null;
+            HideFloatingBar();
         }
 
         void _floatingButton_MouseDown(object sender, MouseEventArgs e)
@@ -395,6 +395,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             this._initialized = true;
 
             this.LayoutControl();
+
+            base.OnLoad(e);
         }
 
         protected override void OnSizeChanged(EventArgs e)
