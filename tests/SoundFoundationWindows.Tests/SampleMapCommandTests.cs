@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BraraTia.SoundFoundation.CommandHandlers;
 using BraraTia.SoundFoundation.Commands;
@@ -154,6 +155,18 @@ namespace SoundFoundationWindows.Tests
             bar.Value = 10;
 
             Assert.Equal(10m, bar.Value);
+        }
+
+        /// <summary>The first digit of a value above a positive Minimum can be typed.</summary>
+        [Fact]
+        public void NumericTextBoxTakesTheFirstDigitOfAValueAboveMinimum()
+        {
+            var box = new NumericTextBox { Minimum = 10, Maximum = 99 };
+            var key = new KeyPressEventArgs('1');
+
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { key });
+
+            Assert.False(key.Handled);
         }
     }
 

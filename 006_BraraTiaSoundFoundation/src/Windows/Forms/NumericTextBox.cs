@@ -201,10 +201,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                         return;
                     }
 
-                    // Candidates outside Minimum..Maximum are refused on every keystroke.
+                    // Candidates above Maximum are refused on every keystroke. A positive candidate
+                    // below Minimum is kept, since more digits may raise it; triming checks it later.
                     if (value <= Maximum)
                     {
-                        if (value < Minimum)
+                        if (value < Minimum && value <= 0)
                         {
                             e.Handled = true;
                         }
