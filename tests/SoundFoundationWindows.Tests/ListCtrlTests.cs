@@ -153,5 +153,24 @@ namespace SoundFoundationWindows.Tests
             Assert.Equal(new[] { list.ToItem(1) }, list.SelectedItems);
             form.Close();
         }
+
+        [Fact]
+        public void FilesDroppedOnARowAreReportedOnceWithThatRow()
+        {
+            Form form;
+            ListCtrl list = Show(MakeSet(), null, out form);
+            ListCtrlCore core = Core(list);
+            var dropped = new System.Collections.Generic.List<object>();
+            list.QueryFileDropped += (s, e) => { };
+            list.FileDropped += (s, e) => dropped.Add(e.DropTarget);
+            Point screen = core.PointToScreen(new Point(10, 2));
+            var drag = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { "a.wav" }), 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.Copy);
+
+            typeof(Control).GetMethod("OnDragEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(core, new object[] { drag });
+            typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(core, new object[] { drag });
+
+            Assert.Equal(new object[] { list.ToItem(0) }, dropped);
+            form.Close();
+        }
     }
 }

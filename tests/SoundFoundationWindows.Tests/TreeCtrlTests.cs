@@ -58,6 +58,23 @@ namespace SoundFoundationWindows.Tests
                 .First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(target, args);
         }
 
+        /// <summary>Accepts every file drop and records the files it is handed.</summary>
+        private class DropTree : TreeCtrl
+        {
+            public readonly System.Collections.Generic.List<string> Dropped = new System.Collections.Generic.List<string>();
+
+            public override bool CanDropFiles(string[] filePaths, ITreeItem item)
+            {
+                return true;
+            }
+
+            public override bool DropFiles(string[] filePaths, ITreeItem item)
+            {
+                Dropped.AddRange(filePaths);
+                return true;
+            }
+        }
+
         [Fact]
         public void RowsFollowExpansionAndSelection()
         {
@@ -112,6 +129,24 @@ namespace SoundFoundationWindows.Tests
                 tree.ItemInfos.Select(i => ((ComponentTreeItem)i.Item).Target.Name).ToArray());
             Assert.True(history.Undo());
             Assert.Equal(new[] { "WSD_A", "WSD_B", "WSD_C" }, set.Children.Cast<Component>().Select(c => c.Name).ToArray());
+            form.Close();
+        }
+
+        [Fact]
+        public void FilesDroppedOnTheTreeReachDropFiles()
+        {
+            var tree = new DropTree { Dock = DockStyle.Fill, ItemsSource = new ComponentTreeAdapter() };
+            var form = new Form { Size = new Size(300, 300) };
+            form.Controls.Add(tree);
+            form.Show();
+            Application.DoEvents();
+            Point screen = tree.CoreCtrl.PointToScreen(new Point(20, 20));
+            var e = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { "b.wav", "a.wav" }), 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.Copy);
+
+            Invoke(tree.CoreCtrl, "OnDragEnter", e);
+            Invoke(tree.CoreCtrl, "OnDragDrop", e);
+
+            Assert.Equal(new[] { "a.wav", "b.wav" }, tree.Dropped);
             form.Close();
         }
     }

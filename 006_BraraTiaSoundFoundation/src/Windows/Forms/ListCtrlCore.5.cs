@@ -944,10 +944,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     Array.Sort<string>(fileNames);
 
                     // In file-drop-position mode only the target item is passed, and no upper,
-                    // lower or center position.
+                    // lower or center position. The list gets the files only here, with the row
+                    // under the pointer: ListCtrlCore does not override DropFiles, so the drop that
+                    // OperatableControl hands on without a target does not reach the list again.
                     if (OwnerCtrl.DecideFileDropPosition)
                     {
-                        OwnerCtrl.DropFiles(fileNames, result.Item);
+                        OwnerCtrl.OwnerCtrl.DropFiles(fileNames, result.Item);
                     }
                     else
                     {

@@ -152,10 +152,6 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             return OwnerCtrl.CanDropFiles(filePaths, (IListItem)dropTarget);
         }
-        protected override bool DropFiles(string[] filePaths, object dropTarget)
-        {
-            return OwnerCtrl.DropFiles(filePaths, (IListItem)dropTarget);
-        }
         protected bool DropFiles(string[] filePaths, object dropTarget, DropPosition dropPosition)
         {
             return OwnerCtrl.DropFiles(filePaths, (IListItem)dropTarget, dropPosition);

@@ -203,12 +203,19 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             base.OnDragDrop(e);
 
+            if (m_FilePaths != null)
+            {
+                DropFiles(m_FilePaths, null);
+                m_FilePaths = null;
+            }
+
             if (CurrentOperator != null)
                 CurrentOperator.OnDragDrop(e);
         }
         protected override void OnDragEnter(DragEventArgs e)
         {
             base.OnDragEnter(e);
+            m_FilePaths = null;
 
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
