@@ -520,7 +520,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 // edge in client pixels.
                 for (; i < position; i++)
                 {
-                    if (position <= _graduationWidth.Length)
+                    if (i < _graduationWidth.Length)
                     {
                         x += _graduationWidth[i];
                     }
