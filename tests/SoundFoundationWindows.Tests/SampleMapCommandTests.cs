@@ -77,6 +77,35 @@ namespace SoundFoundationWindows.Tests
             }
         }
 
+        /// <summary>Removing the two upper layers of a key at once hands their whole range to the layer below.</summary>
+        [Fact]
+        public void RemovingAdjacentLayersTogetherLeavesNoGap()
+        {
+            var instrument = new Instrument();
+            KeyRegion key = Key(0, 127, 0, 42, 43, 85, 86, 127);
+            instrument.Children.Add(key);
+            var adapter = new ComponentSampleMapAdapter();
+            adapter.SetupSampleMap(instrument.Children);
+
+            using (var form = new Form { ClientSize = new Size(520, 220) })
+            {
+                var map = new DrivenSampleMap { Bounds = new Rectangle(0, 0, 512, 200), Widths = Enumerable.Repeat(4, 128).ToArray() };
+                map.ItemsSource = adapter;
+                form.Controls.Add(map);
+                form.Show();
+                BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                var infos = (KeyRegionInfo[])typeof(SampleMapCtrl).GetProperty("Infos", flags).GetValue(map);
+                MethodInfo select = typeof(SampleMapCtrl).GetMethod("SelectRegion", flags);
+                select.Invoke(map, new object[] { infos[0].VelocityRegionInfos[1] });
+                select.Invoke(map, new object[] { infos[0].VelocityRegionInfos[2] });
+
+                typeof(SampleMapCtrl).GetMethod("RemoveRegions", flags).Invoke(map, null);
+
+                VelocityRegion layer = (VelocityRegion)Assert.Single(key.Children);
+                Assert.Equal(new[] { 0, 127 }, new[] { layer.VelocityMin, layer.VelocityMax });
+            }
+        }
+
         /// <summary>Velocity Maximum keeps the touching upper layer contiguous and stays within 0-127.</summary>
         [Fact]
         public void VelocityBoundMovesTouchingNeighbour()

@@ -1688,8 +1688,27 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 					VelocityRegionInfo velocityRegionInfo = (VelocityRegionInfo)item;
 					KeyRegionInfo keyRegionInfo = velocityRegionInfo.KeyRegionInfo;
 
-					// Removing a key's only layer removes the whole key region instead.
-					if (keyRegionInfo.VelocityRegionInfos.Length == 1)
+					// Selected neighbours are removed too, so the range grows over them until an
+					// unselected layer is found on each side.
+					VelocityRegionInfo prev = (VelocityRegionInfo)velocityRegionInfo.Prev;
+					VelocityRegionInfo next = (VelocityRegionInfo)velocityRegionInfo.Next;
+					int minimum = velocityRegionInfo.Minimum;
+					int maximum = velocityRegionInfo.Maximum;
+
+					while (prev != null && IsSelected(prev))
+					{
+						minimum = prev.Minimum;
+						prev = (VelocityRegionInfo)prev.Prev;
+					}
+
+					while (next != null && IsSelected(next))
+					{
+						maximum = next.Maximum;
+						next = (VelocityRegionInfo)next.Next;
+					}
+
+					// Removing every remaining layer of a key removes the whole key region instead.
+					if (prev == null && next == null)
 					{
 						m_ItemsSource.Items.Remove((IKeyRegion)keyRegionInfo.Region);
 						continue;
@@ -1697,10 +1716,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
 					// The Prev neighbour, or else the Next one, takes over the removed range so
 					// the layers stay contiguous.
-					if (velocityRegionInfo.Prev != null)
-						velocityRegionInfo.Prev.Region.MaximumIntact = velocityRegionInfo.Region.Maximum;
+					if (prev != null)
+						prev.Region.MaximumIntact = maximum;
 					else
-						velocityRegionInfo.Next.Region.MinimumIntact = velocityRegionInfo.Region.Minimum;
+						next.Region.MinimumIntact = minimum;
 
 					((IKeyRegion)keyRegionInfo.Region).Children.Remove((IVelocityRegion)velocityRegionInfo.Region);
 				}
