@@ -1662,8 +1662,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     // The hotspot is the offset from the grab point to the thumb centre, so the
                     // thumb does not jump to the pointer. Example: thumb centre at x 80, pressed
                     // at x 74, hotspot 6; moving to x 94 evaluates x 100. When the thumb was not
-                    // hit, the hotspot keeps its previous value.
+                    // hit, the hotspot is zero.
                     this.mThumbHotspotX = position - beginPoint.X;
+                }
+                else
+                {
+                    this.mThumbHotspotX = 0;
                 }
 
                 // The value changes and ValueChanging is raised on entry, before any movement.
