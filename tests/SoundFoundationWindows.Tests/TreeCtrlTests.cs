@@ -149,5 +149,36 @@ namespace SoundFoundationWindows.Tests
             Assert.Equal(new[] { "a.wav", "b.wav" }, tree.Dropped);
             form.Close();
         }
+
+        [Fact]
+        public void DoubleClickingBelowTheRowsWithFullRowCaptionSelectsNothing()
+        {
+            Form form;
+            TreeCtrl tree = Show(MakeSet(), null, out form);
+            tree.FullRowDoubleClickedCaption = true;
+            object exchange = typeof(TreeCtrlCore).GetField("_mOperator1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tree.CoreCtrl);
+
+            Invoke(exchange, "OnDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 40, 200, 0));
+
+            Assert.Empty(tree.SelectedItems);
+            form.Close();
+        }
+
+        [Fact]
+        public void ClickingATreeWithNoRowsSelectsNothing()
+        {
+            var tree = new TreeCtrl { Dock = DockStyle.Fill, ItemsSource = new ComponentTreeAdapter() };
+            var form = new Form { Size = new Size(300, 300) };
+            form.Controls.Add(tree);
+            form.Show();
+            Application.DoEvents();
+            var click = new MouseEventArgs(MouseButtons.Left, 1, 20, 20, 0);
+
+            Invoke(tree.CoreCtrl, "OnMouseDown", click);
+            Invoke(tree.CoreCtrl, "OnMouseUp", click);
+
+            Assert.Empty(tree.SelectedItems);
+            form.Close();
+        }
     }
 }

@@ -152,7 +152,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 // The start point is kept in logical coordinates, so the band stays anchored to
                 // the content while DragScroll moves the view.
                 _mBeginPoint = OwnerCtrl.ToLogicalPoint(beginPoint);
-                OwnerCtrl.ToggleSelectedItemByLogicalPoint(beginPoint);
+                OwnerCtrl.ToggleSelectedItemByLogicalPoint(_mBeginPoint);
                 OwnerCtrl.BeginEventLoop();
             }
 
@@ -300,11 +300,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             )
             {
                 // クリックされた位置を取得し、選択状態を更新する
+                Point clientPoint = beginPoint;
                 beginPoint = OwnerCtrl.ToLogicalPoint(beginPoint);
                 TreeCollisionResult r = null;
                 // Only a press on a caption or icon starts a move; anywhere else the operator
                 // returns without starting its loop.
-                r = OwnerCtrl.Collision(beginPoint.X, beginPoint.Y);
+                r = OwnerCtrl.Collision(clientPoint.X, clientPoint.Y);
                 switch (r.Name)
                 {
                     case "Caption":
@@ -1083,9 +1084,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 TreeCollisionResult r = OwnerCtrl.Collision(e.X, e.Y);
                 string name = r.Name;
 
-                // With FullRowDoubleClickedCaption, a double-click anywhere counts as one on the
-                // caption.
-                if (OwnerCtrl.FullRowDoubleClickedCaption)
+                // With FullRowDoubleClickedCaption, a double-click anywhere on a row counts as one
+                // on the caption.
+                if (OwnerCtrl.FullRowDoubleClickedCaption && r.Item != null)
                 {
                     name = "Caption";
                 }
@@ -1711,7 +1712,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             get
             {
                 var itemInfos = ItemInfos;
-                if (itemInfos != null)
+                if (itemInfos != null && itemInfos.Length > 0)
                 {
                     // Vertical scrolling goes by rows, so the logical Y offset is the Y of the row
                     // at the top index, not the bar value itself.
@@ -1751,6 +1752,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     {
                         ITreeItem item = itemInfo.Item;
                         ITreeSubItem subItem = OwnerCtrl.SubItems[item.SubItemName];
+                        if (subItem == null)
+                        {
+                            continue;
+                        }
                         localX = indentLength * item.Depth;
                         bounds.X = localX;
                         bounds.Y = 0;
