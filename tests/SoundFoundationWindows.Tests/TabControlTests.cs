@@ -258,5 +258,22 @@ namespace SoundFoundationWindows.Tests
 
             Assert.Equal(new[] { "A", "B", "C" }, pages.ConvertAll(p => p.Text));
         }
+
+        [Fact]
+        public void ScrollButtonsDisappearWhenOneTabIsLeft()
+        {
+            for (int i = 0; i < 12; i++)
+                _tabs.TabPages.Add(new NTabPage("More " + i));
+            Application.DoEvents();
+            Assert.True(_tabs.Strip.ScrollDownButton.Visible);
+
+            while (_tabs.TabPages.Count > 1)
+                _tabs.TabPages.RemoveAt(1);
+            Application.DoEvents();
+
+            Assert.False(_tabs.Strip.ScrollUpButton.Visible);
+            Assert.False(_tabs.Strip.ScrollDownButton.Visible);
+            Assert.False(_tabs.Strip.DropDownButton.Visible);
+        }
     }
 }

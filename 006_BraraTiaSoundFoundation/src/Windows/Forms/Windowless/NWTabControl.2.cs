@@ -416,8 +416,15 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             public override void PerformNcLayout(Rectangle newBounds, ref Rectangle clientRect)
             {
                 //コントロールが所属しているタブ数が2以上ならば処理。
+                // With zero or one tab the scroll and drop-down buttons are hidden with empty
+                // bounds.
                 if (1 >= Control.Controls.Count)
+                {
+                    Control.ScrollUpButton.Bounds = Rectangle.Empty;
+                    Control.ScrollDownButton.Bounds = Rectangle.Empty;
+                    Control.DropDownButton.Bounds = Rectangle.Empty;
                     return;
+                }
 
                 //所属しているコントロールの内の最後のコントロール。
                 NWTab control = Control.Controls[Control.Controls.Count - 1] as NWTab;

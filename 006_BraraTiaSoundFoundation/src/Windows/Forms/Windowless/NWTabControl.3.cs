@@ -197,7 +197,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             public override void PerformNcLayout(System.Drawing.Rectangle newBounds, ref System.Drawing.Rectangle clientRect)
             {
                 // With zero or one tab, clientRect is left untouched and the scroll and drop-down
-                // buttons are not repositioned, so they keep whatever bounds they had before.
+                // buttons are hidden with empty bounds.
                 if (this.Control.Controls.Count > 1)
                 {
                     NWTab lastTab = this.Control.Controls[Control.Controls.Count - 1] as NWTab;
@@ -212,6 +212,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 }
                 else
                 {
+                    this.Control.ScrollUpButton.Bounds = Rectangle.Empty;
+                    this.Control.ScrollDownButton.Bounds = Rectangle.Empty;
+                    this.Control.DropDownButton.Bounds = Rectangle.Empty;
+
                     return;
                 }
 
