@@ -275,5 +275,23 @@ namespace SoundFoundationWindows.Tests
             Assert.False(_tabs.Strip.ScrollDownButton.Visible);
             Assert.False(_tabs.Strip.DropDownButton.Visible);
         }
+
+        [Fact]
+        public void ClearingKeepsATabWhoseClosingIsCancelledAndRemovesTheRest()
+        {
+            int asked = 0;
+            _tabs.Closing += (s, e) =>
+            {
+                if (e.TabPage.Text != "A")
+                    return;
+                // A second request for the same tab would mean Clear never gets past it.
+                Assert.Equal(1, ++asked);
+                e.Cancel = true;
+            };
+
+            _tabs.TabPages.Clear();
+
+            Assert.Equal("A", _tabs.Order());
+        }
     }
 }

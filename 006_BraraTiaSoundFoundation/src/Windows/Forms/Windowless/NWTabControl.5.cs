@@ -867,13 +867,22 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
             protected override void ClearItems()
             {
                 // Removing one at a time routes every tab through RemoveItem, so each gets
-                // Removing and Removed before ItemsCleared.
-                while ( Count > 0 )
+                // Removing and Removed before ItemsCleared. A tab whose removal is canceled stays.
+                int index = 0;
+                while ( Count > index )
                 {
-                    RemoveItem( 0 );
+                    int count = Count;
+                    RemoveItem( index );
+                    if ( Count == count )
+                    {
+                        index++;
+                    }
                 }
 
-                base.ClearItems();
+                if ( Count == 0 )
+                {
+                    base.ClearItems();
+                }
 
                 if ( containItemsCleared != null )
                 {
