@@ -244,6 +244,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
                 // for vertical tabs, DirectionVertical.
                 SizeF stringSize = graphics.MeasureString(this.Control.Model.Text,
                     new Font(this.Control.Host.Owner.Font, FontStyle.Bold), 0, drawInfo.TextFormat);
+                graphics.Dispose();
 
                 stringSize.Width += this.TabPadding.Horizontal;
                 stringSize.Height += this.TabPadding.Vertical;
@@ -529,6 +530,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
                 SizeF stringSize = graphics.MeasureString(this.Control.Model.Text,
                     new Font(this.Control.Host.Owner.Font, FontStyle.Bold), 0, drawInfo.TextFormat);
+                graphics.Dispose();
 
                 stringSize.Width += this.TabPadding.Horizontal;
                 stringSize.Height += this.TabPadding.Vertical;
