@@ -434,8 +434,6 @@ namespace BraraTia.SoundFoundation.Windows.Forms.Windowless
 
         public void PerformDragLeave()
         {
-            new Control();
-            new XmlSerializer(typeof(Control));
         }
 
         /// <summary>
