@@ -654,13 +654,14 @@ namespace Mo
       // プロセスの起動
       System.Diagnostics.Process process = new System.Diagnostics.Process();
       process.StartInfo.FileName = "cmd.exe";
-      // The path is not quoted, so a path with spaces reaches cmd split apart. arg is appended
-      // after the space.
-      process.StartInfo.Arguments = "/c " + batFile + " ";
+      // The path is quoted and the whole command line is wrapped in outer quotes for /s. arg is
+      // appended after the space.
+      process.StartInfo.Arguments = "/s /c \"\"" + batFile + "\" ";
 
 
       if( arg != null )
         process.StartInfo.Arguments += arg;
+      process.StartInfo.Arguments += "\"";
 
       // Without minimise, the console window opens normally.
       if( isMinimumWindow ) process.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Minimized;
