@@ -84,7 +84,7 @@ namespace Mo
         {
             m_File = filename;
 
-            FileStream fs = new FileStream(filename, FileMode.Open);
+            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
 
             Byte[] buff = new Byte[fs.Length];
 
@@ -143,7 +143,7 @@ namespace Mo
             {
                 // Samples one point per pixel column. Integer division makes the step m_Length /
                 // (width - 1), rounded down. width must be at least 2.
-                int rate = m_Length / (width - 1) * i;
+                int rate = Math.Min(m_Length / (width - 1) * i, m_Length - 1);
                 // Maps -32767..32767 to height..0 around the vertical middle. Larger screen y
                 // values are lower, so the wave is drawn upside down.
                 int wave = m_Waveform[rate] * height / 2 / 32767 + height / 2;
