@@ -251,11 +251,11 @@ namespace ThemeMaker
                 string mes = ThemeMaker.Properties.Resources.Dialog_Err_Sound_BgmOverVolume_Warning;
                 string capt = ThemeMaker.Properties.Resources.Dialog_Err_Sound_BgmCaption;
                 MessageBoxResult result = MessageBox.Show(mes, capt, MessageBoxButton.YesNo);
-                // Answering Yes returns true from here, so Bgm_Format_Check is not reached on this
-                // path.
+                // Answering Yes goes on to Bgm_Format_Check, so the format checks still apply on
+                // this path.
                 if (result == MessageBoxResult.Yes)
                 {
-                    return true;
+                    return Bgm_Format_Check(soundContent.filePath);
                 }
                 else {
                     return false;
@@ -268,7 +268,7 @@ namespace ThemeMaker
                 MessageBoxResult result = MessageBox.Show(mes, capt, MessageBoxButton.YesNo);
                 if (result == MessageBoxResult.Yes)
                 {
-                    return true;
+                    return Bgm_Format_Check(soundContent.filePath);
                 }
                 else
                 {
@@ -722,7 +722,7 @@ namespace ThemeMaker
             index = (int) SoundType.ANIM1;
             writer.Write(this.mDataSize[index]);                 // 任意音1サイズ
             writer.Write(this.mData[index].volume);               // 任意音1量
-            if (this.mData[index].isChange == true)
+            if (this.mData[index].isChange == true && this.mIsEnableParapara != false)
             {
                 string outputFile = this.mOutputFolder + this.OUTPUT_NAME[index];
                 SetSoundData(outputFile, fs);
@@ -731,7 +731,7 @@ namespace ThemeMaker
             index = (int) SoundType.ANIM2;
             writer.Write(this.mDataSize[index]);                 // 任意音2サイズ
             writer.Write(this.mData[index].volume);               // 任意音2量
-            if (this.mData[index].isChange == true)
+            if (this.mData[index].isChange == true && this.mIsEnableParapara != false)
             {
                 string outputFile = this.mOutputFolder + this.OUTPUT_NAME[index];
                 SetSoundData(outputFile, fs);
@@ -740,7 +740,7 @@ namespace ThemeMaker
             index = (int) SoundType.ANIM3;
             writer.Write(this.mDataSize[index]);                 // 任意音3サイズ
             writer.Write(this.mData[index].volume);               // 任意音3量
-            if (this.mData[index].isChange == true)
+            if (this.mData[index].isChange == true && this.mIsEnableParapara != false)
             {
                 string outputFile = this.mOutputFolder + this.OUTPUT_NAME[index];
                 SetSoundData(outputFile, fs);
