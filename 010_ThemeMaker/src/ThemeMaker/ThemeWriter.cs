@@ -165,6 +165,8 @@ namespace ThemeMaker
                             CopyThemeFile(theme.DownBgPanoramaSizeImageName, resourceFolderPath + "\\" + reportDownBgPanorama_FolderName);
                         }else if (theme.DownBgImageSizeType == eBgImageSizeType.Parapara) { 
                             CopyThemeFile(theme.DownBgParaparaSizeImageName, resourceFolderPath + "\\" + reportDownBgParapara_FolderName);
+                        }else if (theme.DownBgImageSizeType == eBgImageSizeType.RandomParapara) {
+                            CopyThemeFile(theme.DownBgRandomParaparaImageName, resourceFolderPath + "\\" + "DownBgRandomParapara");
                         }
                     }
 
@@ -548,7 +550,7 @@ namespace ThemeMaker
                         String path = "";
                         if (isReportData == true)
                         {
-                            path = reportUpBgPattern1_FolderName + "\\" + System.IO.Path.GetFileName(theme.UpBgPatternImageName1);
+                            path = reportUpBgPattern1_FolderName + "\\" + "pattern1.tga";
                         }
                         else
                         {
@@ -561,7 +563,7 @@ namespace ThemeMaker
                         String path = "";
                         if (isReportData == true)
                         {
-                            path = reportUpBgPattern2_FolderName + "\\" + System.IO.Path.GetFileName(theme.UpBgPatternImageName2);
+                            path = reportUpBgPattern2_FolderName + "\\" + "pattern2.tga";
                         }
                         else
                         {
