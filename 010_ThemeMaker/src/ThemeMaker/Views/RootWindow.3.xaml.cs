@@ -672,7 +672,7 @@ namespace ThemeMaker.Views
 					}
 					else if (dialogOpen.Result == ThemeMaker.Properties.Resources.Dialog_Btn_Save_No)
 					{
-						SaveTheme();
+						theme.SetSaveFix();
 					}
 					else
 					{
