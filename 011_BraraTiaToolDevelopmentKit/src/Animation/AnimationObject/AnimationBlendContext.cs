@@ -134,8 +134,7 @@ public abstract class AnimationBlendContext : IAnimationBlendContext
     {
         // 引数を確認
         Ensure.Operation.ObjectNotNull(WeightSums);
-        // Hashing fails when there is no Parent, so only child contexts can be hashed.
-        Ensure.Operation.ObjectNotNull(Parent);
+        // Parent may be null; it then adds nothing to the hash.
 
         // 処理
 
