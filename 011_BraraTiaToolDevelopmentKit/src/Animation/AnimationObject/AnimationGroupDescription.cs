@@ -68,12 +68,11 @@ namespace BraraTia.ToolDevelopmentKit.Animation.AnimationObject
         {
             Ensure.Argument.NotNull(other);
 
-            // Owner is compared by reference, and the member lists through object.Equals, so two
-            // separately built lists match only if the list type itself overrides Equals.
+            // Owner is compared by reference, and the member lists element by element.
             return
                 Name == other.Name &&
                 Owner == other.Owner &&
-                object.Equals(MemberInformationSet, other.MemberInformationSet);
+                ListUtility.Equals(MemberInformationSet, other.MemberInformationSet);
         }
 
         protected void Set(IAnimationGroupDescription source)
