@@ -45,11 +45,11 @@ namespace BraraTia.ToolDevelopmentKit.Animation.AnimationObject
         }
 
         /// <summary>
-        /// Starts from the reference-based base hash, so two equal sets can still hash differently.
+        /// Combines the hashes of the operations only, so two equal sets hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            int result = base.GetHashCode();
+            int result = 0;
             foreach (var operation in Operations)
             {
                 // XOR makes the combined value independent of the order of operations.
