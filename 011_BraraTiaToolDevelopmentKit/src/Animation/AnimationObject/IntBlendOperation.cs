@@ -25,7 +25,7 @@ namespace BraraTia.ToolDevelopmentKit.Animation.AnimationObject
 
         /// <summary>
         /// Example: src 3, weight 0.5 in overwrite gives dst 1.5 as a float; a later non-overwrite
-        /// call then fails on the (int)dst unbox.
+        /// call then reads dst as a float and adds to it.
         /// </summary>
         public override void Blend(ref object dst, object src, float weight, int byteSize, bool overrideFlag)
         {
@@ -35,7 +35,7 @@ namespace BraraTia.ToolDevelopmentKit.Animation.AnimationObject
             }
             else
             {
-                dst = (int)dst + (int)src * weight;
+                dst = System.Convert.ToSingle(dst) + (int)src * weight;
             }
         }
 

@@ -1,0 +1,16 @@
+using BraraTia.ToolDevelopmentKit.Animation.AnimationObject;
+using BraraTia.ToolDevelopmentKit.Animation.Curve;
+using Xunit;
+
+public class AnimationBlendAndCurveTests
+{
+    [Fact]
+    public void IntBlendAddsOntoAnOverwrittenValue()
+    {
+        object dst = 0;
+        var operation = new IntBlendOperation();
+        operation.Blend(ref dst, 3, 0.5f, 0, true);
+        operation.Blend(ref dst, 4, 0.5f, 0, false);
+        Assert.Equal(3.5f, dst);
+    }
+}
