@@ -13,4 +13,11 @@ public class AnimationBlendAndCurveTests
         operation.Blend(ref dst, 4, 0.5f, 0, false);
         Assert.Equal(3.5f, dst);
     }
+
+    [Fact]
+    public void CompositeCurveCloneKeepsItsMode()
+    {
+        var curve = new CompositeFloatCurve { CompositeMode = CompositeMode.Mult };
+        Assert.Equal(CompositeMode.Mult, ((CompositeFloatCurve)curve.Clone()).CompositeMode);
+    }
 }

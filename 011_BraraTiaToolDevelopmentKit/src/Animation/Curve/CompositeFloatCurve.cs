@@ -225,6 +225,7 @@ namespace BraraTia.ToolDevelopmentKit.Animation.Curve
 			// throw a NullReferenceException.
 			this.StartFrame = composite.StartFrame;
 			this.EndFrame = composite.EndFrame;
+			this.CompositeMode = composite.CompositeMode;
 
 			if (composite.LeftCurve != null)
 			{
@@ -289,12 +290,26 @@ namespace BraraTia.ToolDevelopmentKit.Animation.Curve
 		/// <param name="visitor">The visitor, which can take a floating point value and a bool value and calculate an instant new floating point value and bool value as the value to be set into this curve. For bool value, it can be the same value, and for float value, it can be the same value as well.</param>
 		public override void VisitKeys(AnimationVisitKeyDelegate visitor)
 		{
-			// All four sub-curves are dereferenced without a null check, so every one of them must
-			// be attached before visiting.
-			this.LeftCurve.VisitKeys(visitor);
-			this.RightCurve.VisitKeys(visitor);
-			this.LeftBoolCurve.VisitKeys(visitor);
-			this.RightBoolCurve.VisitKeys(visitor);
+			// Only the sub-curves that are attached are visited.
+			if (this.LeftCurve != null)
+			{
+				this.LeftCurve.VisitKeys(visitor);
+			}
+
+			if (this.RightCurve != null)
+			{
+				this.RightCurve.VisitKeys(visitor);
+			}
+
+			if (this.LeftBoolCurve != null)
+			{
+				this.LeftBoolCurve.VisitKeys(visitor);
+			}
+
+			if (this.RightBoolCurve != null)
+			{
+				this.RightBoolCurve.VisitKeys(visitor);
+			}
 		}
 
 		#endregion
