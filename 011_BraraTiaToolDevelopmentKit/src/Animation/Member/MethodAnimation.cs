@@ -103,9 +103,9 @@ namespace BraraTia.ToolDevelopmentKit.Animation.Member
 
                 _argumentAnimations = value;
 
-                // The change notification names "Arguments", not "ArgumentAnimations", so
-                // listeners bound to the property name will not hear it.
-                OnPropertyChanged("Arguments");
+                // The change notification names "ArgumentAnimations", so listeners bound to the
+                // property name will hear it.
+                OnPropertyChanged("ArgumentAnimations");
             }
         }
 
