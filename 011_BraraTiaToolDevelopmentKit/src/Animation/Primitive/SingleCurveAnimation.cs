@@ -49,9 +49,9 @@ namespace BraraTia.ToolDevelopmentKit.Animation.Primitive
             set
             {
                 valueCurve = value;
-                // Raises "ValueCurve", not "Curve", so bindings to the property name Curve are not
+                // Raises "Curve", so bindings to the property name Curve are
                 // told of this change.
-                OnPropertyChanged("ValueCurve");
+                OnPropertyChanged("Curve");
             }
         }
 
