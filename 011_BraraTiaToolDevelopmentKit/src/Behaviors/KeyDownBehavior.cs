@@ -53,8 +53,9 @@ namespace BraraTia.ToolDevelopmentKit.Behaviors
                 return;
             }
 
-            // Setting the property to null returns here, so clearing it never removes the handler;
-            // a later key press just finds no command.
+            // Any earlier handler is removed first, so clearing the property detaches it.
+            element.KeyDown -= OnKeyDown;
+
             if (e.NewValue is ICommand == false)
             {
                 return;
@@ -65,8 +66,7 @@ namespace BraraTia.ToolDevelopmentKit.Behaviors
                 return;
             }
 
-            // The handler is added on every change to a non-null command, so assigning a command
-            // twice makes one Enter press run it twice.
+            // The handler is added once for a non-null command, after any earlier one was removed.
             element.KeyDown += new KeyEventHandler(OnKeyDown);
         }
 
