@@ -66,8 +66,9 @@ namespace BraraTia.ToolDevelopmentKit.Behaviors
                 return;
             }
 
-            // Each non-null assignment adds one more handler, so reassigning the command makes it
-            // run once per assignment.
+            // Any earlier handler is removed first, so reassigning the command keeps it
+            // running once per change.
+            element.SelectedItemChanged -= new RoutedPropertyChangedEventHandler<object>(OnSelectedItemChanged);
             element.SelectedItemChanged += new RoutedPropertyChangedEventHandler<object>(OnSelectedItemChanged);
         }
 

@@ -45,7 +45,9 @@ namespace BraraTia.ToolDevelopmentKit.Behaviors
                 return;
             }
 
-            // The handler is added for each non-null assignment of the command.
+            // Any earlier handler is removed first, so reassigning the command keeps it
+            // running once when the window closes.
+            element.Closed -= new System.EventHandler(OnWindowClosed);
             element.Closed += new System.EventHandler(OnWindowClosed);
         }
 
