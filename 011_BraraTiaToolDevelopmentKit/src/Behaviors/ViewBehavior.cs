@@ -49,6 +49,10 @@ namespace BraraTia.ToolDevelopmentKit.Behaviors
         {
             FrameworkElement view = sender as FrameworkElement;
             Ensure.Operation.ObjectNotNull(view);
+            if (!(view.DataContext is ViewModel))
+            {
+                return;
+            }
             // Unsubscribing first makes the link one-time: later DataContext changes are not
             // tracked.
             view.DataContextChanged -= OnDataContextChanged;
