@@ -202,7 +202,7 @@ namespace BraraTia.ToolDevelopmentKit.Binary
             else if (targetAnimationGroup == "VisibilityAnimation")
             {
                 //Example: Meshes["HeadMesh"].Transform
-                string pattern = @"Meshes\[(.+)\]\.(.+)";
+                string pattern = @"Meshes\[\""(.+)\""\]\.(.+)";
 
                 MatchCollection mc = Regex.Matches(animation.Path, pattern, RegexOptions.IgnoreCase);
                 if (mc.Count > 0)
