@@ -44,8 +44,9 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             var notifyCollectionChanged = list as INotifyCollectionChanged;
             Ensure.Operation.ObjectNotNull(notifyCollectionChanged);
 
-            // Items already in the list when the decorator is built are not indexed; only later
-            // changes reach the index.
+            // Items already in the list when the decorator is built are indexed here; later
+            // changes reach the index through the event.
+            AddRange(list);
             notifyCollectionChanged.CollectionChanged += OnCollectionChanged;
         }
 
@@ -98,8 +99,12 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             foreach (TValue item in items)
             {
                 // Dictionary.Add throws on a duplicate key, so two items that derive the same key
-                // cannot both be indexed, and a null key also throws.
-                _keyedValues.Add(_getKeyForItemMethod(item), item);
+                // cannot both be indexed; an item whose key is null is not indexed.
+                var key = _getKeyForItemMethod(item);
+                if (key != null)
+                {
+                    _keyedValues.Add(key, item);
+                }
             }
         }
 
@@ -113,7 +118,11 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             {
                 // Removal is by derived key, so if an item's key changed after it was added, the
                 // stale entry stays and the new key is looked up instead.
-                _keyedValues.Remove(_getKeyForItemMethod(item));
+                var key = _getKeyForItemMethod(item);
+                if (key != null)
+                {
+                    _keyedValues.Remove(key);
+                }
             }
         }
 

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using BraraTia.ToolDevelopmentKit.Collections;
+using BraraTia.ToolDevelopmentKit.ComponentModel;
+using Xunit;
+
+public class CollectionDecoratorTests
+{
+    [Fact]
+    public void KeyedListDecoratorIndexesItemsAlreadyInTheList()
+    {
+        var list = new KeyedListDecorator<string, string>(new ObservableList<string> { "a" }, s => s);
+        Assert.True(list.ContainsKey("a"));
+    }
+}
