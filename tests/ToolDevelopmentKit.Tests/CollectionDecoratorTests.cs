@@ -11,4 +11,11 @@ public class CollectionDecoratorTests
         var list = new KeyedListDecorator<string, string>(new ObservableList<string> { "a" }, s => s);
         Assert.True(list.ContainsKey("a"));
     }
+
+    [Fact]
+    public void ListDecoratorFindsValueTypeItems()
+    {
+        var list = new ReadOnlyListDecorator<int>(new List<int> { 4, 7 });
+        Assert.Equal(1, list.IndexOf(7));
+    }
 }

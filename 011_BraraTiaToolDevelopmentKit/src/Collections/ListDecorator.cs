@@ -153,8 +153,8 @@ namespace BraraTia.ToolDevelopmentKit.Collections
 		/// <returns>True if the item was successfully removed otherwise false.</returns>
 		public virtual bool Remove(TItem item)
 		{
-			// Remove goes by reference identity through IndexOf, so an equal but distinct item is
-			// not found and false is returned.
+			// Remove finds the item by value through IndexOf; if it is not found, false is
+			// returned.
 			int index = this.IndexOf(item);
 			if (index == -1)
 			{
@@ -183,9 +183,9 @@ namespace BraraTia.ToolDevelopmentKit.Collections
 			int count = this.Count;
 			for (int i = 0; i < count; ++i)
 			{
-				// Reference comparison means value-type items, being boxed separately, never
-				// match, and duplicates match at the first occurrence only.
-				if (object.ReferenceEquals(this[i], item))
+				// Items are compared by value through object.Equals, and duplicates match at the
+				// first occurrence only.
+				if (object.Equals(this[i], item))
 				{
 					return i;
 				}
@@ -342,8 +342,8 @@ namespace BraraTia.ToolDevelopmentKit.Collections
 
 			for (int i = 0; i < count; i++)
 			{
-				// Here items are compared by value through object.Equals, unlike IndexOf and
-				// Contains, which compare references.
+				// Here items are compared by value through object.Equals, as in IndexOf and
+				// Contains.
 				if (!object.Equals(this[i], other[i]))
 				{
 					return false;
