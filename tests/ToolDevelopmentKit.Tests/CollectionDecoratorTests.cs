@@ -18,4 +18,15 @@ public class CollectionDecoratorTests
         var list = new ReadOnlyListDecorator<int>(new List<int> { 4, 7 });
         Assert.Equal(1, list.IndexOf(7));
     }
+
+    [Fact]
+    public void MultiValueKeyedListKeepsOtherValuesUnderASharedKey()
+    {
+        var list = new MultiValueKeyedListDecorator<int, string>(s => s.Length);
+        var first = new HashSet<string> { "ab" };
+        list.Add(first);
+        list.Add(new HashSet<string> { "cd" });
+        list.Remove(first);
+        Assert.Equal(new[] { "cd" }, list.GetValue(2));
+    }
 }

@@ -53,9 +53,10 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             var notifyCollectionChanged = list as INotifyCollectionChanged;
             Ensure.Operation.ObjectNotNull(notifyCollectionChanged);
 
-            // Sets already in the list when the decorator is built are not indexed; only later
-            // changes reach the index.
+            // Sets already in the list when the decorator is built are indexed here; later
+            // changes reach the index through the event.
             notifyCollectionChanged.CollectionChanged += OnCollectionChanged;
+            Reset();
         }
 
         #endregion // Constructors
@@ -106,27 +107,18 @@ namespace BraraTia.ToolDevelopmentKit.Collections
         /// <param name="items">The items to add.</param>
         private void AddRange(IEnumerable items)
         {
-            // The items in a change notice are HashSet<TValue> instances, so casting each one to
-            // TValue in this loop only works where those types agree.
-            foreach (TValue item in items)
+            // The items in a change notice are HashSet<TValue> instances, so each value in each
+            // set is indexed.
+            foreach (HashSet<TValue> set in items)
+            foreach (TValue item in set)
             {
                 // Each value is added under its derived key, and several values may share one key
-                // in the multi-value dictionary.
-                _keyedValues.Add(_getKeyForItemMethod(item), item);
-            }
-        }
-
-        /// <summary>
-        /// Removes all the specified items from this collection.
-        /// </summary>
-        /// <param name="items">The items to remove.</param>
-        private void RemoveRange(IEnumerable items)
-        {
-            foreach (TValue item in items)
-            {
-                // Removal is by derived key only, so the whole entry for that key goes, not just
-                // the single value.
-                _keyedValues.Remove(_getKeyForItemMethod(item));
+                // in the multi-value dictionary; a value whose key is null is not indexed.
+                var key = _getKeyForItemMethod(item);
+                if (key != null)
+                {
+                    _keyedValues.Add(key, item);
+                }
             }
         }
 
@@ -137,8 +129,8 @@ namespace BraraTia.ToolDevelopmentKit.Collections
         {
             _keyedValues.Clear();
 
-            // The index is rebuilt from every entry of the decorated list, so Replace and Reset
-            // cost time in proportion to the list length.
+            // The index is rebuilt from every entry of the decorated list, so Remove, Replace and
+            // Reset cost time in proportion to the list length.
             AddRange(_list);
         }
 
@@ -155,8 +147,10 @@ namespace BraraTia.ToolDevelopmentKit.Collections
                     AddRange(e.NewItems);
                     break;
 
+                // Remove rebuilds the index, because other entries may still hold values under
+                // the same keys.
                 case NotifyCollectionChangedAction.Remove:
-                    RemoveRange(e.OldItems);
+                    Reset();
                     break;
 
                 // A move changes only positions, so the key index stays as it is.
