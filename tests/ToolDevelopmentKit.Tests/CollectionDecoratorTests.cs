@@ -29,4 +29,14 @@ public class CollectionDecoratorTests
         list.Remove(first);
         Assert.Equal(new[] { "cd" }, list.GetValue(2));
     }
+
+    [Fact]
+    public void ChildListReplaceReleasesTheReplacedItem()
+    {
+        var parent = new object();
+        var old = new ObservableChildObject<object>();
+        var list = new ObservableChildList<object, ObservableChildObject<object>>(parent) { old };
+        list[0] = new ObservableChildObject<object>();
+        Assert.Null(old.Parent);
+    }
 }

@@ -108,8 +108,9 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             // insertion.
             Ensure.Argument.True(item.Parent == null || item.Parent == Parent);
 
-            // The item being replaced keeps its parent link, because only the new item is touched
-            // here.
+            // The item being replaced loses its parent link before the new item is linked, so
+            // replacing an item with itself keeps the link.
+            Items[index].Parent = default(TParent);
             item.Parent = Parent;
 
             base.SetItem(index, item);
