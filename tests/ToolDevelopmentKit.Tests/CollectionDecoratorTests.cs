@@ -39,4 +39,14 @@ public class CollectionDecoratorTests
         list[0] = new ObservableChildObject<object>();
         Assert.Null(old.Parent);
     }
+
+    [Fact]
+    public void DictionaryPairIsRemovedOnlyWithItsOwnValue()
+    {
+        ICollection<KeyValuePair<string, int>> dictionary = new ObservableDictionaryBase<string, int>();
+        dictionary.Add(new KeyValuePair<string, int>("a", 1));
+        dictionary.Add(new KeyValuePair<string, int>("b", 2));
+        Assert.False(dictionary.Remove(new KeyValuePair<string, int>("a", 2)));
+        Assert.Equal(2, dictionary.Count);
+    }
 }

@@ -237,9 +237,9 @@ namespace BraraTia.ToolDevelopmentKit.Collections
         {
             if (dictionary.ContainsKey(item.Key))
             {
-                // This checks whether the value occurs under any key, not under item.Key, so a
-                // pair can be reported present when its key maps to a different value.
-                return dictionary.ContainsValue(item.Value);
+                // This checks the value stored under item.Key, so a pair is reported present
+                // only when its key maps to an equal value.
+                return EqualityComparer<TValue>.Default.Equals(dictionary[item.Key], item.Value);
             }
             return false;
         }
