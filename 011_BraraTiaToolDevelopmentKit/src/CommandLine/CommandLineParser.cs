@@ -312,13 +312,16 @@ namespace BraraTia.ToolDevelopmentKit.CommandLine
                         return false;
                     }
 
-                    // Only FormatException is turned into false. Out-of-range numbers throw
-                    // OverflowException, which is not caught here.
+                    // FormatException and OverflowException are turned into false.
                     try
                     {
                         intValue = Int32.Parse(value);
                     }
                     catch (FormatException)
+                    {
+                        return false;
+                    }
+                    catch (OverflowException)
                     {
                         return false;
                     }
@@ -342,6 +345,10 @@ namespace BraraTia.ToolDevelopmentKit.CommandLine
                     {
                         return false;
                     }
+                    catch (OverflowException)
+                    {
+                        return false;
+                    }
 
                     this.SetValue(valuedObject, uIntValue);
                 }
@@ -359,6 +366,10 @@ namespace BraraTia.ToolDevelopmentKit.CommandLine
                         floatValue = Single.Parse(value);
                     }
                     catch (FormatException)
+                    {
+                        return false;
+                    }
+                    catch (OverflowException)
                     {
                         return false;
                     }
