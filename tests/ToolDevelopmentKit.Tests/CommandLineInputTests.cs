@@ -14,4 +14,19 @@ public class CommandLineInputTests
     {
         Assert.Null(CommandLineParser<Options>.CreateParseObject(new[] { "--count=99999999999" }, false));
     }
+
+    [Fact]
+    public void ParameterFileWithWindowsLineEndsSplitsCleanly()
+    {
+        var path = Path.GetTempFileName();
+        File.WriteAllText(path, "-a in.wav\r\n-b\r\n");
+        try
+        {
+            Assert.Equal(new[] { "-a", "in.wav", "-b" }, CommandLineUtil.ExpandParameterFiles(new[] { "@" + path }));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }

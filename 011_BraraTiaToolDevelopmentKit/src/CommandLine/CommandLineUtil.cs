@@ -111,9 +111,9 @@ namespace BraraTia.ToolDevelopmentKit.CommandLine
         {
             using ( TextReader reader = new StreamReader( fileName ) )
             {
-                // A '\r' is not a separator, so lines with CRLF endings leave a '\r' at the end of
-                // the last token on each line.
-                char[] separators = { ' ', '\n', '\t' };
+                // A '\r' is also a separator, so lines with CRLF endings split the same way as
+                // lines with LF endings.
+                char[] separators = { ' ', '\n', '\t', '\r' };
                 string[ ] args = reader.ReadToEnd().Split( separators, StringSplitOptions.RemoveEmptyEntries );
                 return args;
             }
