@@ -29,7 +29,7 @@ namespace BraraTia.ToolDevelopmentKit.Conversion
                 list.Add(conv);
             }
 
-            if (src.GetType().IsArray)
+            if (dstType.IsArray)
             {
                 var arrayList = new ArrayList(list);
                 return arrayList.ToArray(elemType);
