@@ -501,7 +501,7 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         public override int GetHashCode()
         {
             // Matches the fields used by Equals. The hash changes whenever Set is called.
-            return this.Minimum.GetHashCode() ^ this.Maximum.GetHashCode();
+            return HashCalculationUtility.TryGetHashCode(this.Minimum) ^ HashCalculationUtility.TryGetHashCode(this.Maximum);
         }
 
         /// <summary>

@@ -170,9 +170,9 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         /// <returns>The hash value.</returns>
         public override int GetHashCode( )
         {
-            // Segment must be non-null here; a default-constructed capsule has no segment and
-            // would fail.
-            return this.Segment.GetHashCode( )
+            // A default-constructed capsule has no segment, so its segment part of the hash is
+            // zero.
+            return (object.ReferenceEquals( null, this.Segment ) ? 0 : this.Segment.GetHashCode( ))
                 ^ this.Radius.GetHashCode( );
         }
         #endregion

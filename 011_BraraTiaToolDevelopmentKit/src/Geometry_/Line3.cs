@@ -228,7 +228,7 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         public override int GetHashCode()
         {
             // Uses the same fields as Equals.
-            return Origin.GetHashCode() ^ Direction.GetHashCode();
+            return HashCalculationUtility.TryGetHashCode(Origin) ^ HashCalculationUtility.TryGetHashCode(Direction);
         }
 
         /// <summary>

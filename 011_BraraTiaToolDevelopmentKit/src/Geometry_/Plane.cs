@@ -333,7 +333,7 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         /// <inheritdoc cref="Object.GetHashCode()"/>
         public override int GetHashCode()
         {
-            return Normal.GetHashCode() ^ Constant.GetHashCode();
+            return HashCalculationUtility.TryGetHashCode(Normal) ^ Constant.GetHashCode();
         }
 
         #endregion

@@ -84,8 +84,8 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         /// <returns>The hash value.</returns>
         public override int GetHashCode( )
         {
-            // A default-constructed polyline has null Points, which would fail here.
-            return this.Points.GetHashCode( );
+            // A default-constructed polyline has null Points, which hash as zero.
+            return HashCalculationUtility.TryGetHashCode( this.Points );
         }
         #endregion
     }

@@ -171,8 +171,8 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         {
             // The hash combines the same two members that Equals compares, so equal rays hash
             // alike.
-            return this.Origin.GetHashCode( )
-                ^ this.Direction.GetHashCode( );
+            return HashCalculationUtility.TryGetHashCode( this.Origin )
+                ^ HashCalculationUtility.TryGetHashCode( this.Direction );
         }
 
         #endregion

@@ -121,7 +121,7 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         /// <returns>The hash code.</returns>
         public override int GetHashCode()
         {
-            return this.Point0.GetHashCode() ^ this.Point1.GetHashCode();
+            return HashCalculationUtility.TryGetHashCode(this.Point0) ^ HashCalculationUtility.TryGetHashCode(this.Point1);
         }
     } //public class Segment3 : IEquatable<Segment3>
 } //namespace BraraTia.ToolDevelopmentKit.Geometry_

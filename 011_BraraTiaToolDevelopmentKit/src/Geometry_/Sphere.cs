@@ -240,7 +240,7 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         {
             // Uses the same fields as Equals, so equal spheres hash equal. The hash changes after
             // Set, so do not mutate a sphere while it is a key in a hash-based collection.
-            return this.Center.GetHashCode() ^ this.Radius.GetHashCode();
+            return HashCalculationUtility.TryGetHashCode(this.Center) ^ this.Radius.GetHashCode();
         }
 
         /// <summary>
