@@ -223,19 +223,19 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
                 dz1 = points[i + 1].Z - point.Z;
 
                 // Skip a segment when on one axis both endpoints lie on the same side of the point
-                // and the first endpoint alone is already at least the current best away; a
+                // and both are already at least the current best away; a
                 // segment skipped here is never measured.
-                if (dx0 * dx0 >= result && dx1 * dx1 <= result && dx0 * dx1 > 0)
+                if (dx0 * dx0 >= result && dx1 * dx1 >= result && dx0 * dx1 > 0)
                 {
                     continue;
                 }
 
-                if (dy0 * dy0 >= result && dy1 * dy1 <= result && dy0 * dy1 > 0)
+                if (dy0 * dy0 >= result && dy1 * dy1 >= result && dy0 * dy1 > 0)
                 {
                     continue;
                 }
 
-                if (dz0 * dz0 >= result && dz1 * dz1 <= result && dz0 * dz1 > 0)
+                if (dz0 * dz0 >= result && dz1 * dz1 >= result && dz0 * dz1 > 0)
                 {
                     continue;
                 }
@@ -344,13 +344,13 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
             double det = 1.0 - dir0 * dir0;
 
             // Near-parallel lines: any point pairs equally, so s is fixed at 0 and the distance is
-            // measured from the origins.
+            // measured from line0's origin to its projection on line1.
             if (det < float.Epsilon)
             {
                 s = 0.0f;
                 t = dir2;
 
-                return squaredDistance;
+                return Math.Abs(squaredDistance - dir2 * dir2);
             }
 
             double invDet = 1.0 / det;
