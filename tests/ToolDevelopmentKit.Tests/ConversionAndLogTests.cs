@@ -12,4 +12,10 @@ public class ConversionAndLogTests
         var result = DefaultConverters.ConvertList(new List<int> { 1, 2 }, typeof(int[]), new Converter());
         Assert.Equal(new[] { 1, 2 }, Assert.IsType<int[]>(result));
     }
+
+    [Fact]
+    public void UnthrownExceptionLocationPrintsItsType()
+    {
+        Assert.Equal("InvalidOperationException", new ExceptionLogLocation(new InvalidOperationException("x")).ToString());
+    }
 }

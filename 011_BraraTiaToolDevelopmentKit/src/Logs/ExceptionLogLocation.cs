@@ -21,9 +21,13 @@ namespace BraraTia.ToolDevelopmentKit.Logs
         /// </summary>
         public override string ToString()
         {
-            // TargetSite is null for an exception that was never thrown, and this line does not
-            // check for that.
+            // TargetSite is null for an exception that was never thrown; the exception type name
+            // is used then.
             var targetSite = Location.TargetSite;
+            if (targetSite == null)
+            {
+                return Location.GetType().Name;
+            }
 
             // Formats as "Type.Method()", for example "Parser.Read()".
             return string.Format("{0}.{1}()", targetSite.DeclaringType.Name, targetSite.Name);
