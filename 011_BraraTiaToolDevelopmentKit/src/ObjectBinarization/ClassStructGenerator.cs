@@ -88,6 +88,11 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
                 stream += DeclareMember( fa );
 
                 uint size = CalcSize( fa );
+                // A variable collection also emits a 4-byte count field ahead of its offset.
+                if ( fa.IsEnumerable && !fa.IsFixedArray )
+                {
+                    size += 4;
+                }
                 offset += align + size;
             }
 
