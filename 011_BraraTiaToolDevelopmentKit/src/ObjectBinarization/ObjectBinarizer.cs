@@ -510,8 +510,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
             }
 
             /// <summary>
-            /// Fields are only customised through the attribute here. The lookup ignores
-            /// CustomFieldWriters, so a null return sends the field through the default writer.
+            /// The attribute takes precedence, then CustomFieldWriters is consulted. A null return
+            /// sends the field through the default writer.
             /// </summary>
             private IFieldCodeCompiler GetFieldWriter(IFieldAccessor typeInfo)
             {
@@ -522,6 +522,10 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
                 {
                     writer = binCodeCustom.CodeCompiler as IFieldCodeCompiler;
                     Ensure.Operation.True(writer != null);
+                    return writer;
+                }
+                else if (_owner.CustomFieldWriters.TryGetValue(typeInfo.ElementType, out writer))
+                {
                     return writer;
                 }
 
