@@ -3,14 +3,14 @@ using System;
 namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
 {
     /// <summary>
-    /// Converts supported values to a 16-bit char; the size and alignment below state 1, not the 2
-    /// bytes a char holds.
+    /// Converts supported values to a 16-bit char; the size below states the 2 bytes a char holds,
+    /// and the alignment below states 1.
     /// </summary>
     public class PrimitiveChar : IPrimitiveConverter
     {
         public uint PrimitiveSize
         {
-            get { return 1; }
+            get { return 2; }
         }
 
         public uint PrimitiveAlign
