@@ -579,14 +579,14 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         {
             if (tgtObj == null)
             {
-                // A null reference writes 0 without alignment, unlike the non-null path of the
-                // overload that takes a base object.
+                // A null reference writes 0 without alignment, unlike the non-null path below.
                 _Stream.Write(EndianBitConverter.GetBytes((int)0), 0, (int)sizeof(int));
                 return;
             }
 
-            // Not aligned first, so the slot may sit at an unaligned offset when preceded by
-            // odd-sized writes.
+            // アライメント合わせ
+            MoveToAlign(_AlignSize);
+
             Address address = (int)_Stream.Position;
             _CheckedRefList.Add(new RefSrc(tgtObj, address));
 
