@@ -394,10 +394,10 @@ namespace BraraTia.ToolDevelopmentKit.Operations
 
             // When packs are nested, this push adds the result to the enclosing pack instead of
             // the undo list.
-            Push(operation);
-
             if (isExecute)
-                operation.Execute();
+                Push(operation.Execute());
+            else
+                Push(operation);
         }
 
         /// <summary>
