@@ -475,7 +475,7 @@ namespace BraraTia.ToolDevelopmentKit
         /// </summary>
         public void Exp()
         {
-            Ensure.Operation.True(this.W != 0.0f);
+            Ensure.Operation.True(this.W == 0.0f);
             // Here theta is the length of the vector part; below 1e-7 the scale stays 1, which
             // avoids dividing by a near-zero theta where sin(θ)/θ is about 1.
             float theta = (float)Math.Sqrt((this.X * this.X) + (this.Y * this.Y) + (this.Z * this.Z));
