@@ -129,7 +129,9 @@ namespace BraraTia.ToolDevelopmentKit.Reflection
             }
 
             // The as cast turns a factory result of another kind into null.
-            return m_AccessorFactory.CreateAccessor(this, type) as IClassAccessor;
+            IClassAccessor accessor = m_AccessorFactory.CreateAccessor(this, type) as IClassAccessor;
+            m_Accessors[type] = accessor;
+            return accessor;
         }
     }
 }
