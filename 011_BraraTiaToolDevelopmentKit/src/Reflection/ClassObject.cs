@@ -97,8 +97,8 @@ namespace BraraTia.ToolDevelopmentKit.Reflection
             {
                 // Walks up the inheritance chain until the accessor describes System.Object, so
                 // members of object itself are never listed. If Base returns null first (no
-                // manager or no accessor for a base type), the next check dereferences null.
-                for (ClassObject info = this; info.Accessor.Info != typeof(object); info = info.Base)
+                // manager or no accessor for a base type), the walk ends there.
+                for (ClassObject info = this; info != null && info.Accessor.Info != typeof(object); info = info.Base)
                 {
                     foreach (ValuedMemberObject memberObject in info.ValuedMemberObjects)
                         yield return memberObject;
