@@ -11,13 +11,11 @@ namespace BraraTia.ToolDevelopmentKit.Reflection
         public FieldAccessor(FieldInfo fieldInfo)
             : base(fieldInfo)
         {
-            // Type.GetElementType only answers for arrays, pointers and by-ref types, so a List<T>
-            // field keeps the field type itself here, unlike PropertyAccessor.
-            _elementValueType = ValueType.GetElementType();
-            if (_elementValueType == null)
-            {
+            // As in PropertyAccessor: a List<int> field gives int, a non-enumerable field or a
+            // string keeps the field type itself.
+            _elementValueType = ValueType.GetElementTypeEx() ?? ValueType;
+            if (ValueType == typeof(string))
                 _elementValueType = ValueType;
-            }
         }
 
         public new FieldInfo Info
