@@ -8,7 +8,7 @@ namespace BraraTia.ToolDevelopmentKit.Reflection
         {
             Ensure.Argument.NotNull(methodInfo);
             // GetBaseDefinition returns the method itself unless it overrides a base method.
-            return methodInfo != methodInfo.GetBaseDefinition();
+            return methodInfo.GetBaseDefinition().DeclaringType != methodInfo.DeclaringType;
         }
     }
 }
