@@ -81,7 +81,7 @@ namespace BraraTia.ToolDevelopmentKit
         {
             if (typeListCach == null)
             {
-                typeListCach = new List<Type>();
+                List<Type> types = new List<Type>();
                 foreach (Assembly i in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     // Assemblies from the global assembly cache are skipped to limit the search to
@@ -93,8 +93,10 @@ namespace BraraTia.ToolDevelopmentKit
 
                     // GetTypes throws ReflectionTypeLoadException if any type in the assembly
                     // cannot be loaded, which ends the whole enumeration.
-                    typeListCach.AddRange(i.GetTypes());
+                    types.AddRange(i.GetTypes());
                 }
+
+                typeListCach = types;
             }
 
             foreach (Type t in typeListCach)
