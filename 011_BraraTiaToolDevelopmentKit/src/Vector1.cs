@@ -98,9 +98,9 @@ namespace BraraTia.ToolDevelopmentKit
         /// </summary>
         public float Length
         {
-            // This returns X itself, not its absolute value, so for X = -3 the length is -3 while
+            // This returns the absolute value of X, so for X = -3 the length is 3 while
             // LengthSquared is 9.
-            get { return X; }
+            get { return Math.Abs(X); }
         }
 
         /// <summary>
