@@ -49,6 +49,10 @@ namespace BraraTia.ToolDevelopmentKit.Windows.Data
             {
                 return DependencyProperty.UnsetValue;
             }
+            if (value is bool && !(bool)value)
+            {
+                return Binding.DoNothing;
+            }
             return Enum.Parse(targetType, conversionValue);
         }
     }
