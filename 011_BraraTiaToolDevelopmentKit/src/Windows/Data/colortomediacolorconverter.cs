@@ -62,7 +62,7 @@ namespace BraraTia.ToolDevelopmentKit.Windows.Data
 			ColorUtilityRgba8.SetB(cs, c.B);
 			ColorUtilityRgba8.SetA(cs, c.A);
 
-			if (Decimals < 0)
+			if (Decimals > 0)
 			{
 				cs.R = System.Convert.ToSingle(System.Math.Round(cs.R, Decimals));
 				cs.G = System.Convert.ToSingle(System.Math.Round(cs.G, Decimals));
