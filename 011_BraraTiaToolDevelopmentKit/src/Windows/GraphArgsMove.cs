@@ -94,9 +94,16 @@ namespace BraraTia.ToolDevelopmentKit.Windows
 			}
 			if (source.Snap != null)
 			{
-				// Copies into the existing snap object rather than cloning, so the snap instance
-				// is kept and receives the source's values.
-				Snap.Set(source.Snap);
+				// Copies into the existing snap object when there is one, so the snap instance
+				// is kept and receives the source's values; otherwise the source's snap is cloned.
+				if (Snap == null)
+				{
+					Snap = (GraphVector2)source.Snap.Clone();
+				}
+				else
+				{
+					Snap.Set(source.Snap);
+				}
 			}
 			else
 			{
