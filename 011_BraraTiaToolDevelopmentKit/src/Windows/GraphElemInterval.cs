@@ -57,6 +57,8 @@ namespace BraraTia.ToolDevelopmentKit.Windows
         /// </summary>
         public GraphElemInterval(GraphElemInterval source)
         {
+            this.p0 = new GraphVector2();
+            this.p1 = new GraphVector2();
             Set(source);
         }
 
