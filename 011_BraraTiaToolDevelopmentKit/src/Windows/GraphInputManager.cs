@@ -12,6 +12,7 @@ namespace BraraTia.ToolDevelopmentKit.Windows
 
         public override void Dispose()
         {
+            this.InternalDispose();
             base.Dispose();
         }
 
