@@ -27,6 +27,10 @@ namespace BraraTia.ToolDevelopmentKit.Windows
 
         public GraphInterval(GraphInterval source)
         {
+            Ensure.Argument.NotNull(source);
+
+            this._p0 = source.P0;
+            this._p1 = source.P1;
             this.Set(source);
         }
 
