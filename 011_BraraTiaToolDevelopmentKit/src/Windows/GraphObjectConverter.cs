@@ -101,7 +101,10 @@ namespace BraraTia.ToolDevelopmentKit.Windows
                     var childItem = ToGraphViewItem(obj);
                     // A child item starts from its object's own option, replacing whatever Convert
                     // left in its option.
-                    childItem.Option.Set(obj.Info.Option);
+                    if (obj.Info != null)
+                    {
+                        childItem.Option.Set(obj.Info.Option);
+                    }
 
                     // The rotation-like check runs on the adjusted name, so it applies after any
                     // material prefix has been stripped.
@@ -274,17 +277,11 @@ namespace BraraTia.ToolDevelopmentKit.Windows
             var childTy = new GraphItem(tCurveY, "TranslateY", GraphItem.DefaultColor, type, graphObject, index++);
             var childTz = new GraphItem(tCurveZ, "TranslateZ", GraphItem.DefaultColor, type, graphObject, index++);
 
-            // All nine components, not only rotation, get the rotation display scale; a parent
+            // Only the rotation components get the rotation display scale; a parent
             // option set later by ToGraphViewItem replaces it.
             childRx.Option.DisplayScale.Set(GraphSettings.RotationScale);
             childRy.Option.DisplayScale.Set(GraphSettings.RotationScale);
             childRz.Option.DisplayScale.Set(GraphSettings.RotationScale);
-            childSx.Option.DisplayScale.Set(GraphSettings.RotationScale);
-            childSy.Option.DisplayScale.Set(GraphSettings.RotationScale);
-            childSz.Option.DisplayScale.Set(GraphSettings.RotationScale);
-            childTx.Option.DisplayScale.Set(GraphSettings.RotationScale);
-            childTy.Option.DisplayScale.Set(GraphSettings.RotationScale);
-            childTz.Option.DisplayScale.Set(GraphSettings.RotationScale);
             
             graph.Add(childSx);
             graph.Add(childSy);
