@@ -61,6 +61,7 @@ namespace BraraTia.ToolDevelopmentKit.Windows
       // The view model comes from DataContext. Without one, no view model events are hooked, but
       // input events are still wired.
       IGraphViewModel viewModel = getGraphViewModel();
+      m_SubscribedViewModel = viewModel;
       if (viewModel != null)
       {
         viewModel.Events.GraphSelectionChanged += onGraphSelectionChanged;
@@ -345,6 +346,8 @@ namespace BraraTia.ToolDevelopmentKit.Windows
     private void updateGraphViewModel()
     {
       IGraphViewModel viewModel = getGraphViewModel();
+      if (viewModel == null)
+        return;
       viewModel.UpdatingStatus.StartUpdating();
 
       Dictionary<ICurveParameter, IPrimitiveAnimation> curvePairs = m_GraphCurveManager.GetToUpdateCurvePairs();
@@ -513,6 +516,24 @@ namespace BraraTia.ToolDevelopmentKit.Windows
 
     private void uninitEvents()
     {
+      IGraphViewModel viewModel = m_SubscribedViewModel;
+      if (viewModel != null)
+      {
+        viewModel.Events.GraphSelectionChanged -= onGraphSelectionChanged;
+        viewModel.Events.ContentSelectionChanged -= onContentSelectionChanged;
+        viewModel.Events.UnionTangentEvent -= OnKeyUnionTangent;
+        viewModel.Events.BreakTangentEvent -= OnKeyBreakTangent;
+        viewModel.Events.FlattenKeySlopeEvent -= OnKeyFlatten;
+        viewModel.Events.ChangeKeyFrame -= onKeyFrameChanged;
+        viewModel.Events.ChangeKeyValue -= onKeyValueChanged;
+        viewModel.Events.ChangeKeyInSlopeEvent -= onKeyInSlopeChanged;
+        viewModel.Events.ChangeKeyOutSlopeEvent -= onKeyOutSlopeChanged;
+        viewModel.Events.ReFreshEvent -= onReFresh;
+        viewModel.Events.ChangeSelectedKeyHermite -= onKeyChangeSelectedHermite;
+        viewModel.Events.ChangeSelectedKeyLinear -= onKeyChangeSelectedLinear;
+        viewModel.Events.ChangeSelectedKeyStep -= onKeyChangeSelectedStep;
+        m_SubscribedViewModel = null;
+      }
       m_GraphInputContextManager.GridTranslateEvent -= onGraphViewTranslateEvent;
       m_GraphInputContextManager.GridScaleEvent -= onGraphViewScalingEvent;
       m_GraphInputContextManager.GraphObjectSelectingEvent -= onGraphViewSelectionChanging;
@@ -546,6 +567,7 @@ namespace BraraTia.ToolDevelopmentKit.Windows
     private readonly FrameworkElement m_TargetFrameworkElement;
     private readonly VisualCollection m_Children;
     private GraphSelectionArea m_GraphSelectionArea;
+    private IGraphViewModel m_SubscribedViewModel;
 
     /// <summary>
     /// This list is static, so keys copied in one graph view can be pasted into any other.
