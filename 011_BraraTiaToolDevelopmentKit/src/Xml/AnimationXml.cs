@@ -148,7 +148,7 @@ namespace BraraTia.ToolDevelopmentKit.Xml
         }
     }
 
-    [XmlType("BoolCurve")]
+    [XmlType("BoolKeyCollection")]
     public class BoolKeyCollectionXml : System.Collections.Generic.List<BoolKeyXml>
     {
     }
