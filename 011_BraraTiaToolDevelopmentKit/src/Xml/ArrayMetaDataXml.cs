@@ -16,9 +16,10 @@ namespace BraraTia.ToolDevelopmentKit.Xml
         /// </summary>
         public override bool Equals(object other)
         {
-            if (other == null)
+            ArrayMetaDataXml otherEntry = other as ArrayMetaDataXml;
+            if (otherEntry == null)
                 return false;
-            return this.GetHashCode().Equals(other.GetHashCode());
+            return string.Equals(this.Key, otherEntry.Key);
         }
 
         public override int GetHashCode()
