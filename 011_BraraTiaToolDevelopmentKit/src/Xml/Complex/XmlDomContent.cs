@@ -86,9 +86,9 @@ namespace BraraTia.ToolDevelopmentKit.Xml.Complex
 
 			if (this.XmlDocument != null)
 			{
-				// Uses the document's reference hash, so contents with equal text but different
-				// document instances hash differently even though Equals treats them as equal.
-				hashcode ^= this.XmlDocument.GetHashCode();
+				// Only the document's presence is hashed, matching Equals, which compares
+				// documents only for presence.
+				hashcode ^= true.GetHashCode();
 			}
 
 			return hashcode;
