@@ -216,9 +216,12 @@ namespace BraraTia.ToolDevelopmentKit.Xml.Complex
 			// hashes count.
 			int hashCode = base.GetHashCode();
 
-			foreach( Type type in this.extraTypes )
+			if( this.extraTypes != null )
 			{
-				hashCode ^= type.GetHashCode();
+				foreach( Type type in this.extraTypes )
+				{
+					hashCode ^= type.GetHashCode();
+				}
 			}
 
 			if( this.SerializeInstance != null )
@@ -266,6 +269,18 @@ namespace BraraTia.ToolDevelopmentKit.Xml.Complex
 		/// <returns>extrac class type info</returns>
 		private static List<Type> GetsExtraTypes( Type type )
 		{
+			return GetsExtraTypes( type, new List<Type>() );
+		}
+
+		//--------------------------------------------------------------------------
+		/// <summary>
+		/// Extracts extra types while tracking the types currently being walked.
+		/// </summary>
+		/// <param name="type">serilizale class type info</param>
+		/// <param name="walkingTypes">types on the current walk path</param>
+		/// <returns>extrac class type info</returns>
+		private static List<Type> GetsExtraTypes( Type type, List<Type> walkingTypes )
+		{
 			Ensure.Argument.NotNull( type );
 
 			// Stops the walk at System.Type, whose public properties are not serialized content.
@@ -273,6 +288,14 @@ namespace BraraTia.ToolDevelopmentKit.Xml.Complex
 			{
 				return new List<Type>();
 			}
+
+			// A type already on the walk path is not walked again.
+			if( walkingTypes.Contains( type ) )
+			{
+				return new List<Type>();
+			}
+
+			walkingTypes.Add( type );
 
 			List<Type> extraTypeList = new List<Type>();
 
@@ -336,8 +359,10 @@ namespace BraraTia.ToolDevelopmentKit.Xml.Complex
 				extraTypeList.Add( property.PropertyType );
 				// Recursion adds the nested types of each new property type, e.g. A with a B
 				// property that has a C gives [B, C].
-				extraTypeList.AddRange( GetsExtraTypes( propertyType ) );
+				extraTypeList.AddRange( GetsExtraTypes( propertyType, walkingTypes ) );
 			}
+
+			walkingTypes.Remove( type );
 
 			return extraTypeList;
 		}
