@@ -24,6 +24,7 @@ namespace BraraTia.ToolDevelopmentKit.Xml
 		/// </summary>
 		private static XmlAttributeOverrides s_CachedXmlAttributeOverrides;
 		private static Type[] s_XmlTypes;
+		private static readonly Dictionary<Type, XmlSerializer> s_CachedSerializers = new Dictionary<Type, XmlSerializer>();
 
 		public static string Indent(string source)
 		{
@@ -80,8 +81,16 @@ namespace BraraTia.ToolDevelopmentKit.Xml
 				s_CachedXmlAttributeOverrides = XmlAttributeOverridesGenerator.GenerateXmlAttributeOverrides(XmlUtility.EnumerateXmlTypes());
 			}
 
-			var serializer = new XmlSerializer(typeof(TValue), XmlUtility.s_CachedXmlAttributeOverrides);
-			return serializer;
+			lock (s_CachedSerializers)
+			{
+				XmlSerializer serializer;
+				if (!s_CachedSerializers.TryGetValue(typeof(TValue), out serializer))
+				{
+					serializer = new XmlSerializer(typeof(TValue), XmlUtility.s_CachedXmlAttributeOverrides);
+					s_CachedSerializers.Add(typeof(TValue), serializer);
+				}
+				return serializer;
+			}
 		}
 
 		public static IEnumerable<Type> EnumerateXmlTypes()
@@ -133,7 +142,7 @@ namespace BraraTia.ToolDevelopmentKit.Xml
 			}
 
 			// 子要素をコピー
-			foreach (XmlElement child in element.ChildNodes.Cast<XmlNode>().ToArray())
+			foreach (XmlNode child in element.ChildNodes.Cast<XmlNode>().ToArray())
 			{
 				newElement.AppendChild(child);
 			}
@@ -159,8 +168,8 @@ namespace BraraTia.ToolDevelopmentKit.Xml
 			Ensure.Operation.ObjectNotNull(oldAttr);
 
 			var newAttr = document.CreateAttribute(newAttrName);
-			// The new attribute takes the old one's place in the order; its value is not copied
-			// and stays empty.
+			newAttr.Value = oldAttr.Value;
+			// The new attribute takes the old one's place in the order and keeps its value.
 			element.Attributes.InsertAfter(newAttr, oldAttr);
 			element.Attributes.Remove(oldAttr);
 			return newAttr;
