@@ -257,33 +257,33 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
             // Each output axis starts from the X column times the minimum and maximum x plus the
             // translation. The smaller of the two becomes the lower bound. Only local variables
             // are written until the end, so box may be this same instance.
-            float aX = transform.M00 * box.Minimum.X + transform.M03;
-            float aY = transform.M10 * box.Minimum.X + transform.M13;
-            float aZ = transform.M20 * box.Minimum.X + transform.M23;
-            float bX = transform.M00 * box.Maximum.X + transform.M03;
-            float bY = transform.M10 * box.Maximum.X + transform.M13;
-            float bZ = transform.M20 * box.Maximum.X + transform.M23;
+            float minX = transform.M00 * box.Minimum.X + transform.M03;
+            float minY = transform.M10 * box.Minimum.X + transform.M13;
+            float minZ = transform.M20 * box.Minimum.X + transform.M23;
+            float maxX = transform.M00 * box.Maximum.X + transform.M03;
+            float maxY = transform.M10 * box.Maximum.X + transform.M13;
+            float maxZ = transform.M20 * box.Maximum.X + transform.M23;
             float tmp;
 
-            if (aX > bX)
+            if (minX > maxX)
             {
-                tmp = aX;
-                aX = bX;
-                bX = tmp;
+                tmp = minX;
+                minX = maxX;
+                maxX = tmp;
             }
 
-            if (aY > bY)
+            if (minY > maxY)
             {
-                tmp = aY;
-                aY = bY;
-                bY = tmp;
+                tmp = minY;
+                minY = maxY;
+                maxY = tmp;
             }
 
-            if (aZ > bZ)
+            if (minZ > maxZ)
             {
-                tmp = aZ;
-                aZ = bZ;
-                bZ = tmp;
+                tmp = minZ;
+                minZ = maxZ;
+                maxZ = tmp;
             }
 
             // For every matrix entry, adding the smaller of entry*min and entry*max to the lower
@@ -295,13 +295,13 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
 
             if (tmp1 < tmp2)
             {
-                aX += tmp1;
-                bX += tmp2;
+                minX += tmp1;
+                maxX += tmp2;
             }
             else
             {
-                aX += tmp2;
-                bX += tmp1;
+                minX += tmp2;
+                maxX += tmp1;
             }
 
             tmp1 = transform.M11 * box.Minimum.Y;
@@ -309,13 +309,13 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
 
             if (tmp1 < tmp2)
             {
-                aY += tmp1;
-                bY += tmp2;
+                minY += tmp1;
+                maxY += tmp2;
             }
             else
             {
-                aY += tmp2;
-                bY += tmp1;
+                minY += tmp2;
+                maxY += tmp1;
             }
 
             tmp1 = transform.M21 * box.Minimum.Y;
@@ -323,13 +323,13 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
 
             if (tmp1 < tmp2)
             {
-                aZ += tmp1;
-                bZ += tmp2;
+                minZ += tmp1;
+                maxZ += tmp2;
             }
             else
             {
-                aZ += tmp2;
-                bZ += tmp1;
+                minZ += tmp2;
+                maxZ += tmp1;
             }
 
             tmp1 = transform.M02 * box.Minimum.Z;
@@ -337,13 +337,13 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
 
             if (tmp1 < tmp2)
             {
-                aX += tmp1;
-                bX += tmp2;
+                minX += tmp1;
+                maxX += tmp2;
             }
             else
             {
-                aX += tmp2;
-                bX += tmp1;
+                minX += tmp2;
+                maxX += tmp1;
             }
 
             tmp1 = transform.M12 * box.Minimum.Z;
@@ -351,13 +351,13 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
 
             if (tmp1 < tmp2)
             {
-                aY += tmp1;
-                bY += tmp2;
+                minY += tmp1;
+                maxY += tmp2;
             }
             else
             {
-                aY += tmp2;
-                bY += tmp1;
+                minY += tmp2;
+                maxY += tmp1;
             }
 
             tmp1 = transform.M22 * box.Minimum.Z;
@@ -365,18 +365,18 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
 
             if (tmp1 < tmp2)
             {
-                aZ += tmp1;
-                bZ += tmp2;
+                minZ += tmp1;
+                maxZ += tmp2;
             }
             else
             {
-                aZ += tmp2;
-                bZ += tmp1;
+                minZ += tmp2;
+                maxZ += tmp1;
             }
 
             // The result is ordered by construction, so no Normalize call is needed.
-            Minimum = new Vector3(aX, aY, aZ);
-            Maximum = new Vector3(bX, bY, bZ);
+            Minimum = new Vector3(minX, minY, minZ);
+            Maximum = new Vector3(maxX, maxY, maxZ);
         }
 
         /// <summary>
