@@ -148,8 +148,8 @@ namespace BraraTia.ToolDevelopmentKit
             Ensure.Operation.DividerNotZero(scalar);
             // One reciprocal and four multiplies; results can differ from true division in the
             // last bit.
-            float num = 1f / scalar;
-            return new BraraTia.ToolDevelopmentKit.RgbaColor(vec.R * num, vec.G * num, vec.B * num, vec.A * num);
+            float reciprocal = 1f / scalar;
+            return new BraraTia.ToolDevelopmentKit.RgbaColor(vec.R * reciprocal, vec.G * reciprocal, vec.B * reciprocal, vec.A * reciprocal);
         }
         /// <summary>
         /// Channels are assigned one at a time, so listeners may see up to four separate
@@ -236,8 +236,8 @@ namespace BraraTia.ToolDevelopmentKit
             float b = this.B;
             float v = System.Math.Max(r, g);
             v = System.Math.Max(v, b);
-            float num = System.Math.Min(r, g);
-            num = System.Math.Min(num, b);
+            float min = System.Math.Min(r, g);
+            min = System.Math.Min(min, b);
             // Black short-circuits here, which also prevents the division by v when computing
             // saturation.
             if(v == 0f)
@@ -245,13 +245,13 @@ namespace BraraTia.ToolDevelopmentKit
                 return new BraraTia.ToolDevelopmentKit.HsvaColor(0f, 0f, 0f, this.A);
             }
             // Greys have no hue; returning here avoids dividing by a zero chroma (v - min).
-            if(v == num)
+            if(v == min)
             {
                 return new BraraTia.ToolDevelopmentKit.HsvaColor(0f, 0f, v, this.A);
             }
             if(v == r)
             {
-                t = (g - b) / (v - num) + 0f;
+                t = (g - b) / (v - min) + 0f;
                 t /= 6f;
                 // Subtracting the floor wraps a negative hue into [0, 1), e.g. (1, 0, 0.5): (0 -
                 // 0.5) / 1 / 6 = -0.083 becomes 0.917.
@@ -259,19 +259,18 @@ namespace BraraTia.ToolDevelopmentKit
             }
             else if(v == g)
             {
-                t = (b - r) / (v - num) + 2f;
+                t = (b - r) / (v - min) + 2f;
                 t /= 6f;
                 t -= (float)System.Math.Floor((double)t);
             }
             else
             {
-                t = (r - g) / (v - num) + 4f;
+                t = (r - g) / (v - min) + 4f;
                 t /= 6f;
                 t -= (float)System.Math.Floor((double)t);
             }
-            float s = (v - num) / v;
-            float v2 = v;
-            return new BraraTia.ToolDevelopmentKit.HsvaColor(t, s, v2, this.A);
+            float s = (v - min) / v;
+            return new BraraTia.ToolDevelopmentKit.HsvaColor(t, s, v, this.A);
         }
     }
 }
