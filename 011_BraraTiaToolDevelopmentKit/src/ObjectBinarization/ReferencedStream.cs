@@ -787,9 +787,9 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
             // Rounds up to a multiple of align. Example: position 13 with align 4 gives 16, so 3
             // zero bytes are written.
             long pos = (position + align - 1) & ~(align - 1);
-            long num = pos - position;
+            long paddingSize = pos - position;
 
-            WriteBytes(0x00, num);
+            WriteBytes(0x00, paddingSize);
         }
 
         /// <summary>
@@ -807,9 +807,9 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
             // then lands aligned.
             long position = (int)((Address)(int)Position + (Address)offset);
             long pos = (position + align - 1) & ~(align - 1);
-            long num = pos - position;
+            long paddingSize = pos - position;
 
-            WriteBytes(0x00, num);
+            WriteBytes(0x00, paddingSize);
         }
 
         /// <summary>
