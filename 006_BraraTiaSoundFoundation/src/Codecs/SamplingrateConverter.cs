@@ -41,16 +41,16 @@ internal class SamplingrateConverter : Filter
 	{
 		if (this.InputFormat.HasLoop)
 		{
-			int num2 = this.InputFormat.LoopEndFrame - this.InputFormat.LoopStartFrame;
-			if (num2 % 2 != 0)
+			int loopFrameCount = this.InputFormat.LoopEndFrame - this.InputFormat.LoopStartFrame;
+			if (loopFrameCount % 2 != 0)
 			{
-				this.ratio = (double)(num2 + 1) / (double)num2;
+				this.ratio = (double)(loopFrameCount + 1) / (double)loopFrameCount;
 				// The counts are rounded up so the output buffer can hold every resampled frame.
 				this.outputFrameCount = this.ScaleCeiling(this.InputStreamInformation.FrameCount);
-				int num = this.ScaleCeiling(this.InputStreamInformation.Length);
+				int outputLength = this.ScaleCeiling(this.InputStreamInformation.Length);
 				return new OutputConnectionPoint[1]
 				{
-					new OutputConnectionPoint(new WaveStreamInformation(num, this.outputFrameCount, this.CreateOutputFormat()))
+					new OutputConnectionPoint(new WaveStreamInformation(outputLength, this.outputFrameCount, this.CreateOutputFormat()))
 				};
 			}
 		}
@@ -68,21 +68,21 @@ internal class SamplingrateConverter : Filter
 			this.SendToAll(packet);
 			return;
 		}
-		int num = this.ScaleCeiling(packet.Samples.Length);
-		byte[] buffer = new byte[num];
-		Packet packet2 = Packet.Create(buffer);
-		GCHandle A_ = GCHandle.Alloc(packet.Samples, GCHandleType.Pinned);
-		GCHandle A_2 = GCHandle.Alloc(packet2.Samples, GCHandleType.Pinned);
+		int outputLength = this.ScaleCeiling(packet.Samples.Length);
+		byte[] buffer = new byte[outputLength];
+		Packet outputPacket = Packet.Create(buffer);
+		GCHandle inputHandle = GCHandle.Alloc(packet.Samples, GCHandleType.Pinned);
+		GCHandle outputHandle = GCHandle.Alloc(outputPacket.Samples, GCHandleType.Pinned);
 		try
 		{
-			int num2 = packet.Samples.Length / this.InputFormat.FrameLength;
-			SamplingrateConverter.Resample(A_2.AddrOfPinnedObject(), num / this.OutputFormat.FrameLength, out int resultOutputFrames, out int resultInputFrames, A_.AddrOfPinnedObject(), num2, this.InputFormat.LoopStartFrame, this.InputFormat.SamplingRate);
-			this.SendToAll(packet2);
+			int inputFrameCount = packet.Samples.Length / this.InputFormat.FrameLength;
+			SamplingrateConverter.Resample(outputHandle.AddrOfPinnedObject(), outputLength / this.OutputFormat.FrameLength, out int resultOutputFrames, out int resultInputFrames, inputHandle.AddrOfPinnedObject(), inputFrameCount, this.InputFormat.LoopStartFrame, this.InputFormat.SamplingRate);
+			this.SendToAll(outputPacket);
 		}
 		finally
 		{
-			A_.Free();
-			A_2.Free();
+			inputHandle.Free();
+			outputHandle.Free();
 		}
 	}
 
