@@ -86,13 +86,13 @@ internal class AdpcmEncoder : Filter
 		// The packet must hold the whole stream, because the loop start frame and the block
 		// history are counted from the stream's first frame.
 		Ensure.Argument.True(packet.Samples.Length == this.InputStreamInformation.Length);
-		int num = this.GetEncodedLength(packet.Samples.Length);
-		byte[] array = new byte[num];
-		AdpcmPacket adpcmPacket = AdpcmPacket.Create(array, this.CreateBlockHistory(packet));
+		int encodedLength = this.GetEncodedLength(packet.Samples.Length);
+		byte[] encodedSamples = new byte[encodedLength];
+		AdpcmPacket adpcmPacket = AdpcmPacket.Create(encodedSamples, this.CreateBlockHistory(packet));
 		// Both buffers stay pinned for the native call and are freed in finally, even when the
 		// encoding is rejected.
-		GCHandle gCHandle = GCHandle.Alloc(packet.Samples, GCHandleType.Pinned);
-		GCHandle gCHandle2 = GCHandle.Alloc(adpcmPacket.Samples, GCHandleType.Pinned);
+		GCHandle inputHandle = GCHandle.Alloc(packet.Samples, GCHandleType.Pinned);
+		GCHandle outputHandle = GCHandle.Alloc(adpcmPacket.Samples, GCHandleType.Pinned);
 		try
 		{
 			int frameCount = packet.Samples.Length / this.InputFormat.FrameLength;
@@ -104,7 +104,7 @@ internal class AdpcmEncoder : Filter
 				// A stream without a loop is encoded with loop start 0.
 				loopStartFrame = this.InputFormat.HasLoop ? this.InputFormat.LoopStartFrame : 0;
 				WaveCodecDspAdpcmData dspData;
-				AdpcmEncoder.EncodeDspAdpcm(gCHandle2.AddrOfPinnedObject(), out dspData, gCHandle.AddrOfPinnedObject(), loopStartFrame, frameCount);
+				AdpcmEncoder.EncodeDspAdpcm(outputHandle.AddrOfPinnedObject(), out dspData, inputHandle.AddrOfPinnedObject(), loopStartFrame, frameCount);
 				// Each call replaces the codec state, so AdpcmInformation reflects the last packet
 				// encoded.
 				this.adpcmInformation = dspData.ToAdpcmInformation();
@@ -114,7 +114,7 @@ internal class AdpcmEncoder : Filter
 			{
 				WaveCodecImaAdpcmData imaData = default(WaveCodecImaAdpcmData);
 				loopStartFrame = this.InputFormat.HasLoop ? this.InputFormat.LoopStartFrame : 0;
-				AdpcmEncoder.EncodeImaAdpcm(gCHandle2.AddrOfPinnedObject(), out imaData.OutPrevSample, out imaData.OutPrevTableIndex, gCHandle.AddrOfPinnedObject(), frameCount, loopStartFrame, out imaData.OutLoopPrevSample, out imaData.OutLoopPrevTableIndex);
+				AdpcmEncoder.EncodeImaAdpcm(outputHandle.AddrOfPinnedObject(), out imaData.OutPrevSample, out imaData.OutPrevTableIndex, inputHandle.AddrOfPinnedObject(), frameCount, loopStartFrame, out imaData.OutLoopPrevSample, out imaData.OutLoopPrevTableIndex);
 				this.adpcmInformation = imaData.ToAdpcmInformation();
 				break;
 			}
@@ -125,8 +125,8 @@ internal class AdpcmEncoder : Filter
 		}
 		finally
 		{
-			gCHandle.Free();
-			gCHandle2.Free();
+			inputHandle.Free();
+			outputHandle.Free();
 		}
 	}
 
@@ -157,26 +157,26 @@ internal class AdpcmEncoder : Filter
 		}
 		// Frames per block. For example, BlockLength 8 gives 14 frames, and 30 frames then make 3
 		// blocks of 2 * FrameLength history bytes each.
-		int num = this.BlockLength * 14 / 8;
-		int num2 = 2 * this.InputFormat.FrameLength;
-		byte[] array = new byte[num2 * ((this.InputStreamInformation.FrameCount + num - 1) / num)];
-		int num3 = 0;
-		int num4 = 0;
-		while (num4 < this.InputStreamInformation.FrameCount)
+		int blockFrameCount = this.BlockLength * 14 / 8;
+		int blockHistoryLength = 2 * this.InputFormat.FrameLength;
+		byte[] history = new byte[blockHistoryLength * ((this.InputStreamInformation.FrameCount + blockFrameCount - 1) / blockFrameCount)];
+		int historyOffset = 0;
+		int blockStartFrame = 0;
+		while (blockStartFrame < this.InputStreamInformation.FrameCount)
 		{
 			// The first block has no preceding frames, so its history stays zeroed.
-			if (num4 != 0)
+			if (blockStartFrame != 0)
 			{
 				// A block shorter than two frames (BlockLength 1) fails here.
-				Ensure.Operation.True(num4 >= 2);
+				Ensure.Operation.True(blockStartFrame >= 2);
 				// The history stores the frame just before the block first, then the frame before
 				// that.
-				Array.Copy(packet.Samples, (num4 - 1) * this.InputFormat.FrameLength, array, num3, this.InputFormat.FrameLength);
-				Array.Copy(packet.Samples, (num4 - 2) * this.InputFormat.FrameLength, array, num3 + this.InputFormat.FrameLength, this.InputFormat.FrameLength);
+				Array.Copy(packet.Samples, (blockStartFrame - 1) * this.InputFormat.FrameLength, history, historyOffset, this.InputFormat.FrameLength);
+				Array.Copy(packet.Samples, (blockStartFrame - 2) * this.InputFormat.FrameLength, history, historyOffset + this.InputFormat.FrameLength, this.InputFormat.FrameLength);
 			}
-			num3 += num2;
-			num4 += num;
+			historyOffset += blockHistoryLength;
+			blockStartFrame += blockFrameCount;
 		}
-		return array;
+		return history;
 	}
 }
