@@ -99,7 +99,7 @@ internal class AdpcmEncoder : Filter
 			int loopStartFrame;
 			switch (this.OutputFormat.Encoding)
 			{
-			case "DSPADPCM":
+			case Encoding.DspAdpcm:
 			{
 				// A stream without a loop is encoded with loop start 0.
 				loopStartFrame = this.InputFormat.HasLoop ? this.InputFormat.LoopStartFrame : 0;
@@ -110,7 +110,7 @@ internal class AdpcmEncoder : Filter
 				this.adpcmInformation = dspData.ToAdpcmInformation();
 				break;
 			}
-			case "IMAADPCM":
+			case Encoding.ImaAdpcm:
 			{
 				WaveCodecImaAdpcmData imaData = default(WaveCodecImaAdpcmData);
 				loopStartFrame = this.InputFormat.HasLoop ? this.InputFormat.LoopStartFrame : 0;
@@ -134,7 +134,7 @@ internal class AdpcmEncoder : Filter
 	{
 		// Any encoding other than IMAADPCM is sized as DSP ADPCM. Process itself throws for
 		// encodings other than the two it handles.
-		if (this.OutputEncoding == "IMAADPCM")
+		if (this.OutputEncoding == Encoding.ImaAdpcm)
 		{
 			return AdpcmEncoder.GetBufferSizeForEncodeImaAdpcm(inputLength / this.InputFormat.FrameLength);
 		}
