@@ -342,7 +342,7 @@ namespace BraraTia.SoundFoundation.Projects
 
             try
             {
-                DocumentReference[] importedDocuements = this.ImportR(document as BankNtrDocument);
+                DocumentReference[] importedDocuements = this.ImportBank(document as BankNtrDocument);
                 documents.AddRange(importedDocuements);
             }
             catch
@@ -361,7 +361,7 @@ namespace BraraTia.SoundFoundation.Projects
         /// <summary>
         /// Only the bank file itself is imported, so on success the array holds one reference.
         /// </summary>
-        private DocumentReference[] ImportR(BankNtrDocument document)
+        private DocumentReference[] ImportBank(BankNtrDocument document)
         {
             List<DocumentReference> documents = new List<DocumentReference>();
             string filePath = document.Resource.Key;
