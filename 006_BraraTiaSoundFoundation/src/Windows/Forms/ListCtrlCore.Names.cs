@@ -7,7 +7,7 @@ using BraraTia.SoundFoundation.Core.Parameters;
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
     /// <summary>
-    /// ListCtrlCore.2-.4 and ListCtrlCore.Ope.Exchange name the fields of ListCtrlCore.cs by single letters,
+    /// ListCtrlCore.CollisionAndScroll, .CaretMoveAndSubItemDraw, .DrawingEditingEvents and ListCtrlCore.Ope.Exchange name the fields of ListCtrlCore.cs by single letters,
     /// ListCtrlCore.ViewController by m-names. These properties join those names to one storage each
     /// (the field of ListCtrlCore.cs where it has one).
     /// </summary>
@@ -118,7 +118,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         }
 
         /// <summary>
-        /// ListCtrlCore.Ope.Exchange names the fields of its other half (ListCtrlCore.5.cs) by letters.
+        /// ListCtrlCore.Ope.Exchange names the fields of its other half (ListCtrlCore.Operators.cs) by letters.
         /// </summary>
         private partial class ExchangeOperator
         {
