@@ -22,7 +22,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     protected bool MoveCaretSubItemRelative(int direction, bool newLine)
     {
       int column = -1;
-      if ((column = ToIndex(g)) < 0)
+      if ((column = ToIndex(caretSubItemName)) < 0)
       {
         return false;
       }
@@ -98,7 +98,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
       // The column is committed before any row change. If the row change fails, the column reverts
       // to where it started, and true is still returned.
-      g = caretName;
+      caretSubItemName = caretName;
 
       // Only here does crossing an edge change the row. Otherwise the wrap just cycles within the
       // current row.
@@ -108,10 +108,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
           if (MoveCaretPreviousItem())
           {
-            this.HeaderCtrl.FitDisplay(g);
+            this.HeaderCtrl.FitDisplay(caretSubItemName);
             return true;
           }
-          g = name;
+          caretSubItemName = name;
           return true;
         }
 
@@ -119,15 +119,15 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
           if (MoveCaretNextItem())
           {
-            this.HeaderCtrl.FitDisplay(g);
+            this.HeaderCtrl.FitDisplay(caretSubItemName);
             return true;
           }
-          g = name;
+          caretSubItemName = name;
           return true;
         }
       }
 
-      this.HeaderCtrl.FitDisplay(g);
+      this.HeaderCtrl.FitDisplay(caretSubItemName);
       OnCaretMoved(true);
       return true;
     }
@@ -264,7 +264,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       }
 
       // If the caret is already on the top visible row, the view scrolls up a page instead.
-      if (info.Item != f)
+      if (info.Item != caretItem)
       {
         return Caret(info.Item);
       }
@@ -302,7 +302,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       }
 
       // If the caret is already on that row, a page scroll is done instead.
-      if (info.Item != f)
+      if (info.Item != caretItem)
       {
         return Caret(info.Item);
       }
@@ -333,9 +333,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         index = names.Length - 1;
       }
 
-      if (MoveCaret(f, names[index]))
+      if (MoveCaret(caretItem, names[index]))
       {
-        this.HeaderCtrl.FitDisplay(g);
+        this.HeaderCtrl.FitDisplay(caretSubItemName);
         return true;
       }
       return false;
@@ -549,14 +549,14 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       selected = selecting.Selected(item);
       subSelected = selecting.SubSelected(item, name);
 
-      // When h is set, the caret is taken from i and j instead of f and g.
-      if (h)
+      // When caretVisible is set, the caret is taken from caretMarkerItem and caretMarkerName instead of caretItem and caretSubItemName.
+      if (caretVisible)
       {
-        caret = (item == i && name == j);
+        caret = (item == caretMarkerItem && name == caretMarkerName);
       }
       else
       {
-        caret = (item == f && name == g);
+        caret = (item == caretItem && name == caretSubItemName);
       }
 
       x = columnInfo.ClientPosition;
@@ -577,14 +577,14 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       }
 
       // While a rubber band is being dragged, the cell is drawn with the selection it would get,
-      // without storing it. When p is set, a hit toggles the current state; otherwise a hit
+      // without storing it. When rubberBandToggle is set, a hit toggles the current state; otherwise a hit
       // selects.
-      if (n)
+      if (rubberBanding)
       {
         bool casted = false;
         bool subCasted = false;
 
-        switch (o)
+        switch (rubberBandKind)
         {
           case RubberBandKinds.Item:
             casted = CollisionToRubberBand(info.Y, item.Length);
@@ -606,12 +606,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         if (casted)
         {
-          selected = p ? !selected : true;
+          selected = rubberBandToggle ? !selected : true;
         }
 
         if (subCasted)
         {
-          subSelected = p ? !subSelected : true;
+          subSelected = rubberBandToggle ? !subSelected : true;
         }
       }
 
@@ -642,8 +642,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       }
       else
       {
-        // Selected or sub-selected cells use ab as the text brush, and all others use aa.
-        desc.TextBrush = (selected || subSelected) ? ab : aa;
+        // Selected or sub-selected cells use selectedTextBrush as the text brush, and all others use textBrush.
+        desc.TextBrush = (selected || subSelected) ? selectedTextBrush : textBrush;
 
         OwnerCtrl.SetupDrawDescriptor(item, name, desc);
         foreach (var part in sub.GetParts(desc))
@@ -678,7 +678,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         }
       }
 
-      if (ap.IsMark(item, name))
+      if (dashLines.IsMark(item, name))
       {
         rect.X = x;
         rect.Y = y;
@@ -716,8 +716,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     /// </summary>
     protected void DrawCaretItem()
     {
-      // Only the caret row f is redrawn.
-      DrawItem(f);
+      // Only the caret row caretItem is redrawn.
+      DrawItem(caretItem);
     }
 
     #endregion

@@ -10,7 +10,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
 
             int clientPosition = 0;
             int length = 0;
-            foreach (ColumnInfo layout in ao.Values) {
+            foreach (ColumnInfo layout in columnInfos.Values) {
                 clientPosition = layout.ClientPosition;
                 length = layout.Length;
 
@@ -140,7 +140,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
         protected string GetColumnNameByClientX(int cx) {
             int clientPosition = 0;
             int length = 0;
-            foreach (ColumnInfo layout in ao.Values) {
+            foreach (ColumnInfo layout in columnInfos.Values) {
                 clientPosition = layout.ClientPosition;
                 length = layout.Length;
 
@@ -325,7 +325,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
             // キャレットの画面上の位置を保ったまま、ページ単位でスクロールする
             IListItemInfo[] infos = this.ItemInfos;
             if (infos != null) {
-                if (f == null) {
+                if (caretItem == null) {
                     return false;
                 }
 
@@ -340,7 +340,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
                 }
 
                 IListItemInfo info = null;
-                if ((info = GetItemInfo(f)) == null) {
+                if ((info = GetItemInfo(caretItem)) == null) {
                     return false;
                 }
 
@@ -428,11 +428,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
         }
 
         protected Rectangle GetNormalizedRubberBand() {
-            switch (o) {
+            switch (rubberBandKind) {
                 // An item band uses x=0 at both ends, so its width is zero and only its vertical
                 // span matters.
-                case RubberBandKinds.Item: return NormalizedRectangle(new Point(0, s), new Point(0, t));
-                case RubberBandKinds.SubItem: return NormalizedRectangle(new Point(q, s), new Point(r, t));
+                case RubberBandKinds.Item: return NormalizedRectangle(new Point(0, rubberBandBeginY), new Point(0, rubberBandEndY));
+                case RubberBandKinds.SubItem: return NormalizedRectangle(new Point(beginColumnIndex, rubberBandBeginY), new Point(endColumnIndex, rubberBandEndY));
             }
             return Rectangle.Empty;
         }
@@ -441,45 +441,45 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
             // ラバーバンド
 
             // ラバーバンド領域を設定する
-            n = true;
-            p = toggle;
+            rubberBanding = true;
+            rubberBandToggle = toggle;
 
-            s = beginLogY;
-            t = endLogY;
-            o = RubberBandKinds.Item;
+            rubberBandBeginY = beginLogY;
+            rubberBandEndY = endLogY;
+            rubberBandKind = RubberBandKinds.Item;
         }
 
         protected void RubberBand(int beginIndex, int endIndex, int beginY, int endY, bool toggle) {
             // ラバーバンド
 
             // ラバーバンド領域を設定する
-            n = true;
-            p = toggle;
+            rubberBanding = true;
+            rubberBandToggle = toggle;
 
-            q = beginIndex;
-            r = endIndex;
-            s = beginY;
-            t = endY;
-            o = RubberBandKinds.SubItem;
+            beginColumnIndex = beginIndex;
+            endColumnIndex = endIndex;
+            rubberBandBeginY = beginY;
+            rubberBandEndY = endY;
+            rubberBandKind = RubberBandKinds.SubItem;
         }
 
         protected void RubberBand() {
-            n = false;
+            rubberBanding = false;
         }
 
         protected void DragMarker(IListItem item, ListItemInPosition inPosition) {
-            u = true;
-            v = item;
-            w = inPosition;
+            dragging = true;
+            dropTargetItem = item;
+            dropPosition = inPosition;
         }
 
         /// <summary>
         /// This clears the marker so no drop position is drawn.
         /// </summary>
         protected void DragMarker() {
-            u = false;
-            v = null;
-            w = ListItemInPosition.None;
+            dragging = false;
+            dropTargetItem = null;
+            dropPosition = ListItemInPosition.None;
         }
 
         protected void CaretMarker(IListItem item) {
@@ -487,8 +487,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
             string columnName = null;
             // The caret column falls back to DefaultCaretName. If both are null, the caret marker
             // is left unchanged.
-            if (g != null) {
-                columnName = g;
+            if (caretSubItemName != null) {
+                columnName = caretSubItemName;
             } else {
                 columnName = DefaultCaretName;
             }
@@ -501,15 +501,15 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
         }
 
         protected void CaretMarker(IListItem item, string name) {
-            h = true;
-            i = item;
-            j = name;
+            caretVisible = true;
+            caretMarkerItem = item;
+            caretMarkerName = name;
         }
 
         protected void CaretMarker() {
-            h = false;
-            i = null;
-            j = null;
+            caretVisible = false;
+            caretMarkerItem = null;
+            caretMarkerName = null;
         }
 
         protected int GetIndexOnItem(IListItem item) {
@@ -534,9 +534,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
         }
 
         protected virtual Rectangle GetCaretItemClientBounds() {
-            if (f != null) {
-                if (g != null) {
-                    return GetSubItemBounds(f, g);
+            if (caretItem != null) {
+                if (caretSubItemName != null) {
+                    return GetSubItemBounds(caretItem, caretSubItemName);
                 }
             }
 
@@ -544,7 +544,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms {
         }
 
         protected int IndexOnCaret {
-            get { return GetIndexOnItem(f); }
+            get { return GetIndexOnItem(caretItem); }
         }
     }
 }

@@ -113,18 +113,18 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         if (!this.Focused)
         {
-          desc.SelectedItemBackBrush = this.ad;
-          desc.SelectedSubItemBackBrush = this.af;
+          desc.SelectedItemBackBrush = this.unfocusedBackgroundBrush;
+          desc.SelectedSubItemBackBrush = this.unfocusedColumnBrush;
           break;
         }
 
-        desc.SelectedItemBackBrush = this.ac;
-        desc.SelectedSubItemBackBrush = this.ae;
+        desc.SelectedItemBackBrush = this.selectedBackgroundBrush;
+        desc.SelectedSubItemBackBrush = this.selectedColumnBrush;
       }
       while (false);
 
-      desc.ItemBackBrush = this.ag;
-      desc.ItemBorderPen = this.ah;
+      desc.ItemBackBrush = this.backgroundBrush;
+      desc.ItemBorderPen = this.itemBorderPen;
 
       return desc;
     }
@@ -134,10 +134,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       var item = info.Item;
       var x1 = 0;
       var y1 = this.ToClientY(info.Y);
-      var x2 = this.ai;
+      var x2 = this.lastFreeColumnRight;
       var y2 = this.ToClientY(info.Y + info.Item.Length - 1);
 
-      // Bottom edge on the row's last pixel line, then the right edge at this.ai.
+      // Bottom edge on the row's last pixel line, then the right edge at this.lastFreeColumnRight.
       desc.Gc.DrawLine(desc.ItemBorderPen, x1, y2, x2, y2);
       desc.Gc.DrawLine(desc.ItemBorderPen, x2, y1, x2, y2);
     }
@@ -214,16 +214,16 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
       do
       {
-        // Nothing is drawn unless this.u is set and this.v names an existing row.
-        if (!this.u)
+        // Nothing is drawn unless this.dragging is set and this.dropTargetItem names an existing row.
+        if (!this.dragging)
         {
           return;
         }
 
-        if ((infoOfIndex = this.GetItemInfo(this.v)) == null) return;
+        if ((infoOfIndex = this.GetItemInfo(this.dropTargetItem)) == null) return;
 
         itemOfIndex = infoOfIndex.Item;
-        posInItem = this.w;
+        posInItem = this.dropPosition;
 
         switch (posInItem)
         {
@@ -349,17 +349,17 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
     protected void CancelReserveBeginEditByKey()
     {
-      this.aj = false;
-      this.ak = false;
-      this.al = false;
-      this.am = input.Keys.None;
+      this.editReserved = false;
+      this.editByEditBeginKey = false;
+      this.immediateEditReserved = false;
+      this.reservedKey = input.Keys.None;
       // Empties the buffered key text so the next reservation starts clean.
-      this.an.Remove(0, this.an.Length);
+      this.immediateEditBuffer.Remove(0, this.immediateEditBuffer.Length);
     }
 
     protected void ReserveImmediateEditKey(input.Keys key)
     {
-      this.am = key;
+      this.reservedKey = key;
     }
 
     #endregion
@@ -368,7 +368,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     {
       var subItem = default(IListSubItem);
 
-      if ((subItem = this.GetSubItemByStyleName(this.g)) == null)
+      if ((subItem = this.GetSubItemByStyleName(this.caretSubItemName)) == null)
       {
         return false;
       }
@@ -380,27 +380,27 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     {
       do
       {
-        if (this.f == null) break;
-        if (this.g == null) break;
+        if (this.caretItem == null) break;
+        if (this.caretSubItemName == null) break;
 
         // While a key-started edit is pending, further typed characters are buffered so they reach
         // the editor.
-        if (this.aj)
+        if (this.editReserved)
         {
-          this.an.Append(keyChar);
+          this.immediateEditBuffer.Append(keyChar);
 
           return true;
         }
 
         if (char.IsControl(keyChar)) break;
-        if (!this.CanEditByKey(this.g)) break;
+        if (!this.CanEditByKey(this.caretSubItemName)) break;
         // Space never starts an edit by key.
         if (keyChar == ' ') break;
 
-        this.aj = true;
-        this.ak = false;
-        this.al = true;
-        this.an.Append(keyChar);
+        this.editReserved = true;
+        this.editByEditBeginKey = false;
+        this.immediateEditReserved = true;
+        this.immediateEditBuffer.Append(keyChar);
 
         return true;
       }
@@ -415,18 +415,18 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
       do
       {
-        if (this.f == null) break;
-        if (this.g == null) break;
-        if (!this.CanEditByKey(this.g)) break;
+        if (this.caretItem == null) break;
+        if (this.caretSubItemName == null) break;
+        if (!this.CanEditByKey(this.caretSubItemName)) break;
         // Refused while a reservation is pending. The buffer is seeded with the current value's
         // text.
-        if (this.aj) break;
-        if ((iv = this.OwnerCtrl.GetConstValue(this.f, this.g)) == null) break;
+        if (this.editReserved) break;
+        if ((iv = this.OwnerCtrl.GetConstValue(this.caretItem, this.caretSubItemName)) == null) break;
 
-        this.aj = true;
-        this.ak = true;
-        this.al = immediateEdit;
-        this.an.Append(iv.ToString());
+        this.editReserved = true;
+        this.editByEditBeginKey = true;
+        this.immediateEditReserved = immediateEdit;
+        this.immediateEditBuffer.Append(iv.ToString());
 
         return true;
       }
@@ -443,11 +443,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       {
         // Returns false only when nothing was reserved. A failed start clears the reservation but
         // still reports true.
-        if (!this.aj) return false;
+        if (!this.editReserved) return false;
 
-        initialText = this.an.ToString();
+        initialText = this.immediateEditBuffer.ToString();
 
-        if (this.BeginEdit(this.f, this.g, null, initialText, this.ak, this.al, this.am)) return true;
+        if (this.BeginEdit(this.caretItem, this.caretSubItemName, null, initialText, this.editByEditBeginKey, this.immediateEditReserved, this.reservedKey)) return true;
       }
       while (false);
 
@@ -458,13 +458,13 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
     protected bool BeginEditByKey(string text)
     {
-      return this.BeginEdit(this.f, this.g, null, text, false, false, input.Keys.None);
+      return this.BeginEdit(this.caretItem, this.caretSubItemName, null, text, false, false, input.Keys.None);
     }
 
     protected bool BeginEditByDoubleClick(string editorName)
     {
       // The result is ignored; a double-click always counts as handled.
-      if (!this.BeginEdit(this.f, this.g, editorName, null, false, false, input.Keys.None))
+      if (!this.BeginEdit(this.caretItem, this.caretSubItemName, editorName, null, false, false, input.Keys.None))
       {
         ;
       }
@@ -490,7 +490,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       do
       {
         // Only one in-place editor may be active at a time.
-        if (this.x != null) return false;
+        if (this.editor != null) return false;
         if (item == null) return false;
         if (!item.CanEdit) return false;
 
@@ -539,9 +539,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         if (!editor.BeginEdit(bounds, text, this.ReadOnly)) return false;
 
         // Recorded before the non-permanent check, so EndEdit below runs with the edit state set.
-        this.x = editor;
-        this.y = item;
-        this.z = name;
+        this.editor = editor;
+        this.editItem = item;
+        this.editName = name;
 
         // A non-permanent editor ends at once and never raises OnEditBegan, yet the call still
         // returns true.
@@ -583,7 +583,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
       do
       {
         // No context menu while an editor is active.
-        if (this.x != null) break;
+        if (this.editor != null) break;
 
         var contextMenu = this.OwnerCtrl.AttachedContextMenuStrip;
 

@@ -27,13 +27,13 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                         return true;
                     }
 
-                    // Empty space arms ada and records the press point, so a drag starts a rubber
+                    // Empty space arms movesubSelectBoxEnable and records the press point, so a drag starts a rubber
                     // band. A click applies a row selection at the release row only when unselecting
                     // outside is on or Ctrl is held.
-                    ada = true;
+                    movesubSelectBoxEnable = true;
                     keepSelectionOnClick = (OwnerCtrl.ClickedOutsideUnselectItem == false && PressedControlKey == false);
-                    acy.X = args.X;
-                    acy.Y = args.Y;
+                    mouseDownPoint.X = args.X;
+                    mouseDownPoint.Y = args.Y;
 
                     // Holding Ctrl keeps the existing selection even when
                     // ClickedOutsideUnselectItem is on.
@@ -84,10 +84,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     // the same item, name and editor.
                     if (l_result.Part.EditByClick == true)
                     {
-                        e = true;
-                        f = l_result.Item;
-                        g = l_result.Name;
-                        h = l_result.Part.EditorName;
+                        doEdit = true;
+                        editItem = l_result.Item;
+                        editColumnName = l_result.Name;
+                        editParameterName = l_result.Part.EditorName;
                     }
 
                     // Arms the same pending edit, but only when the clicked item and name already
@@ -95,22 +95,22 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     if (l_result.Part.EditByClickOnCaret == true &&
                         OwnerCtrl.SameAsCaret(l_result.Item, l_result.Name) == true)
                     {
-                        e = true;
-                        f = l_result.Item;
-                        g = l_result.Name;
-                        h = l_result.Part.EditorName;
+                        doEdit = true;
+                        editItem = l_result.Item;
+                        editColumnName = l_result.Name;
+                        editParameterName = l_result.Part.EditorName;
                     }
                 }
 
                 // Rows are banded by logical Y only. Begin and end both start at the press row, so
-                // the band starts as one row. m records whether that row was already selected.
+                // the band starts as one row. pressedItemSelected records whether that row was already selected.
                 if (l_result.Part.ItemSelectable == true)
                 {
-                    ada = true;
-                    i = GetLogicalY(args.Y);
-                    k = i;
-                    m = l_result.Selected;
-                    OwnerCtrl.RubberBand(i, k, PressedControlKey);
+                    movesubSelectBoxEnable = true;
+                    updateTop = GetLogicalY(args.Y);
+                    updateBottom = updateTop;
+                    pressedItemSelected = l_result.Selected;
+                    OwnerCtrl.RubberBand(updateTop, updateBottom, PressedControlKey);
 
                     if (CanPutCaret(l_result.Name) == true)
                     {
@@ -125,13 +125,13 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 {
                     // Cells take a column index from X and a row from Y, giving a one-cell band at
                     // first.
-                    adb = true;
-                    j = GetLogicalIndex(args.X);
-                    i = GetLogicalY(args.Y);
-                    l = j;
-                    k = i;
-                    m = l_result.Selected;
-                    OwnerCtrl.RubberBand(j, l, i, k, PressedControlKey);
+                    controlEnable = true;
+                    updateIndex = GetLogicalIndex(args.X);
+                    updateTop = GetLogicalY(args.Y);
+                    updateLogicalY = updateIndex;
+                    updateBottom = updateTop;
+                    pressedItemSelected = l_result.Selected;
+                    OwnerCtrl.RubberBand(updateIndex, updateLogicalY, updateTop, updateBottom, PressedControlKey);
 
                     // Unlike the row path, no caret marker is placed when the part cannot take the
                     // caret.
@@ -149,12 +149,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     l_result.Part.ItemDragable == true &&
                     l_result.Selected == true)
                 {
-                    acz = true;
+                    moveSelectBoxEnable = true;
                 }
 
                 // Set again after the branches, so it always holds this press point.
-                acy.X = args.X;
-                acy.Y = args.Y;
+                mouseDownPoint.X = args.X;
+                mouseDownPoint.Y = args.Y;
 
                 // Pressing an already selected item leaves the selection as it was, so no change
                 // is reported then.
@@ -175,32 +175,32 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
                 // The timer is one millisecond longer than the system double-click time. With 500
                 // ms it is 501, so its tick comes after a double-click could still arrive.
-                if (n == true)
+                if (immediateEdit == true)
                 {
                     OwnerCtrl.StartTimer(SystemInformation.DoubleClickTime + 1);
-                    o = true;
+                    doneImmediateEdit = true;
                 }
 
                 // The pending edit starts only if the release lands on the same item, name and
                 // editor as the press. Releasing elsewhere drops it.
-                if (e == true)
+                if (doEdit == true)
                 {
                     l_result = OwnerCtrl.Collision(args.X, args.Y);
                     if (l_result.Name != string.Empty &&
-                        l_result.Item == f &&
-                        l_result.Name == g &&
-                        l_result.Part.EditorName == h)
+                        l_result.Item == editItem &&
+                        l_result.Name == editColumnName &&
+                        l_result.Part.EditorName == editParameterName)
                     {
-                        OwnerCtrl.BeginEdit(f, g, h);
+                        OwnerCtrl.BeginEdit(editItem, editColumnName, editParameterName);
                     }
                 }
 
                 // The band collapses to the release row. The snapshot is taken before any change
                 // so IsChangedSelectedState can compare against it.
-                if (ada == true && keepSelectionOnClick == false)
+                if (movesubSelectBoxEnable == true && keepSelectionOnClick == false)
                 {
-                    i = GetLogicalY(args.Y);
-                    k = i;
+                    updateTop = GetLogicalY(args.Y);
+                    updateBottom = updateTop;
                     ReadSelectedDictionary();
 
                     // A plain click replaces the selection, Shift adds to it and Ctrl toggles.
@@ -211,12 +211,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
                     if (PressedControlKey == true)
                     {
-                        ToggleSelectItem(i, k);
+                        ToggleSelectItem(updateTop, updateBottom);
                         OwnerCtrl.CaretMarkerTo(false);
                     }
                     else
                     {
-                        SelectItem(i, k);
+                        SelectItem(updateTop, updateBottom);
                         OwnerCtrl.CaretMarkerTo(false);
                     }
 
@@ -230,10 +230,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     l_isChangedSelectState = IsChangedSelectedState;
                 }
 
-                if (adb == true)
+                if (controlEnable == true)
                 {
-                    i = GetLogicalY(args.Y);
-                    k = i;
+                    updateTop = GetLogicalY(args.Y);
+                    updateBottom = updateTop;
                     ReadSelectedDictionary();
 
                     if (PressedShiftKey == false && PressedControlKey == false)
@@ -243,12 +243,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
                     if (PressedControlKey == true)
                     {
-                        ToggleSelectSubItem(j, l, i, k);
+                        ToggleSelectSubItem(updateIndex, updateLogicalY, updateTop, updateBottom);
                         OwnerCtrl.CaretMarkerTo(false);
                     }
                     else
                     {
-                        SelectSubItem(j, l, i, k);
+                        SelectSubItem(updateIndex, updateLogicalY, updateTop, updateBottom);
                         // The caret marker gets true only for a plain cell select. Toggling passes
                         // false.
                         OwnerCtrl.CaretMarkerTo(true);
@@ -264,10 +264,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
                 // Clear every pending flag and drop the marker and band so the next press starts
                 // fresh.
-                acz = false;
-                ada = false;
-                adb = false;
-                e = false;
+                moveSelectBoxEnable = false;
+                movesubSelectBoxEnable = false;
+                controlEnable = false;
+                doEdit = false;
                 OwnerCtrl.CaretMarker();
                 OwnerCtrl.RubberBand();
 
@@ -291,18 +291,18 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             {
                 bool l_isChangedSelectState = false;
 
-                if (ada == true && keepSelectionOnClick == false)
+                if (movesubSelectBoxEnable == true && keepSelectionOnClick == false)
                 {
-                    // An item that was already selected at press time (m) keeps the whole
+                    // An item that was already selected at press time (pressedItemSelected) keeps the whole
                     // selection untouched. Only the caret marker is applied.
-                    if (m == true)
+                    if (pressedItemSelected == true)
                     {
                         OwnerCtrl.CaretMarkerTo(false);
                     }
                     else
                     {
-                        i = GetLogicalY(args.Y);
-                        k = i;
+                        updateTop = GetLogicalY(args.Y);
+                        updateBottom = updateTop;
 
                         if (PressedShiftKey == false && PressedControlKey == false)
                         {
@@ -311,12 +311,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
                         if (PressedControlKey == true)
                         {
-                            ToggleSelectItem(i, k);
+                            ToggleSelectItem(updateTop, updateBottom);
                             OwnerCtrl.CaretMarkerTo(false);
                         }
                         else
                         {
-                            SelectItem(i, k);
+                            SelectItem(updateTop, updateBottom);
                             OwnerCtrl.CaretMarkerTo(false);
                         }
 
@@ -330,16 +330,16 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     }
                 }
 
-                if (adb == true)
+                if (controlEnable == true)
                 {
-                    if (m == true)
+                    if (pressedItemSelected == true)
                     {
                         OwnerCtrl.CaretMarkerTo(false);
                     }
                     else
                     {
-                        i = GetLogicalY(args.Y);
-                        k = i;
+                        updateTop = GetLogicalY(args.Y);
+                        updateBottom = updateTop;
 
                         if (PressedShiftKey == false && PressedControlKey == false)
                         {
@@ -348,12 +348,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
                         if (PressedControlKey == true)
                         {
-                            ToggleSelectSubItem(j, l, i, k);
+                            ToggleSelectSubItem(updateIndex, updateLogicalY, updateTop, updateBottom);
                             OwnerCtrl.CaretMarkerTo(false);
                         }
                         else
                         {
-                            SelectSubItem(j, l, i, k);
+                            SelectSubItem(updateIndex, updateLogicalY, updateTop, updateBottom);
                             OwnerCtrl.CaretMarkerTo(true);
                         }
 
@@ -366,10 +366,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     }
                 }
 
-                acz = false;
-                ada = false;
-                adb = false;
-                e = false;
+                moveSelectBoxEnable = false;
+                movesubSelectBoxEnable = false;
+                controlEnable = false;
+                doEdit = false;
                 OwnerCtrl.CaretMarker();
                 OwnerCtrl.RubberBand();
 
@@ -409,9 +409,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     OwnerCtrl.BeginEditByDoubleClick(l_result.Part.EditorNameByDoubleClick);
                 }
 
-                // Clearing e stops the mouse-up that follows from starting a click edit as well.
-                e = false;
-                adb = false;
+                // Clearing doEdit stops the mouse-up that follows from starting a click edit as well.
+                doEdit = false;
+                controlEnable = false;
                 OwnerCtrl.CaretMarker();
                 OwnerCtrl.RubberBand();
             }
@@ -420,7 +420,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             private void ReadSelectedDictionary()
             {
                 // Kept for comparison after mouse-up has changed the selection.
-                this.p = this.OwnerCtrl.GetItemSelecteds().Clone() as ListItemSelectedDictionary;
+                this.reserveSelect = this.OwnerCtrl.GetItemSelecteds().Clone() as ListItemSelectedDictionary;
             }
 
             // ================================================================
@@ -432,9 +432,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                     bool l_isChanged = false;
 
                     l_nowDictionary = OwnerCtrl.GetItemSelecteds();
-                    // p must have been set by ReadSelectedDictionary before this is read. Both
+                    // reserveSelect must have been set by ReadSelectedDictionary before this is read. Both
                     // mouse-up paths take it first.
-                    l_isChanged = (p.Compare(l_nowDictionary) == false);
+                    l_isChanged = (reserveSelect.Compare(l_nowDictionary) == false);
 
                     return l_isChanged;
                 }
@@ -443,9 +443,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             // ================================================================
             private void ShowContextMenu(MouseEventArgs args)
             {
-                // Clearing n means the following mouse-up does not start the timer.
-                this.n = false;
-                this.o = false;
+                // Clearing immediateEdit means the following mouse-up does not start the timer.
+                this.immediateEdit = false;
+                this.doneImmediateEdit = false;
 
                 this.OwnerCtrl.OnTrackContextMenu(args);
             }
