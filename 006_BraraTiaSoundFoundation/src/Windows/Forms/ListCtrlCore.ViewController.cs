@@ -133,16 +133,16 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 SystemColors.ControlDark.G * 160 / 255 + Color.White.G * 95 / 255,
                 SystemColors.ControlDark.B * 160 / 255 + Color.White.B * 95 / 255);
 
-            mSelectedTextBack = new SolidBrush(rSelectedTextBack);
-            mUnselectedCellBack = new SolidBrush(rUnselectedCellBack);
-            mSelectedColumnBack = new SolidBrush(rSelectedColumnBack);
+            selectedBackgroundBrush = new SolidBrush(rSelectedTextBack);
+            unfocusedBackgroundBrush = new SolidBrush(rUnselectedCellBack);
+            selectedColumnBrush = new SolidBrush(rSelectedColumnBack);
             // This brush comes from the system cache and must not be disposed along with the
             // brushes created here.
-            mUnselectedColumnBack = SystemBrushes.ControlDark;
-            mText = new SolidBrush(SystemColors.WindowText);
-            mSelectedText = new SolidBrush(SystemColors.HighlightText);
-            mBack = new SolidBrush(SystemColors.Window);
-            mUnselectedParen = new Pen(SystemColors.ControlDark);
+            unfocusedColumnBrush = SystemBrushes.ControlDark;
+            textBrush = new SolidBrush(SystemColors.WindowText);
+            selectedTextBrush = new SolidBrush(SystemColors.HighlightText);
+            backgroundBrush = new SolidBrush(SystemColors.Window);
+            itemBorderPen = new Pen(SystemColors.ControlDark);
         }
         /// <summary>
         /// dropTarget is cast to IListItem. Null passes through; any other type throws
@@ -174,7 +174,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             // An open in-place editor is ended, since the cell under it has moved.
             if (Editing)
             {
-                mEditor.EndEdit();
+                editor.EndEdit();
             }
 
             base.OnHorizontalScrollValueChanged();
@@ -183,7 +183,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             if (Editing)
             {
-                mEditor.EndEdit();
+                editor.EndEdit();
             }
 
             base.OnVerticalScrollValueChanged();
@@ -257,12 +257,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             int rBeginPosition = 0;
             int rEndPosition = 0;
 
-            if (!mCardinalValid)
+            if (!anchorEnabled)
             {
                 return;
             }
 
-            rInfoOfCardinal = GetItemInfo(mCardinalItem);
+            rInfoOfCardinal = GetItemInfo(anchorItem);
             rInfoOfCaret = GetItemInfo(item);
 
             if (rInfoOfCardinal == null)
@@ -409,12 +409,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             int rBeginPositionY = 0;
             int rEndPositionY = 0;
 
-            if (!mCardinalValid)
+            if (!anchorEnabled)
             {
                 return new IListItem[] { };
             }
 
-            rBeginIndex = ToIndex(mCardinalName);
+            rBeginIndex = ToIndex(anchorSubItemName);
             rEndIndex = ToIndex(name);
 
             if (rBeginIndex < 0)
@@ -427,7 +427,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 return new IListItem[] { };
             }
 
-            rInfoOfCardinal = GetItemInfo(mCardinalItem);
+            rInfoOfCardinal = GetItemInfo(anchorItem);
             rInfoOfCaret = GetItemInfo(item);
             rBeginPositionY = 0;
             rEndPositionY = 0;
@@ -455,7 +455,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         }
         protected IListItem[] SelectSubItemCardinalToCaret()
         {
-            return SelectSubItemCardinalTo(mCaretItem, mCaretName);
+            return SelectSubItemCardinalTo(caretItem, caretSubItemName);
         }
 
         /// <summary>
@@ -468,13 +468,13 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 return;
             }
 
-            mCardinalValid = true;
-            mCardinalItem = item;
-            mCardinalName = name;
+            anchorEnabled = true;
+            anchorItem = item;
+            anchorSubItemName = name;
         }
         protected void SetCardinalItemByCaret()
         {
-            SetCardinalItem(mCaretItem, mCaretName);
+            SetCardinalItem(caretItem, caretSubItemName);
         }
 
         /// <summary>
@@ -522,12 +522,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// </summary>
         protected bool SameAsCaret(IListItem item, string name)
         {
-            if (mCaretName != name)
+            if (caretSubItemName != name)
             {
                 return false;
             }
 
-            if (mCaretItem != item)
+            if (caretItem != item)
             {
                 return false;
             }
@@ -539,13 +539,13 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// </summary>
         protected bool CaretMarkerTo(bool enabledFollow)
         {
-            if (!mCaretValid)
+            if (!caretVisible)
             {
                 return false;
             }
 
-            mCaretItem = mCaretMarkerItem;
-            mCaretName = mCaretMarkerName;
+            caretItem = caretMarkerItem;
+            caretSubItemName = caretMarkerName;
 
             OnCaretMoved(true, enabledFollow);
 
@@ -553,7 +553,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         }
         protected bool Caret(IListItem item)
         {
-            return Caret(item, mCaretName);
+            return Caret(item, caretSubItemName);
         }
         protected bool Caret(IListItem item, string name)
         {
@@ -579,8 +579,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 return false;
             }
 
-            mCaretItem = item;
-            mCaretName = name;
+            caretItem = item;
+            caretSubItemName = name;
 
             OnCaretMoved(true, enabledFollow);
 
@@ -588,11 +588,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         }
         protected bool MoveCaret(int index)
         {
-            return MoveCaret(index, mCaretName);
+            return MoveCaret(index, caretSubItemName);
         }
         protected bool MoveCaret(IListItem item)
         {
-            if (mCaretName == null)
+            if (caretSubItemName == null)
             {
                 string rCaretName = DefaultCaretName;
 
@@ -602,12 +602,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 }
 
                 // The default column is kept as the caret column even if the move below fails.
-                mCaretName = rCaretName;
-                return MoveCaret(item, mCaretName);
+                caretSubItemName = rCaretName;
+                return MoveCaret(item, caretSubItemName);
             }
             else
             {
-                return MoveCaret(item, mCaretName);
+                return MoveCaret(item, caretSubItemName);
             }
         }
         protected bool MoveCaret(int index, string name)
@@ -644,12 +644,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 return false;
             }
 
-            mCaretItem = item;
-            mCaretName = name;
+            caretItem = item;
+            caretSubItemName = name;
 
             // Scrolls before raising the event, so handlers see the caret row in view. Caret()
             // sets the caret without scrolling.
-            AdjustVerticalScrollBarByItem(mCaretItem);
+            AdjustVerticalScrollBarByItem(caretItem);
             OnCaretMoved(true);
 
             return true;
@@ -664,7 +664,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// </summary>
         protected void OnCaretMoved(bool moved, bool enabledFollow)
         {
-            OnCaretMoved(new ListCaretMovedEventArgs(mCaretItem, mCaretName, moved));
+            OnCaretMoved(new ListCaretMovedEventArgs(caretItem, caretSubItemName, moved));
 
             if (!moved)
             {
@@ -684,7 +684,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             // The whole selection is cleared, then only the caret cell is selected. If the caret
             // column cannot be selected, the selection is left empty.
             UnselectItem();
-            SelectSubItem(mCaretItem, mCaretName, true);
+            SelectSubItem(caretItem, caretSubItemName, true);
             OnSelectChanged();
             OwnerCtrl.DemandInvalidate();
         }

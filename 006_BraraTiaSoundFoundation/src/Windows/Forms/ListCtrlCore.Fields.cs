@@ -7,45 +7,27 @@ using BraraTia.SoundFoundation.Core.Parameters;
 namespace BraraTia.SoundFoundation.Windows.Forms
 {
     /// <summary>
-    /// ListCtrlCore.ViewController names the fields of ListCtrlCore.cs by m-names. These properties join those
-    /// names to one storage each (the field of ListCtrlCore.cs where it has one).
+    /// Fields of ListCtrlCore and its operators that the other pieces share, and the column length that fits a value.
     /// </summary>
     public partial class ListCtrlCore
     {
-        // caret, its marker (the caret to come after a click) and the anchor ("cardinal") of Shift-selection
-        IListItem mCaretItem { get { return caretItem; } set { caretItem = value; } }
-        string mCaretName { get { return caretSubItemName; } set { caretSubItemName = value; } }
-        bool mCaretValid { get { return caretVisible; } set { caretVisible = value; } }
+        // caret marker (the caret to come after a click)
         IListItem caretMarkerItem;
         string caretMarkerName;
-        IListItem mCaretMarkerItem { get { return caretMarkerItem; } set { caretMarkerItem = value; } }
-        string mCaretMarkerName { get { return caretMarkerName; } set { caretMarkerName = value; } }
-        IListItem mCardinalItem { get { return anchorItem; } set { anchorItem = value; } }
-        string mCardinalName { get { return anchorSubItemName; } set { anchorSubItemName = value; } }
-        bool mCardinalValid { get { return anchorEnabled; } set { anchorEnabled = value; } }
 
-        // rubber band: on, kind, toggling (Ctrl), column range, logical Y range
+        // rubber band: toggling (Ctrl), logical Y range
         bool rubberBandToggle;
         int rubberBandBeginY, rubberBandEndY;
 
-        // in-place edit: editor, item, column
+        // in-place edit: item, column
         IListItem editItem;
         string editName;
-        InplaceEditor mEditor { get { return editor; } set { editor = value; } }
 
         // brushes and pens made by CreateGraphicContext
         Brush selectedColumnBrush, unfocusedColumnBrush;
         Pen itemBorderPen;
-        Brush mText { get { return textBrush; } set { textBrush = value; } }
-        Brush mSelectedText { get { return selectedTextBrush; } set { selectedTextBrush = value; } }
-        Brush mSelectedTextBack { get { return selectedBackgroundBrush; } set { selectedBackgroundBrush = value; } }
-        Brush mUnselectedCellBack { get { return unfocusedBackgroundBrush; } set { unfocusedBackgroundBrush = value; } }
-        Brush mSelectedColumnBack { get { return selectedColumnBrush; } set { selectedColumnBrush = value; } }
-        Brush mUnselectedColumnBack { get { return unfocusedColumnBrush; } set { unfocusedColumnBrush = value; } }
-        Brush mBack { get { return backgroundBrush; } set { backgroundBrush = value; } }
-        Pen mUnselectedParen { get { return itemBorderPen; } set { itemBorderPen = value; } }
 
-        // edit reserved by a key: reserved, started by the edit key, immediate, the key, the typed text
+        // edit reserved by a key: started by the edit key
         bool editByEditBeginKey;
 
         /// <summary>
