@@ -20,16 +20,16 @@ namespace BraraTia.SoundFoundation.Windows.Forms
     [ToolboxBitmap(typeof(System.Windows.Forms.NumericUpDown))]
     public class NNumericUpDown : System.Windows.Forms.NumericUpDown, IValueSynchronizable
     {
-        private ValueSynchronizable vs;
+        private ValueSynchronizable valueSynchronizable;
 
         /// <summary>
         /// Construct an NNumericUpDown.
         /// </summary>
         public NNumericUpDown() : base()
         {
-            // Event handlers attach to whichever vs is current. Replacing it through
+            // Event handlers attach to whichever valueSynchronizable is current. Replacing it through
             // ValueSynchronized leaves earlier handlers on the old instance.
-            this.vs = new ValueSynchronizable(this);
+            this.valueSynchronizable = new ValueSynchronizable(this);
             // This matches the DefaultValue on TextAlign, so the designer does not serialize the
             // default.
             base.TextAlign = HorizontalAlignment.Right;
@@ -45,8 +45,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         [Browsable(false)]
         public ValueSynchronizable ValueSynchronized
         {
-            get { return this.vs; }
-            set { this.vs = value; }
+            get { return this.valueSynchronizable; }
+            set { this.valueSynchronizable = value; }
         }
 
         /// <summary>
@@ -65,8 +65,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// </summary>
         public new event ValueChangedEventHandler ValueChanged
         {
-            add { vs.ValueChanged += value; }
-            remove { vs.ValueChanged -= value; }
+            add { valueSynchronizable.ValueChanged += value; }
+            remove { valueSynchronizable.ValueChanged -= value; }
         }
 
         /// <summary>
@@ -74,8 +74,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// </summary>
         public new event ValueChangedEventHandler Synchronized
         {
-            add { vs.Synchronized += value; }
-            remove { vs.Synchronized -= value; }
+            add { valueSynchronizable.Synchronized += value; }
+            remove { valueSynchronizable.Synchronized -= value; }
         }
 
         /// <summary>
@@ -118,8 +118,8 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 return;
             }
 
-            // base.OnValueChanged is not called. Value listeners are reached only through vs.
-            vs.DispatchValueChangedEvent();
+            // base.OnValueChanged is not called. Value listeners are reached only through valueSynchronizable.
+            valueSynchronizable.DispatchValueChangedEvent();
         }
 
         private void ScrollValue(int direction, decimal scaleAdjustment)

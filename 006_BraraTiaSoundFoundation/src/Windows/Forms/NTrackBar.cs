@@ -117,20 +117,20 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 // Computing any of them after the assignment would scale it twice.
                 int maximum = this.RescaleValue(base.Maximum, this.decimalPlaces, newPlaces);
                 int minimum = this.RescaleValue(base.Minimum, this.decimalPlaces, newPlaces);
-                int value = this.RescaleValue(base.SmallChange, this.decimalPlaces, newPlaces);
+                int smallChange = this.RescaleValue(base.SmallChange, this.decimalPlaces, newPlaces);
                 int largeChange = this.RescaleValue(base.LargeChange, this.decimalPlaces, newPlaces);
                 int tickFrequency = this.RescaleValue(base.TickFrequency, this.decimalPlaces, newPlaces);
-                int num6 = this.RescaleValue(base.Value, this.decimalPlaces, newPlaces);
+                int value = this.RescaleValue(base.Value, this.decimalPlaces, newPlaces);
                 this.decimalPlaces = newPlaces;
                 base.Maximum = maximum;
                 base.Minimum = minimum;
                 // Going to fewer places can round a step to 0 internal units. Example: SmallChange
                 // 0.01 at 2 places is 1, which becomes 0 at 0 places. The floor of 1 keeps
                 // keyboard steps moving.
-                base.SmallChange = Math.Max(1, value);
+                base.SmallChange = Math.Max(1, smallChange);
                 base.LargeChange = Math.Max(1, largeChange);
                 base.TickFrequency = tickFrequency;
-                base.Value = num6;
+                base.Value = value;
             }
         }
 
@@ -150,18 +150,18 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             // Clamping in internal units keeps the wheel at the ends; the TrackBar Value setter
             // throws outside Minimum..Maximum. The resulting change still passes through
             // OnBaseValueChanged snapping.
-            int num = base.Value + this.ToInternalValue(delta);
+            int newValue = base.Value + this.ToInternalValue(delta);
 
-            if (num > base.Maximum)
+            if (newValue > base.Maximum)
             {
-                num = base.Maximum;
+                newValue = base.Maximum;
             }
-            else if (num < base.Minimum)
+            else if (newValue < base.Minimum)
             {
-                num = base.Minimum;
+                newValue = base.Minimum;
             }
 
-            base.Value = num;
+            base.Value = newValue;
         }
 
         protected override void OnMouseWheel(MouseEventArgs e)
@@ -211,19 +211,19 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             // Reads divide by the same scale, so 123 at 2 places reads as 1.23. The result is
             // clamped to the decimal bounds, and this clamp also applies to the step and tick
             // getters.
-            decimal num = ((decimal)value) / Convert.ToDecimal(Math.Pow(10.0, (double)this.decimalPlaces));
+            decimal externalValue = ((decimal)value) / Convert.ToDecimal(Math.Pow(10.0, (double)this.decimalPlaces));
 
-            if (num > this.maximum)
+            if (externalValue > this.maximum)
             {
                 return this.maximum;
             }
 
-            if (num < this.minimum)
+            if (externalValue < this.minimum)
             {
                 return this.minimum;
             }
 
-            return num;
+            return externalValue;
         }
 
         public static implicit operator ValueSynchronizable(NTrackBar src)
