@@ -120,7 +120,7 @@ namespace SoundFoundationWindows.Tests
             TreeCtrl tree = Show(set, history, out form);
             Invoke(tree.CoreCtrl, "SelectedItem", tree.ItemInfos[3].Item, true);
 
-            object move = typeof(TreeCtrlCore).GetField("_mOperator3", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tree.CoreCtrl);
+            object move = typeof(TreeCtrlCore).GetField("_moveOperator", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tree.CoreCtrl);
             typeof(OperatableControl).GetProperty("CurrentOperator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tree.CoreCtrl, move);
             Invoke(move, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 40, 16 + 2, 0));
 
@@ -156,7 +156,7 @@ namespace SoundFoundationWindows.Tests
             Form form;
             TreeCtrl tree = Show(MakeSet(), null, out form);
             tree.FullRowDoubleClickedCaption = true;
-            object exchange = typeof(TreeCtrlCore).GetField("_mOperator1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tree.CoreCtrl);
+            object exchange = typeof(TreeCtrlCore).GetField("_exchangeOperator", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tree.CoreCtrl);
 
             Invoke(exchange, "OnDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 40, 200, 0));
 

@@ -1136,9 +1136,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// The three operators are made once and swapped by ChangeOperatorTo*, with the exchange
         /// operator as the idle state.
         /// </summary>
-        private ExchangeOperator _mOperator1;
-        private SelectOperator _mOperator2;
-        private MoveOperator _mOperator3;
+        private ExchangeOperator _exchangeOperator;
+        private SelectOperator _selectOperator;
+        private MoveOperator _moveOperator;
         private ITreeItem _mCaretItem;
         private bool _mTrackingRubberBand;
         private bool _mIsPressedControlKeyInRubberBand;
@@ -1159,10 +1159,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
         public TreeCtrlCore()
         {
-            _mOperator1 = new ExchangeOperator(this);
-            _mOperator2 = new SelectOperator(this);
-            _mOperator3 = new MoveOperator(this);
-            CurrentOperator = _mOperator1;
+            _exchangeOperator = new ExchangeOperator(this);
+            _selectOperator = new SelectOperator(this);
+            _moveOperator = new MoveOperator(this);
+            CurrentOperator = _exchangeOperator;
             // One step scrolls one pixel horizontally and one row vertically, and DragScroll moves
             // by these steps.
             HorizontalScrollBarSmallChange = 1;
@@ -1556,7 +1556,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             Point beginPoint
         )
         {
-            CurrentOperator = _mOperator1;
+            CurrentOperator = _exchangeOperator;
             CurrentOperator.Initialize(beginPoint);
         }
 
@@ -1568,7 +1568,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             Point beginPoint
         )
         {
-            CurrentOperator = _mOperator2;
+            CurrentOperator = _selectOperator;
             CurrentOperator.Initialize(beginPoint);
         }
 
@@ -1580,7 +1580,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             Point beginPoint
         )
         {
-            CurrentOperator = _mOperator3;
+            CurrentOperator = _moveOperator;
             CurrentOperator.Initialize(beginPoint);
         }
         #endregion
