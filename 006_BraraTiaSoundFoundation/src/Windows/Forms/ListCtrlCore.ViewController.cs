@@ -227,18 +227,18 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             ListItemSelectedDictionary rDictionary = GetItemSelecteds();
             rDictionary.Clear();
         }
-        protected void SelectItem(IListItem item, bool b)
+        protected void SelectItem(IListItem item, bool selected)
         {
             ListItemSelectedDictionary rDictionary = GetItemSelecteds();
-            rDictionary.Select(item, b);
+            rDictionary.Select(item, selected);
         }
-        protected void SelectItems(IListItem[] items, bool b)
+        protected void SelectItems(IListItem[] items, bool selected)
         {
             ListItemSelectedDictionary rDictionary = GetItemSelecteds();
 
             foreach (IListItem item in items)
             {
-                rDictionary.Select(item, b);
+                rDictionary.Select(item, selected);
             }
         }
         protected void ToggleSelectItem(IListItem item)
@@ -287,20 +287,20 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         {
             SelectSubItemCardinalTo(item, name);
         }
-        protected IListItem[] SelectItem(int beginLogY, int endLogY, bool b)
+        protected IListItem[] SelectItem(int beginLogY, int endLogY, bool selected)
         {
             IListItem[] rItems = GetIntersectItems(beginLogY, endLogY);
 
             foreach (IListItem item in rItems)
             {
-                SelectItem(item, b);
+                SelectItem(item, selected);
             }
 
             return rItems;
         }
-        protected IListItem[] SelectItem(int logY, bool b)
+        protected IListItem[] SelectItem(int logY, bool selected)
         {
-            return SelectItem(logY, logY, b);
+            return SelectItem(logY, logY, selected);
         }
         protected IListItem[] ToggleSelectItem(int beginLogY, int endLogY)
         {
@@ -331,7 +331,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 rDictionary.ToggleSelect(item);
             }
         }
-        protected void SelectSubItem(IListItem item, string name, bool b)
+        protected void SelectSubItem(IListItem item, string name, bool selected)
         {
             ListItemSelectedDictionary rDictionary = null;
 
@@ -341,11 +341,11 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             }
 
             rDictionary = GetItemSelecteds();
-            rDictionary.SubSelect(item, name, b);
+            rDictionary.SubSelect(item, name, selected);
 
             if (InterlockSelectedItemAndSubItem)
             {
-                rDictionary.Select(item, b);
+                rDictionary.Select(item, selected);
             }
         }
         /// <summary>
@@ -376,7 +376,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
             return rItems;
         }
-        protected IListItem[] SelectSubItem(int beginIndex, int endIndex, int beginLogY, int endLogY, bool b)
+        protected IListItem[] SelectSubItem(int beginIndex, int endIndex, int beginLogY, int endLogY, bool selected)
         {
             IListItem[] rItems = GetIntersectItems(beginLogY, endLogY);
 
@@ -387,7 +387,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 for (int i = beginIndex; i <= endIndex; i++)
                 {
                     rName = ToName(i);
-                    SelectSubItem(item, rName, b);
+                    SelectSubItem(item, rName, selected);
                 }
             }
 

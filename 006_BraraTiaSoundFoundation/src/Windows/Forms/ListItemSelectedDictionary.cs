@@ -60,10 +60,10 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// Select and both toggles add an entry for an unknown item. Toggling an unknown item
         /// selects it, since a new state starts unselected.
         /// </summary>
-        public void Select(IListItem item,bool b)
+        public void Select(IListItem item,bool selected)
         {
             ListItemSelectedState state = GetState(item);
-            state.Selected = b;
+            state.Selected = selected;
         }
 
         public void ToggleSelect(IListItem item)
@@ -72,12 +72,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
             state.Selected = !state.Selected;
         }
 
-        public void SubSelect(IListItem item, string name, bool b)
+        public void SubSelect(IListItem item, string name, bool selected)
         {
             ListItemSelectedState state = null;
 
             state = GetState(item);
-            if(b)
+            if(selected)
             {
                 if(!state.SubSelected.Contains(name))
                 {
