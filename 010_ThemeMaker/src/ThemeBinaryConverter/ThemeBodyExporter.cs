@@ -34,13 +34,13 @@ namespace ThemeBinaryConverter {
 					// the values.
 					theme.upBgColorOffset = GetPosition(stream);
 					// Seven bytes of the colour are written directly, then padded.
-					Bin.writeByte(stream, theme.upBgColor.c[0]);
-					Bin.writeByte(stream, theme.upBgColor.c[1]);
-					Bin.writeByte(stream, theme.upBgColor.c[2]);
-					Bin.writeByte(stream, theme.upBgColor.c[3]);
-					Bin.writeByte(stream, theme.upBgColor.c[4]);
-					Bin.writeByte(stream, theme.upBgColor.c[5]);
-					Bin.writeByte(stream, theme.upBgColor.c[6]);
+					Bin.writeByte(stream, theme.upBgColor.values[0]);
+					Bin.writeByte(stream, theme.upBgColor.values[1]);
+					Bin.writeByte(stream, theme.upBgColor.values[2]);
+					Bin.writeByte(stream, theme.upBgColor.values[3]);
+					Bin.writeByte(stream, theme.upBgColor.values[4]);
+					Bin.writeByte(stream, theme.upBgColor.values[5]);
+					Bin.writeByte(stream, theme.upBgColor.values[6]);
 					Bin.writePaddingAuto(stream);
 				}
 				//画像

@@ -175,26 +175,26 @@ namespace ThemeBinaryConverter
                 mainColor = yaml.getColorSet("UpBgPatternColor_Main");
                 // Colour channels are rescaled from 0..255 to a 0..100 range and truncated by the
                 // byte cast, e.g. 255 becomes 100 and 128 becomes 50.
-                this.upBgColor.c[0] = (byte)(mainColor.r * (100.0 / 255.0));
-                this.upBgColor.c[1] = (byte)(mainColor.g * (100.0 / 255.0));
-                this.upBgColor.c[2] = (byte)(mainColor.b * (100.0 / 255.0));
-                this.upBgColor.c[3] = yaml.getByte("UpBgGradAlphaVal");
-                this.upBgColor.c[4] = yaml.getByte("UpBgAlphaVal");
+                this.upBgColor.values[0] = (byte)(mainColor.r * (100.0 / 255.0));
+                this.upBgColor.values[1] = (byte)(mainColor.g * (100.0 / 255.0));
+                this.upBgColor.values[2] = (byte)(mainColor.b * (100.0 / 255.0));
+                this.upBgColor.values[3] = yaml.getByte("UpBgGradAlphaVal");
+                this.upBgColor.values[4] = yaml.getByte("UpBgAlphaVal");
                 this.upBgColorEnable = true;
             }
             else if (this.upBgType == BgType.Pattern)
             {
                 TColor mainColor;
                 mainColor = yaml.getColorSet("UpBgPatternColor_Main");
-                this.upBgColor.c[0] = (byte)(mainColor.r * (100.0 / 255.0));
-                this.upBgColor.c[1] = (byte)(mainColor.g * (100.0 / 255.0));
-                this.upBgColor.c[2] = (byte)(mainColor.b * (100.0 / 255.0));
-                this.upBgColor.c[3] = yaml.getByte("UpBgGradAlphaVal");
-                this.upBgColor.c[4] = yaml.getByte("UpBgAlphaVal");
-                this.upBgColor.c[5] = yaml.getByte("UpBgAlpha2Val");
+                this.upBgColor.values[0] = (byte)(mainColor.r * (100.0 / 255.0));
+                this.upBgColor.values[1] = (byte)(mainColor.g * (100.0 / 255.0));
+                this.upBgColor.values[2] = (byte)(mainColor.b * (100.0 / 255.0));
+                this.upBgColor.values[3] = yaml.getByte("UpBgGradAlphaVal");
+                this.upBgColor.values[4] = yaml.getByte("UpBgAlphaVal");
+                this.upBgColor.values[5] = yaml.getByte("UpBgAlpha2Val");
                 // The seventh pattern value is fixed at 100, the top of the same 0..100 range the
                 // rescaled channels use.
-                this.upBgColor.c[6] = 100;
+                this.upBgColor.values[6] = 100;
                 this.upBgColorEnable = true;
 
                 string str1 = yaml.getStr("UpBgPatternImageName1");
@@ -211,7 +211,7 @@ namespace ThemeBinaryConverter
                 if (yaml.getUint("UpBgPatternImage2Enable") == 0)
                 {
                     this.upBgImageFilePath[1] = "";
-                    this.upBgColor.c[5] = 0;
+                    this.upBgColor.values[5] = 0;
                 }
                 else
                 {

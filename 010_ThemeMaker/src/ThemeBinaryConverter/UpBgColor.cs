@@ -2,18 +2,18 @@ namespace ThemeBinaryConverter
 {
    class UpBgColor
     {
-       public byte[] c;
+       public byte[] values;
        public UpBgColor()
        {
            // Always exactly seven entries; dump lists them by index.
-           c = new byte[7];
+           values = new byte[7];
        }
        public string dump(string prefix)
        {
            string rslt = "";
-           for (int i = 0; i < c.Length; i++)
+           for (int i = 0; i < values.Length; i++)
            {
-               rslt += prefix + "[" + i + "]: " + c[i] + "\n";
+               rslt += prefix + "[" + i + "]: " + values[i] + "\n";
            }
            return rslt;
        }
