@@ -14,11 +14,11 @@ namespace ThemeMaker
             InitializeComponent();
         }
 
-        private String q;
-        public String title { get { return q; } set { q = value; } }
+        private String mTitle;
+        public String title { get { return mTitle; } set { mTitle = value; } }
 
-        private String t;
-        public String desctription { get { return t; } set { t = value; } }
+        private String mDescription;
+        public String desctription { get { return mDescription; } set { mDescription = value; } }
         
         /// <summary>
         /// Runs on every close, including the title-bar button, so edits are always kept; read
