@@ -29,10 +29,10 @@ namespace Bmp2Tga
 		/// </summary>
 		public static ushort getUShortAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos)
 		{
-			ushort num = 0;
-			num = BitConverter.ToUInt16(buffer, pos);
+			ushort result = 0;
+			result = BitConverter.ToUInt16(buffer, pos);
 			pos += 2;
-			return num;
+			return result;
 		}
 
 		public static uint getUIntAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos)
@@ -45,10 +45,10 @@ namespace Bmp2Tga
 
 		public static int getIntAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos)
 		{
-			int num = 0;
-			num = BitConverter.ToInt32(buffer, pos);
+			int result = 0;
+			result = BitConverter.ToInt32(buffer, pos);
 			pos += 4;
-			return num;
+			return result;
 		}
 
 		public static void writeByteAndSeekIteratorFromBuffer(ref byte[] buffer, ref int pos, byte val)
@@ -89,28 +89,28 @@ namespace Bmp2Tga
 		/// </summary>
 		public static int roundUpIn2Power(int origNum)
 		{
-			int num = origNum;
-			if (num <= 0)
+			int result = origNum;
+			if (result <= 0)
 			{
-				num = -1;
+				result = -1;
 			}
-			else if ((double)num > Math.Pow(2.0, 10.0))
+			else if ((double)result > Math.Pow(2.0, 10.0))
 			{
-				num = -1;
+				result = -1;
 			}
 			else
 			{
 				for (int i = 3; i <= 10; i++)
 				{
-					int num2 = (int)Math.Pow(2.0, (double)i);
-					if (num <= num2)
+					int powerOfTwo = (int)Math.Pow(2.0, (double)i);
+					if (result <= powerOfTwo)
 					{
-						num = num2;
+						result = powerOfTwo;
 						break;
 					}
 				}
 			}
-			return num;
+			return result;
 		}
 	}
 }
