@@ -475,7 +475,7 @@ namespace ThemeMaker.Views
             // result is true if any of them differs. Every slot is checked even after a difference
             // is found, so every volume box must parse. Convert.ToUInt32 throws on empty, negative
             // or non-numeric text.
-            bool flag = false;
+            bool isChanged = false;
             SoundTheme.SoundContent data;
             // mData is indexed by the SoundTheme.SoundType value, so it must hold one entry for every type
             // read below.
@@ -485,7 +485,7 @@ namespace ThemeMaker.Views
                  data.isChange != radioButton_SoundBgm.IsChecked
                 )
             {
-                flag = true;
+                isChanged = true;
             }
 
             data = themeSound.mData[(int)SoundTheme.SoundType.ICON_SELECT];
@@ -494,7 +494,7 @@ namespace ThemeMaker.Views
                 data.isChange != radioButton_IconSelect.IsChecked
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
             data = themeSound.mData[(int)SoundTheme.SoundType.ICON_DECIDE];
@@ -503,7 +503,7 @@ namespace ThemeMaker.Views
                 data.isChange != radioButton_IconDecide.IsChecked
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
             data = themeSound.mData[(int)SoundTheme.SoundType.BTN_OK];
@@ -512,7 +512,7 @@ namespace ThemeMaker.Views
                 data.isChange != radioButton_BtnOk.IsChecked
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
             data = themeSound.mData[(int)SoundTheme.SoundType.BTN_CANCEL];
@@ -521,7 +521,7 @@ namespace ThemeMaker.Views
                 data.isChange != radioButton_BtnCancel.IsChecked
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
             // The scroll sound also carries the pitch and volume ranges, the wait option and the
@@ -540,7 +540,7 @@ namespace ThemeMaker.Views
                 themeSound.mScrollWaitFrame != Convert.ToUInt32(ScrollWaitFrame.Text)
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
             data = themeSound.mData[(int)SoundTheme.SoundType.ANIM1];
@@ -549,7 +549,7 @@ namespace ThemeMaker.Views
                 data.isChange != radioButton_BtnAnim1.IsChecked
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
             data = themeSound.mData[(int)SoundTheme.SoundType.ANIM2];
@@ -558,7 +558,7 @@ namespace ThemeMaker.Views
                 data.isChange != radioButton_BtnAnim2.IsChecked
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
             data = themeSound.mData[(int)SoundTheme.SoundType.ANIM3];
@@ -567,7 +567,7 @@ namespace ThemeMaker.Views
                 data.isChange != radioButton_BtnAnim3.IsChecked
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
             data = themeSound.mData[(int)SoundTheme.SoundType.WAKEUP];
@@ -576,11 +576,11 @@ namespace ThemeMaker.Views
                 data.isChange != radioButton_Wakeup.IsChecked
                )
             {
-                flag = true;
+                isChanged = true;
             }
 
 
-            return flag;
+            return isChanged;
         }
 
         
