@@ -393,17 +393,17 @@ namespace BraraTia.WaveConverterCtr
 			}
 			if (parser.ContainsOption("--loopStart"))
 			{
-				var values2 = parser.GetOptionValues("--loopStart");
-				if (values2.Length == 0)
+				var loopStartValues = parser.GetOptionValues("--loopStart");
+				if (loopStartValues.Length == 0)
 				{
 					throw new Exception();
 				}
 				// Parsed before the sign check, so "abc" throws FormatException and "-5" throws
 				// afterwards; both reach the invalid-parameter path in Run.
-				settings.LoopStart = Int32.Parse(values2[0]);
-				if (values2.Length > 1)
+				settings.LoopStart = Int32.Parse(loopStartValues[0]);
+				if (loopStartValues.Length > 1)
 				{
-					string name = values2[1];
+					string name = loopStartValues[1];
 					if (name != null && name != string.Empty)
 					{
 						settings.FilePaths.Add(name);
@@ -417,14 +417,14 @@ namespace BraraTia.WaveConverterCtr
 			}
 			if (parser.ContainsOption("--loopEnd"))
 			{
-				var values2 = parser.GetOptionValues("--loopEnd");
-				if (values2.Length == 0)
+				var loopEndValues = parser.GetOptionValues("--loopEnd");
+				if (loopEndValues.Length == 0)
 				{
 					throw new Exception();
 				}
-				if (values2.Length > 1)
+				if (loopEndValues.Length > 1)
 				{
-					string name = values2[1];
+					string name = loopEndValues[1];
 					if (name != null && name != string.Empty)
 					{
 						settings.FilePaths.Add(name);
@@ -432,13 +432,13 @@ namespace BraraTia.WaveConverterCtr
 				}
 				// "end", in any case, means loop to the last frame and is stored as
 				// Int32.MaxValue.
-				if (values2[0].ToLower() == "end")
+				if (loopEndValues[0].ToLower() == "end")
 				{
 					settings.LoopEnd = Int32.MaxValue;
 				}
 				else
 				{
-					settings.LoopEnd = Int32.Parse(values2[0]);
+					settings.LoopEnd = Int32.Parse(loopEndValues[0]);
 					if (settings.LoopEnd < 0)
 					{
 						throw new Exception();
