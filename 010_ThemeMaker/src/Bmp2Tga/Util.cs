@@ -10,7 +10,7 @@ namespace Bmp2Tga
 			FileStream fileStream = new FileStream(filepath, FileMode.Open, FileAccess.Read);
 			size = (uint)fileStream.Length;
 			// Files of 2 GB or more overflow the int count passed to Read.
-			byte[] array = new byte[(ulong)size];
+			byte[] array = new byte[size];
 			fileStream.Read(array, 0, (int)size);
 			fileStream.Close();
 			return array;
@@ -94,7 +94,7 @@ namespace Bmp2Tga
 			{
 				result = -1;
 			}
-			else if ((double)result > Math.Pow(2.0, 10.0))
+			else if (result > Math.Pow(2.0, 10.0))
 			{
 				result = -1;
 			}
@@ -102,7 +102,7 @@ namespace Bmp2Tga
 			{
 				for (int i = 3; i <= 10; i++)
 				{
-					int powerOfTwo = (int)Math.Pow(2.0, (double)i);
+					int powerOfTwo = (int)Math.Pow(2.0, i);
 					if (result <= powerOfTwo)
 					{
 						result = powerOfTwo;
