@@ -1022,36 +1022,36 @@ namespace ThemeMaker
                 String mute = "None";
 
                 String iconSelectSE = "Icon Select SE,";
-                // Each content_N holds slot N+1, because slot 0 is BGM and is handled on its own.
-                SoundTheme.SoundContent content_0 = soundTheme.mData[1];
+                // Slot 0 is BGM and is handled on its own.
+                SoundTheme.SoundContent iconSelectContent = soundTheme.mData[1];
                 String iconDecideSE = "Icon Decide SE,";
-                SoundTheme.SoundContent content_1 = soundTheme.mData[2];
+                SoundTheme.SoundContent iconDecideContent = soundTheme.mData[2];
                 String okButtonSE = "OK Button SE,";
-                SoundTheme.SoundContent content_2 = soundTheme.mData[3];
+                SoundTheme.SoundContent okButtonContent = soundTheme.mData[3];
                 String cancelButtonSE = "Cancel Button SE,";
-                SoundTheme.SoundContent content_3 = soundTheme.mData[4];
+                SoundTheme.SoundContent cancelButtonContent = soundTheme.mData[4];
                 String scrollSE = "Scroll SE,";
-                SoundTheme.SoundContent content_4 = soundTheme.mData[5];
+                SoundTheme.SoundContent scrollContent = soundTheme.mData[5];
                 String flipBookSE = "Flip-Book SE,";
-                SoundTheme.SoundContent content_5 = soundTheme.mData[6];
-                SoundTheme.SoundContent content_6 = soundTheme.mData[7];
-                SoundTheme.SoundContent content_7 = soundTheme.mData[8];
+                SoundTheme.SoundContent anim1Content = soundTheme.mData[6];
+                SoundTheme.SoundContent anim2Content = soundTheme.mData[7];
+                SoundTheme.SoundContent anim3Content = soundTheme.mData[8];
                 String wakeSE = "Wake SE,";
-                SoundTheme.SoundContent content_8 = soundTheme.mData[9];
+                SoundTheme.SoundContent wakeupContent = soundTheme.mData[9];
 
                 String soundSE = "SE,";
                 // The summary SE line needs a file and a change flag in at least one of slots 1 to
                 // 9. The per-sound lines below check only the change flag, so they can say Use
                 // while this line says None.
-                if (content_0.filePath != "" && content_0.isChange == true
-                    || content_1.filePath != "" && content_1.isChange == true
-                    || content_2.filePath != "" && content_2.isChange == true
-                    || content_3.filePath != "" && content_3.isChange == true
-                    || content_4.filePath != "" && content_4.isChange == true
-                    || content_5.filePath != "" && content_5.isChange == true
-                    || content_6.filePath != "" && content_6.isChange == true
-                    || content_7.filePath != "" && content_7.isChange == true
-                    || content_8.filePath != "" && content_8.isChange == true)
+                if (iconSelectContent.filePath != "" && iconSelectContent.isChange == true
+                    || iconDecideContent.filePath != "" && iconDecideContent.isChange == true
+                    || okButtonContent.filePath != "" && okButtonContent.isChange == true
+                    || cancelButtonContent.filePath != "" && cancelButtonContent.isChange == true
+                    || scrollContent.filePath != "" && scrollContent.isChange == true
+                    || anim1Content.filePath != "" && anim1Content.isChange == true
+                    || anim2Content.filePath != "" && anim2Content.isChange == true
+                    || anim3Content.filePath != "" && anim3Content.isChange == true
+                    || wakeupContent.filePath != "" && wakeupContent.isChange == true)
                 {
                     textFile.WriteLine(soundSE + se);
                 }
@@ -1072,7 +1072,7 @@ namespace ThemeMaker
                 }
 
 
-                if (content_0.isChange == true)
+                if (iconSelectContent.isChange == true)
                 {
                     textFile.WriteLine(iconSelectSE + se);
                 }
@@ -1081,7 +1081,7 @@ namespace ThemeMaker
                     textFile.WriteLine(iconSelectSE + mute);
                 }
 
-                if (content_1.isChange == true)
+                if (iconDecideContent.isChange == true)
                 {
                     textFile.WriteLine(iconDecideSE + se);
                 }
@@ -1090,7 +1090,7 @@ namespace ThemeMaker
                     textFile.WriteLine(iconDecideSE + mute);
                 }
 
-                if (content_2.isChange == true)
+                if (okButtonContent.isChange == true)
                 {
                     textFile.WriteLine(okButtonSE + se);
                 }
@@ -1099,7 +1099,7 @@ namespace ThemeMaker
                     textFile.WriteLine(okButtonSE + mute);
                 }
 
-                if (content_3.isChange == true)
+                if (cancelButtonContent.isChange == true)
                 {
                     textFile.WriteLine(cancelButtonSE + se);
                 }
@@ -1108,7 +1108,7 @@ namespace ThemeMaker
                     textFile.WriteLine(cancelButtonSE + mute);
                 }
 
-                if (content_4.isChange == true)
+                if (scrollContent.isChange == true)
                 {
                     textFile.WriteLine(scrollSE + se);
                 }
@@ -1119,7 +1119,7 @@ namespace ThemeMaker
 
                 // The three animation slots share one Flip-Book SE line, which says Use when any
                 // one of them is changed.
-                if (content_5.isChange == true || content_6.isChange == true || content_7.isChange == true)
+                if (anim1Content.isChange == true || anim2Content.isChange == true || anim3Content.isChange == true)
                 {
                     textFile.WriteLine(flipBookSE + se);
                 }
@@ -1128,7 +1128,7 @@ namespace ThemeMaker
                     textFile.WriteLine(flipBookSE + mute);
                 }
 
-                if (content_8.isChange == true)
+                if (wakeupContent.isChange == true)
                 {
                     textFile.WriteLine(wakeSE + se);
                 }
