@@ -319,16 +319,14 @@ namespace ThemeMaker.Views{
         }
 
         private void SetThemeBGM() {
-            // Index 0 is used directly where the other sounds use SoundTheme.SoundType, so BGM must
-            // stay the first entry in mData.
-            var c = this.themeSound.mData[0];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.BGM];
             c.filePath = this.textbox_BgmFilePath.Text;
             c.volume = Convert.ToUInt32(this.BgmVolume.Text);
             // IsChecked is a nullable bool, so isChange takes the radio's tri-state value as is.
             c.isChange = this.radioButton_SoundBgm.IsChecked;
         }
         private void SetThemeViewerBGM() {
-            var c = this.themeSound.mData[0];
+            var c = this.themeSound.mData[(int)SoundTheme.SoundType.BGM];
             this.textbox_BgmFilePath.Text = c.filePath;
             this.BgmVolume.Text = c.volume.ToString();
             this.slider_BgmVolume.Value = c.volume;
