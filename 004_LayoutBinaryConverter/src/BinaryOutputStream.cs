@@ -26,7 +26,7 @@ public class BinaryOutputStream
         this.writer = EndianBinaryWriter.Create(Toggle.a, stream);
     }
 
-    public Stream a()
+    public Stream GetBaseStream()
     {
         return this.stream;
     }
@@ -35,7 +35,7 @@ public class BinaryOutputStream
     /// File header (20 bytes): CLYT, byte-order mark, header size, version, file size, block count
     /// and flags, where bit 0 marks a file converted with the restricted feature set.
     /// </summary>
-    public void a(uint fileSize, ushort blockCount, bool restricted)
+    public void WriteFileHeader(uint fileSize, ushort blockCount, bool restricted)
     {
         Tag("CLYT");
         U16(0xFEFF);
@@ -47,7 +47,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>lyt1 (20 bytes): origin type, 3 padding bytes, layout width and height.</summary>
-    public void a(ScreenSetting screen)
+    public void WriteLayoutBlock(ScreenSetting screen)
     {
         Head("lyt1", 20);
         U8((int)screen.origin);
@@ -57,7 +57,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>txl1 head (12 bytes): count and padding; the name offsets and names follow.</summary>
-    public void a(SortedList<string, TextureFile> textures, uint size)
+    public void WriteTextureListHead(SortedList<string, TextureFile> textures, uint size)
     {
         Head("txl1", size);
         U16(textures.Count);
@@ -65,7 +65,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>fnl1 head (12 bytes), laid out like txl1.</summary>
-    public void a(SortedList<string, FontFile> fonts, uint size)
+    public void WriteFontListHead(SortedList<string, FontFile> fonts, uint size)
     {
         Head("fnl1", size);
         U16(fonts.Count);
@@ -73,7 +73,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>mat1 head (12 bytes); the material offsets, from the block start, follow.</summary>
-    public void a(ICollection<MaterialInfo> materials, uint size)
+    public void WriteMaterialListHead(ICollection<MaterialInfo> materials, uint size)
     {
         Head("mat1", size);
         U16(materials.Count);
@@ -85,7 +85,7 @@ public class BinaryOutputStream
     /// of texMap (bits 0-1), texMatrix (2-3), texCoordGen (4-5) and tevStage (6-8), then whether an
     /// alpha compare (bit 9) and a blend mode (bit 10) follow and the texture-only flag (bit 11).
     /// </summary>
-    public void a(MaterialInfo material)
+    public void WriteMaterial(MaterialInfo material)
     {
         Name(material.name, NameLength);
         Color(material.color);
@@ -104,7 +104,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>Texture map (8 bytes): index in the texture list, wrap S/T, min/mag filter.</summary>
-    public void a(TexMap texMap, SortedList<string, TextureFile> textures)
+    public void WriteTexMap(TexMap texMap, SortedList<string, TextureFile> textures)
     {
         U16(textures.IndexOfKey(texMap.imageName));
         U8((int)texMap.wrapS);
@@ -115,7 +115,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>Texture matrix (20 bytes): translate, rotate, scale.</summary>
-    public void a(TexMatrix matrix)
+    public void WriteTexMatrix(TexMatrix matrix)
     {
         F32(matrix.translate.x);
         F32(matrix.translate.y);
@@ -125,21 +125,21 @@ public class BinaryOutputStream
     }
 
     /// <summary>Texture coordinate generation (4 bytes): source and padding.</summary>
-    public void a(TexCoordGen gen)
+    public void WriteTexCoordGen(TexCoordGen gen)
     {
         U8((int)gen.srcParam);
         Pad(3);
     }
 
     /// <summary>TEV stage (24 bytes): the colour combiner, then the alpha combiner.</summary>
-    public void a(Material_CTRTevStage stage)
+    public void WriteTevStage(Material_CTRTevStage stage)
     {
         Combiner(stage.rgb);
         Combiner(stage.alpha);
     }
 
     /// <summary>Alpha compare (8 bytes): function, padding, reference value.</summary>
-    public void a(Material_CTRAlphaCompare compare)
+    public void WriteAlphaCompare(Material_CTRAlphaCompare compare)
     {
         U8((int)compare.comp);
         Pad(3);
@@ -147,7 +147,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>Blend mode (8 bytes): type, source and destination factors, operation, logic operation.</summary>
-    public void a(Material_CTRBlendMode blend)
+    public void WriteBlendMode(Material_CTRBlendMode blend)
     {
         U8((int)blend.type);
         U8((int)blend.srcFactor);
@@ -158,26 +158,26 @@ public class BinaryOutputStream
     }
 
     /// <summary>A marker block with no content, such as pas1/pae1 and grs1/gre1 (8 bytes).</summary>
-    public void b(uint tag)
+    public void WriteMarkerBlock(uint tag)
     {
         U32(tag);
         U32(8);
     }
 
     /// <summary>bnd1: a bounding pane, only the pane part (84 bytes).</summary>
-    public void a(Bounding bounding, Pane pane)
+    public void WriteBounding(Bounding bounding, Pane pane)
     {
         PaneHead("bnd1", PaneSize, pane);
     }
 
     /// <summary>pan1: a null pane (84 bytes).</summary>
-    public void a(Pane pane)
+    public void WriteNullPane(Pane pane)
     {
         PaneHead("pan1", PaneSize, pane);
     }
 
     /// <summary>usd1 head (12 bytes): entry count and padding; the 12-byte entries follow.</summary>
-    public void a(ushort count, uint size)
+    public void WriteUserDataHead(ushort count, uint size)
     {
         Head("usd1", size);
         U16(count);
@@ -185,7 +185,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>User data entry (12 bytes): name offset, data offset (both from the entry), count, kind.</summary>
-    public void a(UserDataEntry entry)
+    public void WriteUserDataEntry(UserDataEntry entry)
     {
         U32((uint)entry.a);
         U32((uint)entry.b);
@@ -195,7 +195,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>pic1 head (104 bytes): pane part, vertex colours, material index, texture coordinate count.</summary>
-    public void a(Picture picture, Pane pane, uint size, ushort materialIndex)
+    public void WritePictureHead(Picture picture, Pane pane, uint size, ushort materialIndex)
     {
         PaneHead("pic1", size, pane);
         VertexColors(picture.vtxColLT, picture.vtxColRT, picture.vtxColLB, picture.vtxColRB);
@@ -205,7 +205,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>Texture coordinates (32 bytes): the four corners LT, RT, LB, RB.</summary>
-    public void a(TexCoord coord)
+    public void WriteTexCoord(TexCoord coord)
     {
         Vec(coord.texLT);
         Vec(coord.texRT);
@@ -217,7 +217,7 @@ public class BinaryOutputStream
     /// txt1 head (124 bytes): pane part, buffer and string byte sizes, material and font indexes,
     /// text position and alignment, text offset from the block start, colours, font size, spacing.
     /// </summary>
-    public void a(TextBox text, Pane pane, uint size, ushort bufferBytes, ushort stringBytes, uint textOffset, ushort materialIndex, ushort fontIndex)
+    public void WriteTextBoxHead(TextBox text, Pane pane, uint size, ushort bufferBytes, ushort stringBytes, uint textOffset, ushort materialIndex, ushort fontIndex)
     {
         PaneHead("txt1", size, pane);
         U16(bufferBytes);
@@ -239,7 +239,7 @@ public class BinaryOutputStream
     /// wnd1 head (112 bytes): pane part, inflation l/r/t/b, frame count, flags (bit 0 useLTMaterial),
     /// then the content and frame-table offsets from the block start.
     /// </summary>
-    public void a(Window window, Pane pane, uint size, uint contentOffset, uint frameOffset)
+    public void WriteWindowHead(Window window, Pane pane, uint size, uint contentOffset, uint frameOffset)
     {
         PaneHead("wnd1", size, pane);
         F32(window.inflation.l);
@@ -254,7 +254,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>Window content (20 bytes): vertex colours, material index, texture coordinate count.</summary>
-    public void a(WindowContent content, ushort materialIndex)
+    public void WriteWindowContent(WindowContent content, ushort materialIndex)
     {
         VertexColors(content.vtxColLT, content.vtxColRT, content.vtxColLB, content.vtxColRB);
         U16(materialIndex);
@@ -266,13 +266,13 @@ public class BinaryOutputStream
     /// The slot of a frame in the written frame table: corners first (LT, RT, LB, RB), then the
     /// sides (L, R, T, B); the default frame is slot 0, the only slot of a one-frame window.
     /// </summary>
-    public int a(WindowFrameType type)
+    public int GetFrameSlot(WindowFrameType type)
     {
         return type == WindowFrameType.Default ? 0 : (int)type;
     }
 
     /// <summary>Window frame (4 bytes): material index, texture flip, padding.</summary>
-    public void a(WindowFrame frame, ushort materialIndex)
+    public void WriteWindowFrame(WindowFrame frame, ushort materialIndex)
     {
         U16(materialIndex);
         U8((int)frame.textureFlip);
@@ -280,7 +280,7 @@ public class BinaryOutputStream
     }
 
     /// <summary>grp1 (36 bytes plus 24 per pane): name, pane count, padding; the pane names follow.</summary>
-    public void a(Group group)
+    public void WriteGroup(Group group)
     {
         int count = group.paneRef != null ? group.paneRef.Length : 0;
         Head("grp1", GroupSize + (uint)(count * NameLength));
@@ -289,19 +289,19 @@ public class BinaryOutputStream
         U16(0);
     }
 
-    public void a(GroupPaneRef paneRef)
+    public void WriteGroupPaneRef(GroupPaneRef paneRef)
     {
         Name(paneRef.name, NameLength);
     }
 
     /// <summary>An offset in a table (texture names).</summary>
-    public void c(uint offset)
+    public void WriteTextureNameOffset(uint offset)
     {
         U32(offset);
     }
 
     /// <summary>An offset in a table (font names).</summary>
-    public void a(uint offset)
+    public void WriteFontNameOffset(uint offset)
     {
         U32(offset);
     }

@@ -23,7 +23,7 @@ internal class LayoutWriter
 
     private ushort _DataWriteCount;
 
-    private Stream Stream { get { return this._StreamEndian.a(); } }
+    private Stream Stream { get { return this._StreamEndian.GetBaseStream(); } }
 
     /// <summary>
     /// <see cref="LayoutWriter"/> の新しいインスタンスを生成します
@@ -46,9 +46,9 @@ internal class LayoutWriter
     public void WriteLayout()
     {
         // ヘッダ（ファイルサイズとブロック数は最後に書き直す）
-        this._StreamEndian.a(0u, (ushort)0, false);
+        this._StreamEndian.WriteFileHeader(0u, (ushort)0, false);
 
-        this._StreamEndian.a(this._Model.ScreenSetting);
+        this._StreamEndian.WriteLayoutBlock(this._Model.ScreenSetting);
         // _DataWriteCount counts every block written, including pane and group start/end markers,
         // and becomes the block count in the header.
         this._DataWriteCount++;
@@ -80,7 +80,7 @@ internal class LayoutWriter
         // Position is read as the file size, so nothing may be written after the group block.
         var fileSize = this.Stream.Position;
         this.Stream.Position = 0;
-        this._StreamEndian.a((uint)fileSize, this._DataWriteCount, this._WriteBOM);
+        this._StreamEndian.WriteFileHeader((uint)fileSize, this._DataWriteCount, this._WriteBOM);
     }
 
     /// <summary>
@@ -90,19 +90,19 @@ internal class LayoutWriter
     {
         var ptrPosition = this.Stream.Position;
 
-        this._StreamEndian.a(textureTable, 0u);
+        this._StreamEndian.WriteTextureListHead(textureTable, 0u);
 
         var names = LayoutUtil.BuildStringTable(GetFileNames(textureTable), Encoding.ASCII, 4u, 0u);
         // The texture table's name offsets come first, followed by the string block; offsets come
         // from BuildStringTable with 4-byte alignment.
         for (int i = 0; i < this._Model.MaterialTextureFiles.Count; i++)
         {
-            this._StreamEndian.c(names.Offsets[i]);
+            this._StreamEndian.WriteTextureNameOffset(names.Offsets[i]);
         }
 
         LayoutFileUtil.WriteBlock(this.Stream, names);
         // Goes back to ptrPosition and rewrites the block header once the final size is known.
-        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.a(textureTable, offset), ptrPosition);
+        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.WriteTextureListHead(textureTable, offset), ptrPosition);
     }
 
     private static IEnumerable<string> GetFileNames(SortedList<string, TextureFile> textureTable)
@@ -122,16 +122,16 @@ internal class LayoutWriter
     {
         var ptrPosition = this.Stream.Position;
 
-        this._StreamEndian.a(fontTable, 0u);
+        this._StreamEndian.WriteFontListHead(fontTable, 0u);
 
         var names = LayoutUtil.BuildStringTable(GetFileNames(fontTable), Encoding.ASCII, 4u, 0u);
         for (int i = 0; i < fontTable.Count; i++)
         {
-            this._StreamEndian.a(names.Offsets[i]);
+            this._StreamEndian.WriteFontNameOffset(names.Offsets[i]);
         }
 
         LayoutFileUtil.WriteBlock(this.Stream, names);
-        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.a(fontTable, offset), ptrPosition);
+        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.WriteFontListHead(fontTable, offset), ptrPosition);
     }
 
     private static IEnumerable<string> GetFileNames(SortedList<string, FontFile> fontTable)
@@ -150,11 +150,11 @@ internal class LayoutWriter
     {
         var ptrPosition = this.Stream.Position;
 
-        this._StreamEndian.a(materialTable, 0u);
+        this._StreamEndian.WriteMaterialListHead(materialTable, 0u);
         // Writes each material and fills in its offset relative to ptrPosition.
         LayoutFileUtil.WriteItemsWithOffsets(new Action<MaterialInfo>(this.Write_Material), this.Stream, materialTable, ptrPosition);
 
-        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.a(materialTable, offset), ptrPosition);
+        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.WriteMaterialListHead(materialTable, offset), ptrPosition);
     }
 
     /// <summary>
@@ -163,7 +163,7 @@ internal class LayoutWriter
     /// <param name="item"></param>
     private void Write_Material(MaterialInfo item)
     {
-        this._StreamEndian.a(item);
+        this._StreamEndian.WriteMaterial(item);
 
         foreach (var texMap in item.texMap)
         {
@@ -173,32 +173,32 @@ internal class LayoutWriter
                 throw new ConverterException(string.Format(CultureInfo.CurrentCulture, Resources.ErrorCantUseTexFilter, item.Pane.name));
             }
 
-            this._StreamEndian.a(texMap, this._Model.MaterialTextureFiles);
+            this._StreamEndian.WriteTexMap(texMap, this._Model.MaterialTextureFiles);
         }
 
         foreach (var texMatrix in item.texMatrix)
         {
-            this._StreamEndian.a(texMatrix);
+            this._StreamEndian.WriteTexMatrix(texMatrix);
         }
 
         foreach (var texCoordGen in item.texCoordGen)
         {
-            this._StreamEndian.a(texCoordGen);
+            this._StreamEndian.WriteTexCoordGen(texCoordGen);
         }
 
         foreach (Material_CTRTevStage stage in item.tevStage)
         {
-            this._StreamEndian.a(stage);
+            this._StreamEndian.WriteTevStage(stage);
         }
 
         if (item.alphaCompare != null)
         {
-            this._StreamEndian.a(item.alphaCompare);
+            this._StreamEndian.WriteAlphaCompare(item.alphaCompare);
         }
 
         if (item.blendMode != null)
         {
-            this._StreamEndian.a(item.blendMode);
+            this._StreamEndian.WriteBlendMode(item.blendMode);
         }
     }
 
@@ -216,7 +216,7 @@ internal class LayoutWriter
         // Children are wrapped in pas1/pae1 markers, and each marker counts as a block.
         if (paneRoot.ChildList != null)
         {
-            this._StreamEndian.b(0x31736170u); // pas1
+            this._StreamEndian.WriteMarkerBlock(0x31736170u); // pas1
             this._DataWriteCount++;
 
             foreach (var children in paneRoot.ChildList)
@@ -224,7 +224,7 @@ internal class LayoutWriter
                 this.SubDump_Pan1Sub(children);
             }
 
-            this._StreamEndian.b(0x31656170u); // pae1
+            this._StreamEndian.WriteMarkerBlock(0x31656170u); // pae1
             this._DataWriteCount++;
         }
     }
@@ -247,11 +247,11 @@ internal class LayoutWriter
                 this.Write_wnd1((Window)pane.Item, pane);
                 break;
             case PaneKind.Bounding:
-                this._StreamEndian.a((Bounding)pane.Item, pane);
+                this._StreamEndian.WriteBounding((Bounding)pane.Item, pane);
                 break;
             case PaneKind.Null:
             default:
-                this._StreamEndian.a(pane);
+                this._StreamEndian.WriteNullPane(pane);
                 break;
         }
 
@@ -480,7 +480,7 @@ internal class LayoutWriter
 
             var ptrPosition = this.Stream.Position;
             ushort entryCount = (ushort)entries.Count;
-            this._StreamEndian.a(entryCount, 0u);
+            this._StreamEndian.WriteUserDataHead(entryCount, 0u);
             entries.ForEach(new Action<UserDataEntry>(this.Write_UserDataEntry));
 
             // Values must be written before fields, matching the layout assumed by the relative
@@ -488,7 +488,7 @@ internal class LayoutWriter
             values.WriteTo(this.Stream);
             fields.WriteTo(this.Stream);
 
-            LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.a(entryCount, offset), ptrPosition);
+            LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.WriteUserDataHead(entryCount, offset), ptrPosition);
         }
     }
 
@@ -505,15 +505,15 @@ internal class LayoutWriter
         LayoutUtil.EnsureLength(ref picture.texCoord, 3);
         // The header is first written with a zero offset and material index and is rewritten once
         // the block end is known.
-        this._StreamEndian.a(picture, pane, 0u, (ushort)0);
+        this._StreamEndian.WritePictureHead(picture, pane, 0u, (ushort)0);
 
         foreach (var texCoord in picture.texCoord)
         {
-            this._StreamEndian.a(texCoord);
+            this._StreamEndian.WriteTexCoord(texCoord);
         }
 
         ushort materialIndex = (ushort)picture.MaterialInfo.BinaryIndex;
-        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.a(picture, pane, offset, materialIndex), ptrHead);
+        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.WritePictureHead(picture, pane, offset, materialIndex), ptrHead);
     }
 
     /// <summary>
@@ -532,7 +532,7 @@ internal class LayoutWriter
         }
 
         // temporary data
-        this._StreamEndian.a(tbox, pane, 0u, (ushort)0, (ushort)0, 0u, (ushort)0, (ushort)0);
+        this._StreamEndian.WriteTextBoxHead(tbox, pane, 0u, (ushort)0, (ushort)0, 0u, (ushort)0, (ushort)0);
         LayoutFileUtil.AlignStream(this.Stream, 2);
         // Taken after the 2-byte alignment, so the recorded text offset points to where the string
         // actually starts.
@@ -610,7 +610,7 @@ internal class LayoutWriter
         ushort fontIndex = (ushort)this._Model.PaneFontFiles.IndexOfKey(tbox.font);
         LayoutFileUtil.WriteOffsetPlaceholder(
             this.Stream,
-            offset => this._StreamEndian.a(tbox, pane, offset, (ushort)dstAllocStrLen, (ushort)textLen, (uint)headerSize, materialIndex, fontIndex),
+            offset => this._StreamEndian.WriteTextBoxHead(tbox, pane, offset, (ushort)dstAllocStrLen, (ushort)textLen, (uint)headerSize, materialIndex, fontIndex),
             ptrHead);
     }
 
@@ -623,15 +623,15 @@ internal class LayoutWriter
     {
         long posHead = this.Stream.Position;
 
-        this._StreamEndian.a(window, pane, 0u, 0u, 0u);
+        this._StreamEndian.WriteWindowHead(window, pane, 0u, 0u, 0u);
         // The content and frame offsets are relative to the start of the window block.
         long contentOffset = this.Stream.Position - posHead;
 
         LayoutUtil.EnsureLength(ref window.content.texCoord, 3);
-        this._StreamEndian.a(window.content, (ushort)window.content.MaterialInfo.BinaryIndex);
+        this._StreamEndian.WriteWindowContent(window.content, (ushort)window.content.MaterialInfo.BinaryIndex);
         foreach (var texCoord in window.content.texCoord)
         {
-            this._StreamEndian.a(texCoord);
+            this._StreamEndian.WriteTexCoord(texCoord);
         }
 
         long frameOffset = this.Stream.Position - posHead;
@@ -648,7 +648,7 @@ internal class LayoutWriter
             // Each frame is placed by the index its type maps to, so the output order follows
             // frame type, not input order; an index beyond the frame count or a gap left by a
             // duplicate type is rejected.
-            var frameIndex = this._StreamEndian.a(item.frameType);
+            var frameIndex = this._StreamEndian.GetFrameSlot(item.frameType);
             if (frameIndex >= wFrameSorted.Length)
             {
                 throw new ConversionException(string.Format("window[{0}] - invalid frame type", pane.name));
@@ -665,7 +665,7 @@ internal class LayoutWriter
         }
 
         LayoutFileUtil.WriteItemsWithOffsets(new Action<WindowFrame>(this.Write_WindowFrame), this.Stream, wFrameSorted, posHead);
-        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.a(window, pane, offset, (uint)contentOffset, (uint)frameOffset), posHead);
+        LayoutFileUtil.WriteOffsetPlaceholder(this.Stream, offset => this._StreamEndian.WriteWindowHead(window, pane, offset, (uint)contentOffset, (uint)frameOffset), posHead);
     }
 
     #endregion
@@ -678,13 +678,13 @@ internal class LayoutWriter
     /// <param name="group"></param>
     private void Dump_grp(Group group)
     {
-        this._StreamEndian.a(group);
+        this._StreamEndian.WriteGroup(group);
 
         if (group.paneRef != null)
         {
             foreach (var paneRef in group.paneRef)
             {
-                this._StreamEndian.a(paneRef);
+                this._StreamEndian.WriteGroupPaneRef(paneRef);
             }
         }
 
@@ -693,7 +693,7 @@ internal class LayoutWriter
         // Nested groups are wrapped in grs1/gre1 markers, and each marker counts as a block.
         if (group.group != null)
         {
-            this._StreamEndian.b(0x31737267u); // grs1
+            this._StreamEndian.WriteMarkerBlock(0x31737267u); // grs1
             this._DataWriteCount++;
 
             for (int i = 0; i < group.group.Length; i++)
@@ -701,7 +701,7 @@ internal class LayoutWriter
                 this.Dump_grp(group.group[i]);
             }
 
-            this._StreamEndian.b(0x31657267u); // gre1
+            this._StreamEndian.WriteMarkerBlock(0x31657267u); // gre1
             this._DataWriteCount++;
         }
     }
@@ -721,7 +721,7 @@ internal class LayoutWriter
 
     private void Write_UserDataEntry(UserDataEntry entry)
     {
-        this._StreamEndian.a(entry);
+        this._StreamEndian.WriteUserDataEntry(entry);
     }
 
     /// <summary>
@@ -730,6 +730,6 @@ internal class LayoutWriter
     /// <param name="value"></param>
     private void Write_WindowFrame(WindowFrame value)
     {
-        this._StreamEndian.a(value, (ushort)value.MaterialInfo.BinaryIndex);
+        this._StreamEndian.WriteWindowFrame(value, (ushort)value.MaterialInfo.BinaryIndex);
     }
 }
