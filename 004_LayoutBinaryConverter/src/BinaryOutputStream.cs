@@ -187,10 +187,10 @@ public class BinaryOutputStream
     /// <summary>User data entry (12 bytes): name offset, data offset (both from the entry), count, kind.</summary>
     public void WriteUserDataEntry(UserDataEntry entry)
     {
-        U32((uint)entry.a);
-        U32((uint)entry.b);
-        U16(entry.d);
-        U8((int)entry.c);
+        U32((uint)entry.NameOffset);
+        U32((uint)entry.DataOffset);
+        U16(entry.Count);
+        U8((int)entry.Kind);
         Pad(1);
     }
 

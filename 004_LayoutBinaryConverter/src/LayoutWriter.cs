@@ -367,20 +367,20 @@ internal class LayoutWriter
                 if ((stringData = item as UserDataString) != null)
                 {
                     name = stringData.name;
-                    entry.b = (int)fields.Position;
+                    entry.DataOffset = (int)fields.Position;
 
                     // Strings are stored in the fields area, not in values, and carry a trailing
                     // NUL; the recorded length excludes that terminator.
                     var bytesOut = Encoding.ASCII.GetBytes(stringData.Value + "\0");
                     fields.Write(bytesOut, 0, bytesOut.Length);
 
-                    entry.d = stringData.Value.Length;
-                    entry.c = UserDataKind.String;
+                    entry.Count = stringData.Value.Length;
+                    entry.Kind = UserDataKind.String;
                 }
                 else if ((intListData = item as UserDataIntList) != null)
                 {
                     name = intListData.name;
-                    entry.b = (int)binaryWriter.BaseStream.Position;
+                    entry.DataOffset = (int)binaryWriter.BaseStream.Position;
                     var splitted = SplitString(intListData.Value);
                     try
                     {
@@ -400,13 +400,13 @@ internal class LayoutWriter
                     // Flushes the writer so BaseStream.Position is accurate for the next entry's
                     // offset and for the final values length.
                     binaryWriter.Flush();
-                    entry.d = splitted.Length;
-                    entry.c = UserDataKind.Int;
+                    entry.Count = splitted.Length;
+                    entry.Kind = UserDataKind.Int;
                 }
                 else if ((floatListData = item as UserDataFloatList) != null)
                 {
                     name = floatListData.name;
-                    entry.b = (int)binaryWriter.BaseStream.Position;
+                    entry.DataOffset = (int)binaryWriter.BaseStream.Position;
                     var splitted = SplitString(floatListData.Value);
                     try
                     {
@@ -421,8 +421,8 @@ internal class LayoutWriter
                         formatError = true;
                     }
                     binaryWriter.Flush();
-                    entry.d = splitted.Length;
-                    entry.c = UserDataKind.Float;
+                    entry.Count = splitted.Length;
+                    entry.Kind = UserDataKind.Float;
                 }
 
                 if (formatError)
@@ -432,7 +432,7 @@ internal class LayoutWriter
 
                 // The element count is also stored in 16 bits, so each item is limited to 65535
                 // elements or characters.
-                if (entry.d > 65535)
+                if (entry.Count > 65535)
                 {
                     throw new ConversionException(string.Format(CultureInfo.CurrentCulture, Resources.ErrorUserDataItemNum, pane.name, !string.IsNullOrEmpty(name) ? name : entries.Count.ToString(), ushort.MaxValue));
                 }
@@ -441,11 +441,11 @@ internal class LayoutWriter
                 {
                     // An unnamed entry keeps offset 0, but the later conversion still adds the
                     // table and values sizes to it.
-                    entry.a = 0;
+                    entry.NameOffset = 0;
                 }
                 else
                 {
-                    entry.a = (int)fields.Position;
+                    entry.NameOffset = (int)fields.Position;
                     var bytesOut = Encoding.ASCII.GetBytes(name + "\0");
                     fields.Write(bytesOut, 0, bytesOut.Length);
                 }
@@ -467,11 +467,11 @@ internal class LayoutWriter
                 // Each offset is measured from the start of its own 12-byte entry, so the distance
                 // to the data shrinks by 12 per entry. Example: with 2 entries and 8 bytes of
                 // values, entry 0 adds 24+8 to its name offset and entry 1 adds 12+8.
-                entry.a += tableRest + valuesLength;
-                entry.b += tableRest;
-                if (entry.c == UserDataKind.String)
+                entry.NameOffset += tableRest + valuesLength;
+                entry.DataOffset += tableRest;
+                if (entry.Kind == UserDataKind.String)
                 {
-                    entry.b += valuesLength;
+                    entry.DataOffset += valuesLength;
                 }
                 // Keeps tableRest equal to the bytes from the current entry to the end of the
                 // table.

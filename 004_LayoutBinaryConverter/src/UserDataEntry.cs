@@ -1,13 +1,13 @@
 /// <summary>
-/// One 12-byte entry of an extended user data block: a is the name offset, b the data offset,
-/// c the kind and d the element (or character) count.
+/// One 12-byte entry of an extended user data block: the name offset, the data offset, the kind
+/// and the element (or character) count.
 /// </summary>
 public class UserDataEntry
 {
-    public int a;
-    public int b;
-    public UserDataKind c;
-    public int d;
+    public int NameOffset;
+    public int DataOffset;
+    public UserDataKind Kind;
+    public int Count;
 }
 
 public enum UserDataKind
