@@ -199,12 +199,12 @@ public class BclimConverter
 
             /* ヘッダの作成 */
             long headerPosition = output.Position;
-            LayoutWriter2 writer = new LayoutWriter2(output);
+            BclimFooterWriter writer = new BclimFooterWriter(output);
             // Writes a placeholder header with size 0, which is rewritten once the total length is
             // known.
-            writer.a(0u, (ushort)0, bigEndian);
-            writer.a(format, width, height);
-            writer.a((uint)dataSize);
+            writer.WriteFileHeader(0u, (ushort)0, bigEndian);
+            writer.WriteImageBlockHead(format, width, height);
+            writer.WriteDataSize((uint)dataSize);
 
             /* ファイルサイズを上書きする */
             long endPosition = output.Position;
@@ -213,7 +213,7 @@ public class BclimConverter
             output.Position = headerPosition;
             // The end position is the whole file length, since the header sits last, and it must
             // fit in 32 bits.
-            writer.a((uint)endPosition, (ushort)1, bigEndian);
+            writer.WriteFileHeader((uint)endPosition, (ushort)1, bigEndian);
         }
     }
 

@@ -7,7 +7,7 @@ using VALLELIO.LayoutBinaryConverter.Schema.Clyt;
 /// Writes the footer of a .bclim texture, which follows the texel data: the CLIM file header, then
 /// the imag block (size, format code, data size).
 /// </summary>
-public class LayoutWriter2
+public class BclimFooterWriter
 {
     private const ushort HeaderSize = 0x14;
     private const uint Version = 0x01020000; // 1.2, the layout file version the converter reads
@@ -16,7 +16,7 @@ public class LayoutWriter2
     private readonly Stream stream;
     private BinaryWriter writer;
 
-    public LayoutWriter2(Stream stream)
+    public BclimFooterWriter(Stream stream)
     {
         this.stream = stream;
     }
@@ -25,7 +25,7 @@ public class LayoutWriter2
     /// CLIM header (20 bytes): magic, byte-order mark 0xFEFF, header size, version, file size,
     /// block count, padding. It also picks the byte order of the blocks written after it.
     /// </summary>
-    public void a(uint fileSize, ushort blockCount, bool bigEndian)
+    public void WriteFileHeader(uint fileSize, ushort blockCount, bool bigEndian)
     {
         this.writer = EndianBinaryWriter.Create(bigEndian ? Toggle.BigEndian : Toggle.LittleEndian, this.stream);
         this.writer.Write(Encoding.ASCII.GetBytes("CLIM"));
@@ -42,7 +42,7 @@ public class LayoutWriter2
     /// imag block head: magic, block size (20, with the data size that follows), width, height and
     /// the format code, which is the position of the format name in TexelFormat.
     /// </summary>
-    public void a(string format, int width, int height)
+    public void WriteImageBlockHead(string format, int width, int height)
     {
         TexelFormat code;
         try
@@ -62,7 +62,7 @@ public class LayoutWriter2
     }
 
     /// <summary>The size of the texel data at the start of the file.</summary>
-    public void a(uint dataSize)
+    public void WriteDataSize(uint dataSize)
     {
         this.writer.Write(dataSize);
         this.writer.Flush();
