@@ -155,19 +155,19 @@ public class BclimConverter
             {
                 // A null result is turned into IncompleteDataException below, so an unreadable
                 // image reports "No additional information" rather than a null reference.
-                image = TextureReader.c(input);
+                image = TextureReader.Read(input);
 
                 /* 基本判定 */
                 if (image == null) throw new IncompleteDataException();
                 // Width and height are each limited to 0..1024, so a zero-sized image passes these
                 // checks.
-                if (image.a.Width < 0 || image.a.Width > 1024) throw new MalformedDataException();
-                if (image.a.Height < 0 || image.a.Height > 1024) throw new MalformedDataException();
+                if (image.ImageSize.Width < 0 || image.ImageSize.Width > 1024) throw new MalformedDataException();
+                if (image.ImageSize.Height < 0 || image.ImageSize.Height > 1024) throw new MalformedDataException();
                 // Empty pixel data is rejected because nothing would be written before the header.
-                if (image.d == null || image.d.Length <= 0) throw new MalformedDataException();
+                if (image.Texels == null || image.Texels.Length <= 0) throw new MalformedDataException();
                 // Only values 1 to 11 pass here, and anything but 1 is then rejected as a
                 // mipmapped image.
-                if (image.c < 1 || image.c > 11) throw new MalformedDataException();
+                if (image.MipLevels < 1 || image.MipLevels > 11) throw new MalformedDataException();
             }
             catch (IncompleteDataException e)
             {
@@ -180,19 +180,19 @@ public class BclimConverter
         }
 
         /* 形式判定 */
-        if (image.c != 1) throw new LayoutException("Not support mipmap");
+        if (image.MipLevels != 1) throw new LayoutException("Not support mipmap");
 
         /* 情報ファイルの作成 */
         using (Stream output = new FileStream(outputPath, FileMode.Create, FileAccess.Write, FileShare.Write))
         {
             /* 画像データの出力 */
-            string format = image.b;
-            int width = image.a.Width;
-            int height = image.a.Height;
-            int dataSize = image.d.Length;
+            string format = image.Format;
+            int width = image.ImageSize.Width;
+            int height = image.ImageSize.Height;
+            int dataSize = image.Texels.Length;
             // Pixel data is written first, so the header follows the padded data at the end of the
             // file.
-            output.Write(image.d, 0, dataSize);
+            output.Write(image.Texels, 0, dataSize);
 
             /* 4byte 境界の巻き上げ処理 */
             if (dataSize % 4 > 0) output.Write(new byte[3], 0, 4 - dataSize % 4);

@@ -4,15 +4,15 @@ using System.IO;
 using System.Text;
 
 /// <summary>
-/// What a tagged texture TGA carries for the converter: a the image size, b the texel format name
-/// (vallelio_tfm), c the number of mip levels, d the texel data for the GPU (vallelio_txd).
+/// What a tagged texture TGA carries for the converter: the image size, the texel format name
+/// (vallelio_tfm), the number of mip levels and the texel data for the GPU (vallelio_txd).
 /// </summary>
 public class TextureInfo
 {
-    public Size a;
-    public string b;
-    public int c = 1;
-    public byte[] d;
+    public Size ImageSize;
+    public string Format;
+    public int MipLevels = 1;
+    public byte[] Texels;
 }
 
 /// <summary>
@@ -32,7 +32,7 @@ public class TextureReader
     /// Returns null when the file carries no tag blocks; throws MalformedDataException when the
     /// blocks run past the end of the file.
     /// </summary>
-    public static TextureInfo c(Stream input)
+    public static TextureInfo Read(Stream input)
     {
         byte[] data = new byte[input.Length - input.Position];
         input.Read(data, 0, data.Length);
@@ -42,7 +42,7 @@ public class TextureReader
         }
 
         TextureInfo info = new TextureInfo();
-        info.a = new Size(BitConverter.ToUInt16(data, 12), BitConverter.ToUInt16(data, 14));
+        info.ImageSize = new Size(BitConverter.ToUInt16(data, 12), BitConverter.ToUInt16(data, 14));
         long pos = BitConverter.ToUInt32(data, HeaderSize + 16);
         if (pos >= data.Length)
         {
@@ -69,15 +69,15 @@ public class TextureReader
             int length = (int)size - BlockHeaderSize;
             if (key == "vallelio_tfm")
             {
-                info.b = Encoding.ASCII.GetString(data, start, length).TrimEnd('\0');
+                info.Format = Encoding.ASCII.GetString(data, start, length).TrimEnd('\0');
             }
             else if (key == "vallelio_txd")
             {
-                info.d = new byte[length];
-                Array.Copy(data, start, info.d, 0, length);
+                info.Texels = new byte[length];
+                Array.Copy(data, start, info.Texels, 0, length);
             }
             pos = start + length;
         }
-        return info.b == null ? null : info;
+        return info.Format == null ? null : info;
     }
 }
