@@ -1,13 +1,13 @@
 /// <summary>
-/// A decoded image: a is the source path, b the colour layer, c the alpha layer (null when the
-/// image has none) and d the palette (null unless colour-mapped).
+/// A decoded image: the source path, the colour layer, the alpha layer (null when the image has
+/// none) and the palette (null unless colour-mapped).
 /// </summary>
 public class ConvertedFile
 {
-    public string a;
-    public ImageLayer b;
-    public ImageLayer c;
-    public ColorPalette d;
+    public string SourcePath;
+    public ImageLayer ColorLayer;
+    public ImageLayer AlphaLayer;
+    public ColorPalette Palette;
 }
 
 public enum LayerFormat
@@ -36,7 +36,7 @@ public class ImageLayer
         Pixels = new ushort[width * height * 3];
     }
 
-    public void a(int x, int y, ushort first, byte second, byte third)
+    public void SetPixel(int x, int y, ushort first, byte second, byte third)
     {
         int i = (y * Width + x) * 3;
         Pixels[i] = first;
@@ -55,7 +55,7 @@ public class ColorPalette
         Entries = new byte[count * 4];
     }
 
-    public void a(int index, byte red, byte green, byte blue, byte alpha)
+    public void SetEntry(int index, byte red, byte green, byte blue, byte alpha)
     {
         Entries[index * 4] = red;
         Entries[index * 4 + 1] = green;

@@ -18,18 +18,18 @@ public class FileImporter
     {
         // The extension key is case-insensitive. A path with no extension makes Substring(1)
         // throw, and an unregistered extension throws KeyNotFoundException.
-        string b = Path.GetExtension(filePath).Substring(1).ToUpperInvariant();
-        ReadHandler c;
-        c = handlers[b];
-        ConvertedFile e;
-        e = new ConvertedFile();
-        e.a = filePath;
-        e.b = null;
-        e.c = null;
-        e.d = null;
+        string extension = Path.GetExtension(filePath).Substring(1).ToUpperInvariant();
+        ReadHandler handler;
+        handler = handlers[extension];
+        ConvertedFile file;
+        file = new ConvertedFile();
+        file.SourcePath = filePath;
+        file.ColorLayer = null;
+        file.AlphaLayer = null;
+        file.Palette = null;
         byte[] sourceImageData = File.ReadAllBytes(filePath);
-        // The handler's int return value is ignored. The handler fills e in place.
-        c(sourceImageData.Length, sourceImageData, e);
-        return e;
+        // The handler's int return value is ignored. The handler fills file in place.
+        handler(sourceImageData.Length, sourceImageData, file);
+        return file;
     }
 }

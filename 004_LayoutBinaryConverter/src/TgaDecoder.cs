@@ -6,7 +6,7 @@ public class TgaDecoder
 	{
 		if (data.Length < 18)
 		{
-			throw new LayoutException(string.Format("DecodeTgaFile(): file {0} has a truncated header", file.a));
+			throw new LayoutException(string.Format("DecodeTgaFile(): file {0} has a truncated header", file.SourcePath));
 		}
 
 		TgaHeader header = new TgaHeader();
@@ -23,7 +23,7 @@ public class TgaDecoder
 
 		if (header.ImageType == 0)
 		{
-			throw new LayoutException(string.Format("DecodeTgaFile(): file {0} contains no image or palette data", file.a));
+			throw new LayoutException(string.Format("DecodeTgaFile(): file {0} contains no image or palette data", file.SourcePath));
 		}
 
 		switch (header.ColorMapEntryDepth)
@@ -40,7 +40,7 @@ public class TgaDecoder
 			header.ColorMapEntryDepth >>= 3;
 			break;
 		default:
-			throw new LayoutException(string.Format("DecodeTgaFile(): unsupported palette entry size in file {0}", file.a));
+			throw new LayoutException(string.Format("DecodeTgaFile(): unsupported palette entry size in file {0}", file.SourcePath));
 		}
 
 		switch (header.PixelDepth)
@@ -55,7 +55,7 @@ public class TgaDecoder
 			header.PixelDepth >>= 3;
 			break;
 		default:
-			throw new LayoutException(string.Format("DecodeTgaFile(): unsupported palette bit depth in file {0}", file.a));
+			throw new LayoutException(string.Format("DecodeTgaFile(): unsupported palette bit depth in file {0}", file.SourcePath));
 		}
 
 		int offset = data[0] + 18;
@@ -67,7 +67,7 @@ public class TgaDecoder
 			{
 				if (offset + colorMapSize > data.Length)
 				{
-					throw new LayoutException(string.Format("DecodeTgaFile(): palette data in file {0} is truncated", file.a));
+					throw new LayoutException(string.Format("DecodeTgaFile(): palette data in file {0} is truncated", file.SourcePath));
 				}
 				header.ColorMapBytes = new byte[colorMapSize];
 				Array.Copy(data, offset, header.ColorMapBytes, 0, header.ColorMapBytes.Length);
@@ -78,7 +78,7 @@ public class TgaDecoder
 		{
 			if ((long)header.Width * header.Height * header.PixelDepth > int.MaxValue)
 			{
-				throw new LayoutException(string.Format("DecodeTgaFile(): image dimensions in file {0} are too large", file.a));
+				throw new LayoutException(string.Format("DecodeTgaFile(): image dimensions in file {0} are too large", file.SourcePath));
 			}
 			header.PixelBytes = new byte[header.Width * header.Height * header.PixelDepth];
 			ReadPixelData(data, offset + colorMapSize, header);
@@ -109,7 +109,7 @@ public class TgaDecoder
 		}
 
 		ImageLayer layer = new ImageLayer(format, header.Width, header.Height);
-		file.b = layer;
+		file.ColorLayer = layer;
 		int offset = 0;
 		for (int y = 0; y < header.Height; y++)
 		{
@@ -130,7 +130,7 @@ public class TgaDecoder
 						red = BitConverter.ToUInt16(header.PixelBytes, offset);
 						break;
 					default:
-						throw new LayoutException(string.Format("CreateImageColorLayerFromTga(): unknown pixel depth for file {0} colormapped data.", file.a));
+						throw new LayoutException(string.Format("CreateImageColorLayerFromTga(): unknown pixel depth for file {0} colormapped data.", file.SourcePath));
 					}
 					break;
 				case 2:
@@ -151,7 +151,7 @@ public class TgaDecoder
 						blue = header.PixelBytes[offset];
 						break;
 					default:
-						throw new LayoutException(string.Format("CreateImageColorLayerFromTga(): unknown pixel depth for file {0} data.", file.a));
+						throw new LayoutException(string.Format("CreateImageColorLayerFromTga(): unknown pixel depth for file {0} data.", file.SourcePath));
 					}
 					break;
 				case 3:
@@ -183,11 +183,11 @@ public class TgaDecoder
 						blue = (byte)red;
 						break;
 					default:
-						throw new LayoutException(string.Format("CreateImageColorLayerFromTga(): unknown pixel depth for file {0} intensity data.", file.a));
+						throw new LayoutException(string.Format("CreateImageColorLayerFromTga(): unknown pixel depth for file {0} intensity data.", file.SourcePath));
 					}
 					break;
 				}
-				layer.a(x, y, red, green, blue);
+				layer.SetPixel(x, y, red, green, blue);
 				offset += header.PixelDepth;
 			}
 		}
@@ -205,7 +205,7 @@ public class TgaDecoder
 		}
 
 		ImageLayer layer = new ImageLayer(LayerFormat.Alpha, header.Width, header.Height);
-		file.c = layer;
+		file.AlphaLayer = layer;
 		int offset = 0;
 		for (int y = 0; y < header.Height; y++)
 		{
@@ -250,11 +250,11 @@ public class TgaDecoder
 						alpha = header.PixelBytes[offset + 3];
 						break;
 					default:
-						throw new LayoutException(string.Format("CreateImageAlphaLayerFromTga(): intensity file {0} has unknown pixel depth.", file.a));
+						throw new LayoutException(string.Format("CreateImageAlphaLayerFromTga(): intensity file {0} has unknown pixel depth.", file.SourcePath));
 					}
 					break;
 				}
-				layer.a(x, y, alpha, (byte)0, (byte)0);
+				layer.SetPixel(x, y, alpha, (byte)0, (byte)0);
 				offset += header.PixelDepth;
 			}
 		}
@@ -267,7 +267,7 @@ public class TgaDecoder
 			return;
 		}
 
-		file.d = new ColorPalette(header.ColorMapLength);
+		file.Palette = new ColorPalette(header.ColorMapLength);
 		int offset = 0;
 		for (int index = 0; index < header.ColorMapLength; index++)
 		{
@@ -306,7 +306,7 @@ public class TgaDecoder
 				offset += 4;
 				break;
 			}
-			file.d.a(index, red, green, blue, alpha);
+			file.Palette.SetEntry(index, red, green, blue, alpha);
 		}
 	}
 
