@@ -12,11 +12,11 @@ using Properties = VALLELIO.LayoutBinaryConverter.Properties;
 
 internal class LayoutModel
 {
-    public LayoutModel(Document document, string layoutName, bool isForceCreatePackingTexture, bool isLoadPackingTexture, bool useOriginalDimension)
+    public LayoutModel(Document document, string layoutName, bool isForceCreatePackingTexture, bool isLoadPackingTexture, bool skipVersionCheck)
     {
         // Validation runs before Setup, which reads the body, hierarchy and pane set without null
         // checks of its own.
-        ValidateData(document, useOriginalDimension);
+        ValidateData(document, skipVersionCheck);
         ValidateLayoutName(layoutName);
         Setup(document, isForceCreatePackingTexture);
 
@@ -158,7 +158,7 @@ internal class LayoutModel
 
     #region Validators
 
-    private static void ValidateData(Document document, bool useOriginalDimension)
+    private static void ValidateData(Document document, bool skipVersionCheck)
     {
         if (document == null)
         {
@@ -166,10 +166,10 @@ internal class LayoutModel
         }
 
         //  validate version
-        if (useOriginalDimension == false)
+        if (skipVersionCheck == false)
         {
-            // The version check is skipped when original dimensions are used; the null checks
-            // below still apply.
+            // The version check is skipped on request (-skip-version); the null checks below
+            // still apply.
             LayoutUtil.ValidateVersion(document.version);
         }
 

@@ -10,16 +10,16 @@ using System.Xml.Schema;
 /// </summary>
 internal class XmlFileService
 {
-        private readonly bool layoutFlag1;
-        private readonly bool layoutFlag2;
-        private readonly bool commonFlag;
+        private readonly bool forceCreatePackingTexture;
+        private readonly bool loadPackingTexture;
+        private readonly bool skipVersionCheck;
         private readonly string layoutSchemaPath;
         private readonly string animationSchemaPath;
-        public XmlFileService(bool A_0, bool A_1, bool A_2, bool validate)
+        public XmlFileService(bool forceCreatePackingTexture, bool loadPackingTexture, bool skipVersionCheck, bool validate)
         {
-                layoutFlag1 = A_0;
-                layoutFlag2 = A_1;
-                commonFlag = A_2;
+                this.forceCreatePackingTexture = forceCreatePackingTexture;
+                this.loadPackingTexture = loadPackingTexture;
+                this.skipVersionCheck = skipVersionCheck;
                 // The schema paths stay null unless validate is set, and a null path turns
                 // validation off in Deserialize. They are built from the VALLELIO_ROOT environment
                 // variable.
@@ -33,12 +33,12 @@ internal class XmlFileService
         public LayoutModel LoadLayout(string filePath)
         {
                 VALLELIO.LayoutBinaryConverter.Schema.Clyt.Document document = (VALLELIO.LayoutBinaryConverter.Schema.Clyt.Document)Deserialize(filePath, layoutSchemaPath, typeof(VALLELIO.LayoutBinaryConverter.Schema.Clyt.Document));
-                return new LayoutModel(document, filePath, layoutFlag1, layoutFlag2, commonFlag);
+                return new LayoutModel(document, filePath, forceCreatePackingTexture, loadPackingTexture, skipVersionCheck);
         }
         public AnimationSet LoadAnimation(string filePath)
         {
                 VALLELIO.LayoutBinaryConverter.Schema.Clan.Document document = (VALLELIO.LayoutBinaryConverter.Schema.Clan.Document)Deserialize(filePath, animationSchemaPath, typeof(VALLELIO.LayoutBinaryConverter.Schema.Clan.Document));
-                return new AnimationSet(document, filePath, commonFlag);
+                return new AnimationSet(document, filePath, skipVersionCheck);
         }
         private static object Deserialize(string filePath, string schemaPath, Type type)
         {
