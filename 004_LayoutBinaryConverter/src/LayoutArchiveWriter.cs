@@ -5,17 +5,17 @@ class LayoutArchiveWriter
 {
 	private readonly bool reservedOption;
 
-	private readonly bool firstWriterOption;
+	private readonly bool unescapeText;
 
-	private readonly bool secondWriterOption;
+	private readonly bool strict;
 
 	private readonly bool materialTexturesOnly;
 
-	public LayoutArchiveWriter(bool reservedOption, bool firstWriterOption, bool secondWriterOption, bool materialTexturesOnly)
+	public LayoutArchiveWriter(bool reservedOption, bool unescapeText, bool strict, bool materialTexturesOnly)
 	{
 		this.reservedOption = reservedOption;
-		this.firstWriterOption = firstWriterOption;
-		this.secondWriterOption = secondWriterOption;
+		this.unescapeText = unescapeText;
+		this.strict = strict;
 		this.materialTexturesOnly = materialTexturesOnly;
 	}
 
@@ -28,7 +28,7 @@ class LayoutArchiveWriter
 		// FileMode.Create overwrites an existing layout file of the same name.
 		using (FileStream output = new FileStream(outputPath, FileMode.Create, FileAccess.Write, FileShare.None))
 		{
-			LayoutWriter writer = new LayoutWriter(new BinaryOutputStream(output), layout, firstWriterOption, secondWriterOption);
+			LayoutWriter writer = new LayoutWriter(new BinaryOutputStream(output), layout, unescapeText, strict);
 			writer.WriteLayout();
 		}
 		// Textures are converted only after the layout file is closed. With materialTexturesOnly

@@ -17,9 +17,9 @@ internal class LayoutWriter
 
     private readonly LayoutModel _Model;
 
-    private readonly bool _WriteRcsData;
+    private readonly bool _UnescapeText;
 
-    private readonly bool _WriteBOM;
+    private readonly bool _Strict;
 
     private ushort _DataWriteCount;
 
@@ -30,14 +30,14 @@ internal class LayoutWriter
     /// </summary>
     /// <param name="streamEndian">書き込み先</param>
     /// <param name="model">書き込むモデル</param>
-    /// <param name="writeRcsData">テキストのエスケープを展開するならば真</param>
-    /// <param name="writeBom">使用できる機能を制限するならば真</param>
-    public LayoutWriter(BinaryOutputStream streamEndian, LayoutModel model, bool writeRcsData, bool writeBom)
+    /// <param name="unescapeText">テキストのエスケープを展開するならば真</param>
+    /// <param name="strict">使用できる機能を制限するならば真</param>
+    public LayoutWriter(BinaryOutputStream streamEndian, LayoutModel model, bool unescapeText, bool strict)
     {
         this._StreamEndian = streamEndian;
         this._Model = model;
-        this._WriteRcsData = writeRcsData;
-        this._WriteBOM = writeBom;
+        this._UnescapeText = unescapeText;
+        this._Strict = strict;
     }
 
     /// <summary>
@@ -80,7 +80,7 @@ internal class LayoutWriter
         // Position is read as the file size, so nothing may be written after the group block.
         var fileSize = this.Stream.Position;
         this.Stream.Position = 0;
-        this._StreamEndian.WriteFileHeader((uint)fileSize, this._DataWriteCount, this._WriteBOM);
+        this._StreamEndian.WriteFileHeader((uint)fileSize, this._DataWriteCount, this._Strict);
     }
 
     /// <summary>
@@ -168,7 +168,7 @@ internal class LayoutWriter
         foreach (var texMap in item.texMap)
         {
             // In strict mode, only linear min and mag filtering is allowed.
-            if (this._WriteBOM && (texMap.minFilter != TexFilter.Linear || texMap.magFilter != TexFilter.Linear))
+            if (this._Strict && (texMap.minFilter != TexFilter.Linear || texMap.magFilter != TexFilter.Linear))
             {
                 throw new ConverterException(string.Format(CultureInfo.CurrentCulture, Resources.ErrorCantUseTexFilter, item.Pane.name));
             }
@@ -265,7 +265,7 @@ internal class LayoutWriter
         }
 
         // In strict mode, extended user data is rejected instead of being written.
-        if (this._WriteBOM)
+        if (this._Strict)
         {
             throw new ConversionException(Resources.ErrorCantUserExtUserData);
         }
@@ -526,7 +526,7 @@ internal class LayoutWriter
         long ptrHead = this.Stream.Position;
 
         // In strict mode, only synchronous text alignment is allowed.
-        if (this._WriteBOM && tbox.textAlignment != TextAlignment.Synchronous)
+        if (this._Strict && tbox.textAlignment != TextAlignment.Synchronous)
         {
             throw new ConverterException(string.Format(CultureInfo.CurrentCulture, Resources.ErrorCanUseTextAlignment, pane.name));
         }
@@ -568,7 +568,7 @@ internal class LayoutWriter
         if (bufLen > 0 && tbox.text.Length > 0)
         {
             string srcText;
-            if (this._WriteRcsData)
+            if (this._UnescapeText)
             {
                 srcText = LayoutUtil.UnescapeCaretHex(tbox.text);
             }
