@@ -19,14 +19,14 @@ namespace VALLELIO.LayoutBinaryConverter
         readonly bool _omitSameKey;
         readonly bool _omitSameKeyAll;
         readonly bool _omitNoKeyAll;
-        readonly bool _builderOption;
-        readonly bool _writerOption;
+        readonly bool _extendInfinity;
+        readonly bool _strict;
 
         public AnimationRefCollector(
             bool splitByTag, bool outputWholeTag, bool keepShareKeys,
             bool omitSameKey, bool omitSameKeyAll, bool omitNoKeyAll,
-            bool builderOption,
-            bool writerOption)
+            bool extendInfinity,
+            bool strict)
         {
             // Writing the whole tag needs the per-tag path too, so it forces splitting on.
             _splitByTag = splitByTag || outputWholeTag;
@@ -38,9 +38,9 @@ namespace VALLELIO.LayoutBinaryConverter
 
             if (_splitByTag)
             {
-                // Share-key optimization is only chosen when the writer option is off; with it on,
+                // Share-key optimization is only chosen when strict is off; with it on,
                 // share keys are always kept.
-                if (!writerOption)
+                if (!strict)
                 {
                     _optimizeShare = !keepShareKeys;
                 }
@@ -56,12 +56,12 @@ namespace VALLELIO.LayoutBinaryConverter
                 }
             }
 
-            _builderOption = builderOption;
-            _writerOption = writerOption;
+            _extendInfinity = extendInfinity;
+            _strict = strict;
         }
 
         // ------------------------------------------------------------------------
-        public Dictionary<string, RefRes> CollectRefs(string baseDir, string outputDir, AnimationSet animSet)
+        public Dictionary<string, RefRes> CollectRefs(string outputDir, string inputPath, AnimationSet animSet)
         {
             // Resource names are matched ignoring case, so names differing only in case count as
             // one entry.
@@ -77,7 +77,7 @@ namespace VALLELIO.LayoutBinaryConverter
             }
 
             var animDir = new DirectoryInfo(Path.Combine(
-                baseDir, LayoutUtil.ToAsciiTag(0x616E696D)));
+                outputDir, LayoutUtil.ToAsciiTag(0x616E696D)));
 
             if (false == animDir.Exists)
             {
@@ -103,7 +103,7 @@ namespace VALLELIO.LayoutBinaryConverter
 
                     // The tag index counts every tag, enabled or not, so a tag keeps its position
                     // even when earlier ones are skipped.
-                    WriteAnimTag(outputDir, animSet, refResMap, animDir, animShare, tagIndex, animTag,
+                    WriteAnimTag(inputPath, animSet, refResMap, animDir, animShare, tagIndex, animTag,
                         _splitByTag,
                         _omitSameKey, _omitSameKeyAll, _omitNoKeyAll, _optimizeShare
                         );
@@ -116,7 +116,7 @@ namespace VALLELIO.LayoutBinaryConverter
                     // The extra whole-set file is built without splitting or any omit or share
                     // options, independent of the per-tag settings.
                     AnimTag wholeTag = animSet.CreateAnimTag();
-                    WriteAnimTag(outputDir, animSet, refResMap, animDir, animShare, 0, wholeTag,
+                    WriteAnimTag(inputPath, animSet, refResMap, animDir, animShare, 0, wholeTag,
                         false, false, false, false, false);
                 }
             }
@@ -125,7 +125,7 @@ namespace VALLELIO.LayoutBinaryConverter
                 // Without splitting, one file covers the whole set; the omit flags here are always
                 // false because the constructor clears them unless splitting is on.
                 AnimTag wholeTag = animSet.CreateAnimTag();
-                WriteAnimTag(outputDir, animSet, refResMap, animDir, animShare, 0, wholeTag,
+                WriteAnimTag(inputPath, animSet, refResMap, animDir, animShare, 0, wholeTag,
                     false, _omitSameKey, _omitSameKeyAll, _omitNoKeyAll, _optimizeShare
                     );
             }
@@ -134,7 +134,7 @@ namespace VALLELIO.LayoutBinaryConverter
         }
 
         // ------------------------------------------------------------------------
-        void WriteAnimTag(string outputDir, AnimationSet animSet, Dictionary<string, RefRes> refResMap, DirectoryInfo animDir,
+        void WriteAnimTag(string inputPath, AnimationSet animSet, Dictionary<string, RefRes> refResMap, DirectoryInfo animDir,
             AnimShare animShare, int tagIndex, AnimTag animTag,
             bool splitByTag, bool omitSameKey, bool omitSameKeyAll, bool omitNoKeyAll, bool optimizeShare)
         {
@@ -154,13 +154,13 @@ namespace VALLELIO.LayoutBinaryConverter
 
                 builder = new AnimGroupBuilder(animSet.GetLans(), shareGroup,
                     splitByTag, omitSameKey, omitSameKeyAll, omitNoKeyAll,
-                    _builderOption);
+                    _extendInfinity);
 
                 // A builder with no entries produces no file, so an enabled tag can still leave
                 // nothing on disk.
                 if (builder.GetEntries() != null)
                 {
-                    filePath = LayoutFileUtil.BuildOutputPath(animDir.FullName, null, outputDir, animTag.GetFileName());
+                    filePath = LayoutFileUtil.BuildOutputPath(animDir.FullName, null, inputPath, animTag.GetFileName());
 
                     fs = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None);
 
@@ -178,7 +178,7 @@ namespace VALLELIO.LayoutBinaryConverter
                             }
                         }
 
-                        writer = new AnimShareWriter(new BinaryStreamWriter(fs), shareGroup, tagRefs, _writerOption);
+                        writer = new AnimShareWriter(new BinaryStreamWriter(fs), shareGroup, tagRefs, _strict);
 
                         writer.WriteAnimShare(animShare, builder, optimizeShare, tagIndex);
                     }
