@@ -17,20 +17,20 @@ internal class LayoutCache
         return this.cachedLayout.Value;
     }
 
-    public AnimationSet GetTexture(string name)
+    public AnimationSet GetAnimation(string name)
     {
-        if (this.cachedTexture.Key == name)
+        if (this.cachedAnimation.Key == name)
         {
-            return this.cachedTexture.Value;
+            return this.cachedAnimation.Value;
         }
-        this.cachedTexture.Value = this.fileService.LoadAnimation(name);
-        this.cachedTexture.Key = name;
-        return this.cachedTexture.Value;
+        this.cachedAnimation.Value = this.fileService.LoadAnimation(name);
+        this.cachedAnimation.Key = name;
+        return this.cachedAnimation.Value;
     }
 
     private readonly XmlFileService fileService;
     private LayoutCache.CacheEntry<LayoutModel> cachedLayout = new LayoutCache.CacheEntry<LayoutModel>();
-    private LayoutCache.CacheEntry<AnimationSet> cachedTexture = new LayoutCache.CacheEntry<AnimationSet>();
+    private LayoutCache.CacheEntry<AnimationSet> cachedAnimation = new LayoutCache.CacheEntry<AnimationSet>();
 
     public LayoutCache(XmlFileService fileService)
     {

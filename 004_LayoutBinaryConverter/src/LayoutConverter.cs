@@ -93,7 +93,7 @@ internal class LayoutConverter
                             ConsoleLog.Output.WriteLine(path);
                             // The .clan path names each tag's output file; textures of texture
                             // patterns come from the layout of the same name.
-                            Dictionary<string, VALLELIO.LayoutBinaryConverter.Schema.Clan.RefRes> refs = animationWriter.CollectRefs(outputDir, path, cache.GetTexture(path));
+                            Dictionary<string, VALLELIO.LayoutBinaryConverter.Schema.Clan.RefRes> refs = animationWriter.CollectRefs(outputDir, path, cache.GetAnimation(path));
                             if (refs.Count > 0)
                             {
                                 animationWriter.WriteTextureList(outputDir, refs.Keys, cache.GetLayout(LayoutFileUtil.ToLayoutFileName(path)));
