@@ -11,9 +11,9 @@ internal class PaneTreeBuilder
         private LayoutModel layout;
         private Material initMaterial;
         private List<Pane> pendingPanes = new List<Pane>();
-        public PaneTreeBuilder(LayoutModel e)
+        public PaneTreeBuilder(LayoutModel layout)
         {
-                layout = e;
+                this.layout = layout;
         }
         public void Build()
         {
@@ -48,9 +48,9 @@ internal class PaneTreeBuilder
                                 {
                                         Picture picture = (Picture)pane.Item;
                                         DetailState pictureState = new DetailState(picture.detailSetting, picture.materialCtr);
-                                        // A pane whose material would need alpha testing is left
-                                        // out of the group, so it never receives an init pane.
-                                        return CreateGroup(pane, pictureState.NeedsAlphaTest);
+                                        // A pane whose material needs no alpha test is left out
+                                        // of the group, so it never receives an init pane.
+                                        return CreateGroup(pane, pictureState.NeedsNoAlphaTest);
                                 }
                         case PaneKind.TextBox:
                                 // A text box hands all pending panes of the current group to
@@ -65,7 +65,7 @@ internal class PaneTreeBuilder
                                 {
                                         Window window = (Window)pane.Item;
                                         DetailState windowState = GetWindowState(window);
-                                        return CreateGroup(pane, windowState.NeedsAlphaTest);
+                                        return CreateGroup(pane, windowState.NeedsNoAlphaTest);
                                 }
                         default:
                                 return group;
@@ -228,12 +228,12 @@ internal class PaneTreeBuilder
                         this.detailSetting = detailSetting;
                         this.material = material;
                 }
-                public bool NeedsAlphaTest
+                public bool NeedsNoAlphaTest
                 {
                         get
                         {
                                 // Without the detail setting, the material is always treated as
-                                // needing an alpha test.
+                                // needing no alpha test.
                                 if(!detailSetting)
                                 {
                                         return true;
