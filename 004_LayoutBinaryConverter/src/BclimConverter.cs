@@ -20,26 +20,26 @@ public class BclimConverter
         {
             // Fields are read in declaration order with mixed widths, so reordering them or
             // changing a read width shifts every later field.
-            Magic = reader.ReadByte();
-            ByteOrder = reader.ReadByte();
-            Version = reader.ReadByte();
-            Padding = reader.ReadInt16();
-            Reserved = reader.ReadInt16();
-            Flags = reader.ReadByte();
-            SectionCount = reader.ReadInt16();
-            Unknown1 = reader.ReadInt16();
-            Unknown2 = reader.ReadInt16();
-            Unknown3 = reader.ReadInt16();
+            IdLength = reader.ReadByte();
+            ColorMapType = reader.ReadByte();
+            ImageType = reader.ReadByte();
+            ColorMapOrigin = reader.ReadInt16();
+            ColorMapLength = reader.ReadInt16();
+            ColorMapEntrySize = reader.ReadByte();
+            XOrigin = reader.ReadInt16();
+            YOrigin = reader.ReadInt16();
+            Width = reader.ReadInt16();
+            Height = reader.ReadInt16();
             // Only this byte is used by CheckHeader, which treats a value of 32 as the accepted
             // case.
-            HeaderSize = reader.ReadByte();
-            Alignment = reader.ReadByte();
+            PixelDepth = reader.ReadByte();
+            ImageDescriptor = reader.ReadByte();
         }
 
         /// <summary>
         /// ID フィールドの長さを取得する。
         /// </summary>
-        public readonly byte Magic;
+        public readonly byte IdLength;
 
         /// <summary>
         /// 画像の種類を取得する。
@@ -48,7 +48,7 @@ public class BclimConverter
         /// 0 …… カラーマップがないことを表します。<br />
         /// 1 …… カラーマップがあることを表します。
         /// </remarks>
-        public readonly byte ByteOrder;
+        public readonly byte ColorMapType;
 
         /// <summary>
         /// 実際の画像データの画像タイプを取得する。
@@ -62,42 +62,42 @@ public class BclimConverter
         /// 10 …… Run Length Encoded, True Color<br />
         /// 11 …… Run Length Encoded, Black and White
         /// </remarks>
-        public readonly byte Version;
+        public readonly byte ImageType;
 
         /// <summary>
         /// カラーマップの開始位置を取得する。
         /// </summary>
-        public readonly short Padding;
+        public readonly short ColorMapOrigin;
 
         /// <summary>
         /// カラーマップの長さを取得する。
         /// </summary>
-        public readonly short Reserved;
+        public readonly short ColorMapLength;
 
         /// <summary>
         /// カラーマップの個々の色を記述するカラーマップ要素のビット数を取得する。
         /// </summary>
-        public readonly byte Flags;
+        public readonly byte ColorMapEntrySize;
 
         /// <summary>
         /// 画像の X 原点を取得する。
         /// </summary>
-        public readonly short SectionCount;
+        public readonly short XOrigin;
 
         /// <summary>
         /// 画像の Y 原点を取得する。
         /// </summary>
-        public readonly short Unknown1;
+        public readonly short YOrigin;
 
         /// <summary>
         /// 画像の幅を取得する。
         /// </summary>
-        public readonly short Unknown2;
+        public readonly short Width;
 
         /// <summary>
         /// 画像の高さを取得する。
         /// </summary>
-        public readonly short Unknown3;
+        public readonly short Height;
 
         /// <summary>
         /// ピクセルあたりのビット数を取得する。
@@ -106,7 +106,7 @@ public class BclimConverter
         /// たとえば、24 ビットの画像は 1 ピクセルにつき 24 ビットのデータが格納されています。<br />
         /// この設定は、各ピクセルに必要なビットの数を指定します。
         /// </remarks>
-        public readonly byte HeaderSize;
+        public readonly byte PixelDepth;
 
         /// <summary>
         /// イメージ記述を保持するバイトの列。
@@ -118,7 +118,7 @@ public class BclimConverter
         /// 例えば 00 左下角、 01 右下角 10 左上角 11 右上角。<br />
         /// 6-7 ビットはゼロにセットします。
         /// </remarks>
-        public readonly byte Alignment;
+        public readonly byte ImageDescriptor;
     }
 
     /// <summary>
@@ -136,7 +136,7 @@ public class BclimConverter
             FileHeader header = new FileHeader(reader);
 
             /* ヘッダから判定 */
-            return header.HeaderSize == 32;
+            return header.PixelDepth == 32;
         }
     }
 
