@@ -23,7 +23,7 @@ public class BinaryOutputStream
     public BinaryOutputStream(Stream stream)
     {
         this.stream = stream;
-        this.writer = EndianBinaryWriter.Create(Toggle.a, stream);
+        this.writer = EndianBinaryWriter.Create(Toggle.LittleEndian, stream);
     }
 
     public Stream GetBaseStream()

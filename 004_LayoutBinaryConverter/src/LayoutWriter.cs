@@ -353,7 +353,7 @@ internal class LayoutWriter
         using (MemoryStream fields = new MemoryStream())
         using (MemoryStream values = new MemoryStream())
         {
-            var binaryWriter = EndianBinaryWriter.Create(Toggle.a, values); // 値を格納するストリーム
+            var binaryWriter = EndianBinaryWriter.Create(Toggle.LittleEndian, values); // 値を格納するストリーム
             var entries = new List<UserDataEntry>(userData.Count);
             foreach (var item in userData)
             {

@@ -1,6 +1,6 @@
 /// <summary>
 /// A two-state switch where Off is 0 and On is 1; as a byte order, 0 is little endian (the target's
-/// order, also named a) and 1 is big endian.
+/// order) and 1 is big endian.
 /// </summary>
 public enum Toggle
 {
@@ -8,5 +8,4 @@ public enum Toggle
     On = 1,
     LittleEndian = 0,
     BigEndian = 1,
-    a = LittleEndian,
 }
