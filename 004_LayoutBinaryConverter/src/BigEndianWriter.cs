@@ -52,21 +52,21 @@ class BigEndianWriter : BinaryWriter
 	{
 		// No HostToNetworkOrder overload exists for floating point, so the bytes are reversed by
 		// hand on little-endian hosts.
-		byte[] hoge = BitConverter.GetBytes( val );
+		byte[] bytes = BitConverter.GetBytes( val );
 		if ( BitConverter.IsLittleEndian )
 		{
-			Array.Reverse( hoge );
+			Array.Reverse( bytes );
 		}
-		base.Write( hoge );
+		base.Write( bytes );
 	}
 
 	public override void Write( double val )
 	{
-		byte[] hoge = BitConverter.GetBytes( val );
+		byte[] bytes = BitConverter.GetBytes( val );
 		if ( BitConverter.IsLittleEndian )
 		{
-			Array.Reverse( hoge );
+			Array.Reverse( bytes );
 		}
-		base.Write( hoge );
+		base.Write( bytes );
 	}
 }

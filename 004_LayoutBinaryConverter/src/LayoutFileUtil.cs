@@ -258,11 +258,11 @@ public class LayoutFileUtil
 
     public static void AlignStream(Stream stream, int alignment)
     {
-        long hoge = stream.Position;
+        long position = stream.Position;
         // Rounds up to the next multiple of alignment, e.g. 13 with alignment 4 gives 16;
         // alignment must be a power of two.
-        long size = (hoge + (alignment - 1)) & ~(alignment - 1);
-        for (long i = hoge; i < size; i++)
+        long size = (position + (alignment - 1)) & ~(alignment - 1);
+        for (long i = position; i < size; i++)
         {
             stream.WriteByte(0);
         }

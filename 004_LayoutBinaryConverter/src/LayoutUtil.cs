@@ -28,7 +28,7 @@ public class LayoutUtil
             {
                 major = int.Parse(strArray[0]);
                 minor = int.Parse(strArray[1]);
-                if ((major == 1) && (minor <= 2))
+                if ((major == MajorVersion) && (minor <= MinorVersion))
                 {
                     return;
                 }
@@ -40,7 +40,7 @@ public class LayoutUtil
         catch (OverflowException)
         {
         }
-        throw new ConversionException(string.Format(Resources.ErrorFileVersion, string.Format("{0}.{1}.*", 1, 2), versionString));
+        throw new ConversionException(string.Format(Resources.ErrorFileVersion, string.Format("{0}.{1}.*", MajorVersion, MinorVersion), versionString));
     }
 
     public static short NormalizeEndian(short value)
@@ -82,26 +82,26 @@ public class LayoutUtil
     public static StringTable BuildStringTable(IEnumerable<string> strings, Encoding encoding, uint offsetPos, uint dataPos)
     {
         List<byte[]> list = new List<byte[]>();
-        int num = 0;
+        int dataLength = 0;
         foreach (string str in strings)
         {
             byte[] bytes = encoding.GetBytes(str + "\0");
             list.Add(bytes);
-            num += bytes.Length;
+            dataLength += bytes.Length;
         }
         StringTable pack = new StringTable();
         pack.Offsets = new uint[list.Count];
         // Pads the data to a multiple of 4, e.g. 9 bytes becomes 12; the padding stays zero.
-        num = (num + 3) & ~3;
-        pack.Data = new byte[num];
+        dataLength = (dataLength + 3) & ~3;
+        pack.Data = new byte[dataLength];
         pack.Size = (int) offsetPos * pack.Offsets.Length + pack.Data.Length;
         // Strings begin after all the slots, e.g. dataPos 16, slot size 4 and 3 strings gives a
         // first string at 28.
-        uint num2 = dataPos + ((uint) (offsetPos * pack.Offsets.Length));
+        uint dataStart = dataPos + ((uint) (offsetPos * pack.Offsets.Length));
         int srcOffset = 0;
         for (int i = 0; i < pack.Offsets.Length; i++)
         {
-            pack.Offsets[i] = NormalizeEndian(num2 + (uint) srcOffset);
+            pack.Offsets[i] = NormalizeEndian(dataStart + (uint) srcOffset);
             Array.Copy(list[i], 0, pack.Data, srcOffset, list[i].Length);
             srcOffset += list[i].Length;
         }
@@ -136,8 +136,8 @@ public class LayoutUtil
             else if ((i + 3 <= str.Length) && (match = regex.Match(str.Substring(i + 1, 2))).Success)
             {
                 // replace control charactor
-                int num4 = int.Parse(match.Value, NumberStyles.HexNumber);
-                char c = (char) num4;
+                int code = int.Parse(match.Value, NumberStyles.HexNumber);
+                char c = (char) code;
                 builder.Append(c);
                 startIndex = i + 3;
             }
