@@ -301,8 +301,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -342,8 +342,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -376,8 +376,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -410,8 +410,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -448,8 +448,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -486,8 +486,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -522,8 +522,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -558,8 +558,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -598,8 +598,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -644,8 +644,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -684,8 +684,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -720,8 +720,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 
@@ -754,8 +754,8 @@ public static class EtcDecoder {
             layout.Advance();
         }
         TileBitmaps result = new TileBitmaps();
-        result.a = colors.ToArray();
-        result.b = alphas.ToArray();
+        result.ColorBitmaps = colors.ToArray();
+        result.AlphaBitmaps = alphas.ToArray();
         return result;
     }
 

@@ -5,8 +5,8 @@ using System.Drawing;
 /// </summary>
 public class TileBitmaps {
     /// <summary>Colour bitmaps, one per mip level.</summary>
-    public Bitmap[] a;
+    public Bitmap[] ColorBitmaps;
 
     /// <summary>Alpha bitmaps, one per mip level.</summary>
-    public Bitmap[] b;
+    public Bitmap[] AlphaBitmaps;
 }

@@ -26,14 +26,14 @@ static class Program
         TileBitmaps result = (TileBitmaps)method.Invoke(null, call);
 
         Directory.CreateDirectory(outDir);
-        for (int level = 0; level < result.a.Length; level++)
+        for (int level = 0; level < result.ColorBitmaps.Length; level++)
         {
-            result.a[level].Save(Path.Combine(outDir, "color_" + level + ".png"), ImageFormat.Png);
-            result.b[level].Save(Path.Combine(outDir, "alpha_" + level + ".png"), ImageFormat.Png);
+            result.ColorBitmaps[level].Save(Path.Combine(outDir, "color_" + level + ".png"), ImageFormat.Png);
+            result.AlphaBitmaps[level].Save(Path.Combine(outDir, "alpha_" + level + ".png"), ImageFormat.Png);
         }
-        Bitmap all = EtcDecoder.ComposeBitmaps(result.a);
+        Bitmap all = EtcDecoder.ComposeBitmaps(result.ColorBitmaps);
         if (all != null) all.Save(Path.Combine(outDir, "color_all.png"), ImageFormat.Png);
-        Console.WriteLine("{0}: {1}x{2}, {3} level(s) -> {4}", decoder, size.Width, size.Height, result.a.Length, Path.GetFullPath(outDir));
+        Console.WriteLine("{0}: {1}x{2}, {3} level(s) -> {4}", decoder, size.Width, size.Height, result.ColorBitmaps.Length, Path.GetFullPath(outDir));
     }
 
     // 16x16 ETC1 texture: 2x2 tiles of four 4x4 blocks, each block one colour in individual mode, so the

@@ -11,7 +11,7 @@ public class EtcDecoderTests
         byte[] data = new byte[64];
         new byte[] { 0x5F, 0xA0, 0x03, 0, 0, 0, 0, 0, 0x01, 0, 0x01, 0, 0x00, 0x0F, 0x00, 0xF0 }.CopyTo(data, 0);
         TileBitmaps result = EtcDecoder.DecodeEtc2Rgba(new Size(4, 4), data, 1, true);
-        Bitmap color = result.a[0], alpha = result.b[0];
+        Bitmap color = result.ColorBitmaps[0], alpha = result.AlphaBitmaps[0];
         Assert.Equal(Color.FromArgb(247, 0, 0).ToArgb(), color.GetPixel(0, 0).ToArgb());
         Assert.Equal(Color.FromArgb(255, 2, 2).ToArgb(), color.GetPixel(1, 0).ToArgb());
         Assert.Equal(Color.FromArgb(2, 2, 255).ToArgb(), color.GetPixel(2, 0).ToArgb());
@@ -26,7 +26,7 @@ public class EtcDecoderTests
     {
         byte[] data = new byte[32];
         new byte[] { 0, 0, 0, 0, 0x23, 0xF8, 0x03, 0x87 }.CopyTo(data, 0);
-        Bitmap color = EtcDecoder.DecodeEtc2Rgba(new Size(4, 4), data, 1, false).a[0];
+        Bitmap color = EtcDecoder.DecodeEtc2Rgba(new Size(4, 4), data, 1, false).ColorBitmaps[0];
         Assert.Equal(Color.FromArgb(137, 5, 255).ToArgb(), color.GetPixel(3, 1).ToArgb());
         Assert.Equal(Color.FromArgb(125, 26, 255).ToArgb(), color.GetPixel(0, 2).ToArgb());
     }
@@ -39,7 +39,7 @@ public class EtcDecoderTests
         byte[] data = new byte[384];
         for (int i = 0; i < 64; i++) { data[i * 3] = (byte)i; data[192 + i * 3 + 1] = 200; }
         TileBitmaps result = EtcDecoder.DecodeRgb888Tiles(new Size(8, 8), data, 2);
-        Bitmap all = EtcDecoder.ComposeBitmaps(result.a);
+        Bitmap all = EtcDecoder.ComposeBitmaps(result.ColorBitmaps);
         Assert.Equal(new Size(8, 12), all.Size);
         Assert.Equal(new[] { 0, 2, 16, 63 }, new int[] { all.GetPixel(0, 0).B, all.GetPixel(0, 1).B, all.GetPixel(4, 0).B, all.GetPixel(7, 7).B });
         Assert.Equal(Color.FromArgb(0, 200, 0).ToArgb(), all.GetPixel(3, 11).ToArgb());
