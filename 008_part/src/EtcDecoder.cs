@@ -126,12 +126,10 @@ public static class EtcDecoder {
     }
 
     private static int Clamp(int min, int value, int max) {
-        bool flag = value > max;
-        if (flag) {
+        if (value > max) {
             return max;
         }
-        bool flag2 = value < min;
-        if (flag2) {
+        if (value < min) {
             return min;
         }
         return value;
@@ -795,8 +793,7 @@ public static class EtcDecoder {
     }
 
     public static Bitmap ComposeBitmaps(Bitmap[] bitmaps) {
-        bool flag = bitmaps.Length == 1;
-        if (flag) {
+        if (bitmaps.Length == 1) {
             return (Bitmap)bitmaps[0].Clone();
         }
         PixelFormat pixelFormat = bitmaps[0].PixelFormat;
@@ -806,9 +803,8 @@ public static class EtcDecoder {
             && pixelFormat != PixelFormat.Format8bppIndexed) {
             return null;
         }
-        Size result = bitmaps[0].Size;
-        Size size = result;
-        Size level = result;
+        Size size = bitmaps[0].Size;
+        Size level = size;
         for (int i = 1; i < bitmaps.Length; i++) {
             level = new Size(level.Width / 2, level.Height / 2);
             if (bitmaps[i].Size != level) {
@@ -838,128 +834,128 @@ public static class EtcDecoder {
     }
 
     private static unsafe void CopyIndexedRows(Bitmap target, Bitmap[] sources) {
-        int num = 0;
+        int top = 0;
         using (BitmapLock targetLock = new BitmapLock(target)) {
-            byte* ptr = (byte*)targetLock.GetLockedData().Scan0;
+            byte* targetPtr = (byte*)targetLock.GetLockedData().Scan0;
             int stride = targetLock.GetLockedData().Stride;
             for (int i = 0; i < sources.Length; i++) {
                 Bitmap bitmap = sources[i];
                 Color[] entries = bitmap.Palette.Entries;
                 using (BitmapLock sourceLock = new BitmapLock(bitmap)) {
-                    byte* ptr2 = (byte*)sourceLock.GetLockedData().Scan0;
-                    int stride2 = sourceLock.GetLockedData().Stride;
-                    byte b = 0;
+                    byte* sourcePtr = (byte*)sourceLock.GetLockedData().Scan0;
+                    int sourceStride = sourceLock.GetLockedData().Stride;
+                    byte index = 0;
                     for (int j = 0; j < bitmap.Height; j++) {
                         for (int k = 0; k < bitmap.Width; k++) {
-                            b = ptr2[stride2 * j + k];
-                            ptr[stride * (num + j) + k * 4] = entries[(int)b].B;
-                            ptr[stride * (num + j) + k * 4 + 1] = entries[(int)b].G;
-                            ptr[stride * (num + j) + k * 4 + 2] = entries[(int)b].R;
-                            ptr[stride * (num + j) + k * 4 + 3] = byte.MaxValue;
+                            index = sourcePtr[sourceStride * j + k];
+                            targetPtr[stride * (top + j) + k * 4] = entries[index].B;
+                            targetPtr[stride * (top + j) + k * 4 + 1] = entries[index].G;
+                            targetPtr[stride * (top + j) + k * 4 + 2] = entries[index].R;
+                            targetPtr[stride * (top + j) + k * 4 + 3] = byte.MaxValue;
                         }
                         for (int l = bitmap.Width; l < target.Width; l++) {
-                            ptr[stride * (num + j) + l * 4] = 0;
-                            ptr[stride * (num + j) + l * 4 + 1] = 0;
-                            ptr[stride * (num + j) + l * 4 + 2] = 0;
-                            ptr[stride * (num + j) + l * 4 + 3] = 0;
+                            targetPtr[stride * (top + j) + l * 4] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 1] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 2] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 3] = 0;
                         }
                     }
                 }
-                num += bitmap.Height;
+                top += bitmap.Height;
             }
         }
     }
 
     private static unsafe void CopyRgb555Rows(Bitmap target, Bitmap[] sources) {
-        int num = 0;
+        int top = 0;
         using (BitmapLock targetLock = new BitmapLock(target)) {
-            byte* ptr = (byte*)targetLock.GetLockedData().Scan0;
+            byte* targetPtr = (byte*)targetLock.GetLockedData().Scan0;
             int stride = targetLock.GetLockedData().Stride;
             for (int i = 0; i < sources.Length; i++) {
                 Bitmap bitmap = sources[i];
                 using (BitmapLock sourceLock = new BitmapLock(bitmap)) {
-                    ushort* ptr2 = (ushort*)sourceLock.GetLockedData().Scan0;
-                    int num2 = sourceLock.GetLockedData().Stride / 2;
-                    ushort num3 = 0;
+                    ushort* sourcePtr = (ushort*)sourceLock.GetLockedData().Scan0;
+                    int sourceStride = sourceLock.GetLockedData().Stride / 2;
+                    ushort pixel = 0;
                     for (int j = 0; j < bitmap.Height; j++) {
                         for (int k = 0; k < bitmap.Width; k++) {
-                            num3 = ptr2[num2 * j + k];
-                            ptr[stride * (num + j) + k * 4] = (byte)(((int)(num3 & 31) << 3) | ((num3 & 0x1C) >> 2));
-                            ptr[stride * (num + j) + k * 4 + 1] = (byte)(((num3 & 0x3E0) >> 2) | ((num3 & 0x380) >> 7));
-                            ptr[stride * (num + j) + k * 4 + 2] = (byte)(((num3 & 0x7C00) >> 7) | ((num3 & 0x7000) >> 12));
-                            ptr[stride * (num + j) + k * 4 + 3] = byte.MaxValue;
+                            pixel = sourcePtr[sourceStride * j + k];
+                            targetPtr[stride * (top + j) + k * 4] = (byte)(((pixel & 31) << 3) | ((pixel & 0x1C) >> 2));
+                            targetPtr[stride * (top + j) + k * 4 + 1] = (byte)(((pixel & 0x3E0) >> 2) | ((pixel & 0x380) >> 7));
+                            targetPtr[stride * (top + j) + k * 4 + 2] = (byte)(((pixel & 0x7C00) >> 7) | ((pixel & 0x7000) >> 12));
+                            targetPtr[stride * (top + j) + k * 4 + 3] = byte.MaxValue;
                         }
                         for (int l = bitmap.Width; l < target.Width; l++) {
-                            ptr[stride * (num + j) + l * 4] = 0;
-                            ptr[stride * (num + j) + l * 4 + 1] = 0;
-                            ptr[stride * (num + j) + l * 4 + 2] = 0;
-                            ptr[stride * (num + j) + l * 4 + 3] = 0;
+                            targetPtr[stride * (top + j) + l * 4] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 1] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 2] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 3] = 0;
                         }
                     }
                 }
-                num += bitmap.Height;
+                top += bitmap.Height;
             }
         }
     }
 
     private static unsafe void CopyRgb565Rows(Bitmap target, Bitmap[] sources) {
-        int num = 0;
+        int top = 0;
         using (BitmapLock targetLock = new BitmapLock(target)) {
-            byte* ptr = (byte*)targetLock.GetLockedData().Scan0;
+            byte* targetPtr = (byte*)targetLock.GetLockedData().Scan0;
             int stride = targetLock.GetLockedData().Stride;
             for (int i = 0; i < sources.Length; i++) {
                 Bitmap bitmap = sources[i];
                 using (BitmapLock sourceLock = new BitmapLock(bitmap)) {
-                    ushort* ptr2 = (ushort*)sourceLock.GetLockedData().Scan0;
-                    int num2 = sourceLock.GetLockedData().Stride / 2;
-                    ushort num3 = 0;
+                    ushort* sourcePtr = (ushort*)sourceLock.GetLockedData().Scan0;
+                    int sourceStride = sourceLock.GetLockedData().Stride / 2;
+                    ushort pixel = 0;
                     for (int j = 0; j < bitmap.Height; j++) {
                         for (int k = 0; k < bitmap.Width; k++) {
-                            num3 = ptr2[num2 * j + k];
-                            ptr[stride * (num + j) + k * 4] = (byte)(((int)(num3 & 31) << 3) | ((num3 & 0x1C) >> 2));
-                            ptr[stride * (num + j) + k * 4 + 1] = (byte)(((num3 & 0x7E0) >> 3) | ((num3 & 0x600) >> 9));
-                            ptr[stride * (num + j) + k * 4 + 2] = (byte)(((num3 & 0xF800) >> 8) | ((num3 & 0xE000) >> 13));
-                            ptr[stride * (num + j) + k * 4 + 3] = byte.MaxValue;
+                            pixel = sourcePtr[sourceStride * j + k];
+                            targetPtr[stride * (top + j) + k * 4] = (byte)(((pixel & 31) << 3) | ((pixel & 0x1C) >> 2));
+                            targetPtr[stride * (top + j) + k * 4 + 1] = (byte)(((pixel & 0x7E0) >> 3) | ((pixel & 0x600) >> 9));
+                            targetPtr[stride * (top + j) + k * 4 + 2] = (byte)(((pixel & 0xF800) >> 8) | ((pixel & 0xE000) >> 13));
+                            targetPtr[stride * (top + j) + k * 4 + 3] = byte.MaxValue;
                         }
                         for (int l = bitmap.Width; l < target.Width; l++) {
-                            ptr[stride * (num + j) + l * 4] = 0;
-                            ptr[stride * (num + j) + l * 4 + 1] = 0;
-                            ptr[stride * (num + j) + l * 4 + 2] = 0;
-                            ptr[stride * (num + j) + l * 4 + 3] = 0;
+                            targetPtr[stride * (top + j) + l * 4] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 1] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 2] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 3] = 0;
                         }
                     }
                 }
-                num += bitmap.Height;
+                top += bitmap.Height;
             }
         }
     }
 
     private static unsafe void CopyRgb24Rows(Bitmap target, Bitmap[] sources) {
-        int num = 0;
+        int top = 0;
         using (BitmapLock targetLock = new BitmapLock(target)) {
-            byte* ptr = (byte*)targetLock.GetLockedData().Scan0;
+            byte* targetPtr = (byte*)targetLock.GetLockedData().Scan0;
             int stride = targetLock.GetLockedData().Stride;
             for (int i = 0; i < sources.Length; i++) {
                 Bitmap bitmap = sources[i];
                 using (BitmapLock sourceLock = new BitmapLock(bitmap)) {
-                    byte* ptr2 = (byte*)sourceLock.GetLockedData().Scan0;
-                    int stride2 = sourceLock.GetLockedData().Stride;
+                    byte* sourcePtr = (byte*)sourceLock.GetLockedData().Scan0;
+                    int sourceStride = sourceLock.GetLockedData().Stride;
                     for (int j = 0; j < bitmap.Height; j++) {
                         for (int k = 0; k < bitmap.Width; k++) {
-                            ptr[stride * (num + j) + k * 4] = ptr2[stride2 * j + k * 3];
-                            ptr[stride * (num + j) + k * 4 + 1] = ptr2[stride2 * j + k * 3 + 1];
-                            ptr[stride * (num + j) + k * 4 + 2] = ptr2[stride2 * j + k * 3 + 2];
-                            ptr[stride * (num + j) + k * 4 + 3] = byte.MaxValue;
+                            targetPtr[stride * (top + j) + k * 4] = sourcePtr[sourceStride * j + k * 3];
+                            targetPtr[stride * (top + j) + k * 4 + 1] = sourcePtr[sourceStride * j + k * 3 + 1];
+                            targetPtr[stride * (top + j) + k * 4 + 2] = sourcePtr[sourceStride * j + k * 3 + 2];
+                            targetPtr[stride * (top + j) + k * 4 + 3] = byte.MaxValue;
                         }
                         for (int l = bitmap.Width; l < target.Width; l++) {
-                            ptr[stride * (num + j) + l * 4] = 0;
-                            ptr[stride * (num + j) + l * 4 + 1] = 0;
-                            ptr[stride * (num + j) + l * 4 + 2] = 0;
-                            ptr[stride * (num + j) + l * 4 + 3] = 0;
+                            targetPtr[stride * (top + j) + l * 4] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 1] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 2] = 0;
+                            targetPtr[stride * (top + j) + l * 4 + 3] = 0;
                         }
                     }
                 }
-                num += bitmap.Height;
+                top += bitmap.Height;
             }
         }
     }
