@@ -248,7 +248,7 @@ namespace BraraTia.SoundFoundation.Projects
                 return;
             }
 
-            if (!this.parameters.Keys.Contains(e.PropertyName)) return;
+            if (!this.parameters.ContainsKey(e.PropertyName)) return;
 
             this.UpdateParameterValue(e.PropertyName);
             this.OnValueChanged(new ParameterEventArgs(e.PropertyName, this.parameters[e.PropertyName]));

@@ -172,7 +172,7 @@ namespace BraraTia.ToolDevelopmentKit.Geometry_
         {
             // A default-constructed capsule has no segment, so its segment part of the hash is
             // zero.
-            return (object.ReferenceEquals( null, this.Segment ) ? 0 : this.Segment.GetHashCode( ))
+            return HashCalculationUtility.TryGetHashCode( this.Segment )
                 ^ this.Radius.GetHashCode( );
         }
         #endregion
