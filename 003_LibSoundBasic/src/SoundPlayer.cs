@@ -222,7 +222,7 @@ namespace LibSoundBasic
             mSecondaryBuf.GetCurrentPosition(out currentPlay, out currentRead);
 
             // 再生カーソルで取得することで、正確な再生位置を取得する
-            return (currentPlay / (mWaveFormat.BitsPerSample/8));
+            return (currentPlay / mWaveFormat.BlockAlign);
         }
 
         /// <summary>
