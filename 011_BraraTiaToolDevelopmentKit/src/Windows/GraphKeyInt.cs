@@ -33,6 +33,11 @@ namespace BraraTia.ToolDevelopmentKit.Windows
             // Math.Round defaults to banker's rounding, so 2.5 becomes 2 and 3.5 becomes 4.
             this.Y = (int)Math.Round(y);
         }
+
+        public override object Clone()
+        {
+            return new GraphKeyInt(this);
+        }
         #endregion Methods
     }
 }

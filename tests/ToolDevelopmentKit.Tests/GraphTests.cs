@@ -1,0 +1,19 @@
+using System;
+using BraraTia.ToolDevelopmentKit.Windows;
+using Xunit;
+
+// The graph classes are internal, so they are reached by name.
+public class GraphTests
+{
+    static Type T(string name) => typeof(GraphOption).Assembly.GetType("BraraTia.ToolDevelopmentKit.Windows." + name);
+    static object New(string name, params object[] args) => Activator.CreateInstance(T(name), args);
+    static object Get(object o, string name) => o.GetType().GetProperty(name).GetValue(o);
+    static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, Array.ConvertAll(args, a => a.GetType())).Invoke(o, args);
+
+    [Fact]
+    public void IntKeyCloneIsAnIntKey()
+    {
+        var key = New("GraphKeyInt", 1f, 2.4f);
+        Assert.Equal(key, Call(key, "Clone"));
+    }
+}
