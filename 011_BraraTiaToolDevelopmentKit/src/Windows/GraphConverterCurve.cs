@@ -47,12 +47,11 @@ namespace BraraTia.ToolDevelopmentKit.Windows
                         // This is reached only once an earlier segment has ended with at least one
                         // key, so the list is not empty here.
                         var prevKey = curve.Keys[curve.Keys.Count - 1];
-                        // A Hermite key at the join keeps the slopes of the key it replaces, so
-                        // the tangents seen in the graph stay as they were.
+                        // A Hermite key at the join keeps the in-slope of the key it replaces, which
+                        // ends the previous segment; its own out-slope starts the next segment.
                         if (prevKey is GraphKeyHermite)
                         {
                             graphKey.InSlope = prevKey.InSlope;
-                            graphKey.OutSlope = prevKey.OutSlope;
                         }
 
                         curve.Keys[curve.Keys.Count - 1] = graphKey;
@@ -120,7 +119,6 @@ namespace BraraTia.ToolDevelopmentKit.Windows
                         if (prevKey is GraphKeyHermite)
                         {
                             graphKey.InSlope = prevKey.InSlope;
-                            graphKey.OutSlope = prevKey.OutSlope;
                         }
 
                         curve.Keys[curve.Keys.Count - 1] = graphKey;
