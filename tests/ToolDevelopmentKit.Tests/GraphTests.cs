@@ -16,4 +16,14 @@ public class GraphTests
         var key = New("GraphKeyInt", 1f, 2.4f);
         Assert.Equal(key, Call(key, "Clone"));
     }
+
+    [Fact]
+    public void ScaleScaleKeepsTheScreenCentre()
+    {
+        var view = New("GraphViewTransform");
+        Call(view, "UpdateScreenWidthHeight", New("GraphVector2", 100f, 100f));
+        var before = Get(Call(view, "GetScreenInWorld"), "Center").ToString();
+        Call(view, "ScaleScale", 2f);
+        Assert.Equal(before, Get(Call(view, "GetScreenInWorld"), "Center").ToString());
+    }
 }

@@ -22,13 +22,13 @@ namespace BraraTia.ToolDevelopmentKit.Windows
         #region method
 
         /// <summary>
-        /// Multiplies the current zoom; the screen centre is measured after the new scale, then
+        /// Multiplies the current zoom; the screen centre is measured before the new scale, then
         /// recentred.
         /// </summary>
         public void ScaleScale(float scale)
         {
-            Scale *= scale;
             var center = GetScreenInWorld().Center;
+            Scale *= scale;
             FocusPointInWorld(center);
             return;
         }
