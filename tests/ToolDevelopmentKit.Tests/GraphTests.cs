@@ -18,6 +18,13 @@ public class GraphTests
     }
 
     [Fact]
+    public void PlusShapedRectanglesTouch()
+    {
+        var wide = New("GraphRectangle", 0f, 4f, 10f, 2f);
+        Assert.True((bool)Call(wide, "Touch", New("GraphRectangle", 4f, 0f, 2f, 10f)));
+    }
+
+    [Fact]
     public void ScaleScaleKeepsTheScreenCentre()
     {
         var view = New("GraphViewTransform");

@@ -180,7 +180,7 @@ namespace BraraTia.ToolDevelopmentKit.Windows
 
     /// <summary>
     /// Reports a touch when either rectangle holds a corner of the other, and corners on the border
-    /// count.
+    /// count, or when the two cross like a plus sign.
     /// </summary>
     public bool Touch(GraphRectangle rect)
     {
@@ -200,6 +200,11 @@ namespace BraraTia.ToolDevelopmentKit.Windows
       if (rect.Contains(new GraphVector2(MaxX, MinY)))
         return true;
       if (rect.Contains(new GraphVector2(MaxX, MaxY)))
+        return true;
+
+      if (MinX <= rect.MinX && rect.MaxX <= MaxX && rect.MinY <= MinY && MaxY <= rect.MaxY)
+        return true;
+      if (rect.MinX <= MinX && MaxX <= rect.MaxX && MinY <= rect.MinY && rect.MaxY <= MaxY)
         return true;
 
       return false;
