@@ -481,6 +481,9 @@ namespace ThemeMaker.Views
                 ThemeWriter yamlWriter = new ThemeWriter();
                 yamlWriter.setThemeInfo(yamlDirectoryPath, this.theme, this.themeSound);
                 yamlWriter.createYamlData();
+                // The save point is fixed only after the write; after a failed write the title
+                // keeps its "* " and IsNeedSave still reports true.
+                this.theme.SetSaveFix();
             }
             catch (System.UnauthorizedAccessException e)
             {
@@ -506,9 +509,6 @@ namespace ThemeMaker.Views
             {
                 System.Windows.MessageBox.Show(this, e.Message, ThemeMaker.Properties.Resources.Dialog_Err_Header);
             }
-            // The save point is fixed even when one of the caught exceptions was reported. After a
-            // failed write the title loses its "* " and IsNeedSave reports false.
-            this.theme.SetSaveFix();
         }
 
         public bool LoadYamlFile(string fileName)
