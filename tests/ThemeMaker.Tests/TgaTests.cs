@@ -78,5 +78,18 @@ namespace ThemeMaker.Tests
             Assert.Equal(texture, Rotate(tga, next));
             Assert.Contains("vallelio_tfm\x15\0\0\0Rgba8", Encoding.ASCII.GetString(File.ReadAllBytes(next)));
         }
+
+        // Bmp2Tga takes the pixels from the offset in the BMP header, here after a 124-byte V5 header.
+        [Theory]
+        [InlineData(16, 124)]
+        public void Bmp2TgaTilesTheBmpPixels(int width, int header)
+        {
+            string bmp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".bmp");
+            ConverterTests.Bmp(bmp, width, 8, 1, 2, 3, header);
+            var args = new object[] { Path.ChangeExtension(bmp, ".tga"), 0u };
+            byte[] texture = (byte[])ThemeMaker.GetType("ThemeBinaryConverter.Tga2Tex").GetMethod("convert").Invoke(null, args);
+            Assert.Equal(16 * 8 * 4, texture.Length);
+            Assert.Equal(new byte[] { 0xff, 1, 2, 3 }, new[] { texture[0], texture[1], texture[2], texture[3] });
+        }
     }
 }

@@ -110,8 +110,7 @@ namespace Bmp2Tga
             uint bmpLen = 0;
             byte[] bmpBuf = Util.getFileBuffer(filename, out bmpLen);
 
-            // After both headers are parsed this is 54, and pixel data is read from there rather
-            // than from bfOffBits.
+            // After both headers are parsed this is set to bfOffBits, where the pixel data starts.
             int bmpItr = 0;
 
             //ヘッダ1
@@ -134,6 +133,7 @@ namespace Bmp2Tga
             biYPixPerMeter = Util.getIntAndSeekIteratorFromBuffer(ref bmpBuf, ref bmpItr); //43-46byte
             biClrUsed = Util.getUIntAndSeekIteratorFromBuffer(ref bmpBuf, ref bmpItr); //47-50byte
             biClrImportant = Util.getUIntAndSeekIteratorFromBuffer(ref bmpBuf, ref bmpItr); //51-54byte
+            bmpItr = (int)bfOffBits;
 
 
             // -----------
