@@ -11,16 +11,17 @@ namespace ThemeMaker.Tests
     {
         static readonly Assembly ThemeMaker = typeof(YamlData).Assembly;
 
-        // A bottom-up 32-bit BMP with an info header of the given size whose top-left pixel is
-        // (b, g, r), for Bmp2Tga.
-        internal static void Bmp(string path, int w, int h, byte b, byte g, byte r, int header = 40)
+        // A bottom-up 32- or 24-bit BMP with an info header of the given size whose top-left pixel
+        // is (b, g, r), for Bmp2Tga.
+        internal static void Bmp(string path, int w, int h, byte b, byte g, byte r, int header = 40, int bpp = 32)
         {
-            var bmp = new byte[14 + header + w * h * 4];
+            int stride = (w * bpp + 31) / 32 * 4;
+            var bmp = new byte[14 + header + h * stride];
             bmp[0] = (byte)'B'; bmp[1] = (byte)'M';
-            int[] fields = { 2, bmp.Length, 10, 14 + header, 14, header, 18, w, 22, h, 34, w * h * 4 };
+            int[] fields = { 2, bmp.Length, 10, 14 + header, 14, header, 18, w, 22, h, 34, h * stride };
             for (int i = 0; i < fields.Length; i += 2) BitConverter.GetBytes(fields[i + 1]).CopyTo(bmp, fields[i]);
-            bmp[26] = 1; bmp[28] = 32;
-            int top = 14 + header + (h - 1) * w * 4;
+            bmp[26] = 1; bmp[28] = (byte)bpp;
+            int top = 14 + header + (h - 1) * stride;
             bmp[top] = b; bmp[top + 1] = g; bmp[top + 2] = r;
             File.WriteAllBytes(path, bmp);
             object bmp2tga = Activator.CreateInstance(ThemeMaker.GetType("Bmp2Tga.Converter"), true);

@@ -79,13 +79,15 @@ namespace ThemeMaker.Tests
             Assert.Contains("vallelio_tfm\x15\0\0\0Rgba8", Encoding.ASCII.GetString(File.ReadAllBytes(next)));
         }
 
-        // Bmp2Tga takes the pixels from the offset in the BMP header, here after a 124-byte V5 header.
+        // Bmp2Tga takes the pixels from the offset in the BMP header (here after a 124-byte V5
+        // header), and tiles 24-bit rows padded to four bytes into the same 4-byte texels.
         [Theory]
-        [InlineData(16, 124)]
-        public void Bmp2TgaTilesTheBmpPixels(int width, int header)
+        [InlineData(16, 124, 32)]
+        [InlineData(10, 40, 24)]
+        public void Bmp2TgaTilesTheBmpPixels(int width, int header, int bpp)
         {
             string bmp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".bmp");
-            ConverterTests.Bmp(bmp, width, 8, 1, 2, 3, header);
+            ConverterTests.Bmp(bmp, width, 8, 1, 2, 3, header, bpp);
             var args = new object[] { Path.ChangeExtension(bmp, ".tga"), 0u };
             byte[] texture = (byte[])ThemeMaker.GetType("ThemeBinaryConverter.Tga2Tex").GetMethod("convert").Invoke(null, args);
             Assert.Equal(16 * 8 * 4, texture.Length);

@@ -143,14 +143,13 @@ namespace Bmp2Tga
             int rH = Util.roundUpIn2Power(biHeight);
 
             // TGA用のデータ変数
-            byte[] outBuffer = new byte[rW * rH * biBitCount / 8];
+            byte[] outBuffer = new byte[rW * rH * 4];
 
             // PICAに変換
             if (isPICA)
             {
                 int tileSize = 8;//画素単位ではなくタイル単位でのサイズ
-                // There is one pass per 4-byte output pixel, so the tiling covers rW*rH pixels
-                // only when biBitCount is 32.
+                // There is one pass per 4-byte output pixel, so the tiling covers all rW*rH pixels.
                 for (int i = 0; i < outBuffer.Length / 4; i++)
                 {
                     //タイルではない単位での元データ情報
@@ -179,7 +178,7 @@ namespace Bmp2Tga
                     if (s_index % 4 >= 2) s_y += 1;//2似数 : 0, 2 ; 4, 6 ; 8, 10 ; 12, 14 ...
                     if (s_index % 2 >= 1) s_x += 1;//2似数 : 0, 1 ; 2, 3 ; 4, 5 ; 8, 9 ...
                     //原画は上下反転しているので、位置関係を上下反転させる必要あり
-                    int pos_original = bmpItr + ((biHeight - (s_y + 1)) * biWidth + s_x) * 4;
+                    int pos_original = bmpItr + (biHeight - (s_y + 1)) * ((biWidth * biBitCount + 31) / 32 * 4) + s_x * biBitCount / 8;
 
                     // Pixels in the padded area beyond the source width or height get a fixed
                     // filler colour.
@@ -194,7 +193,7 @@ namespace Bmp2Tga
                     else
                     {
                         // Output byte 0 is always 0xff, and the next three take source bytes 0 to
-                        // 2 in order. The fourth source byte is not read.
+                        // 2 in order. A fourth source byte (32-bit) is not read.
                         outBuffer[(i * 4)] = (byte)0xff;
                         outBuffer[(i * 4) + 1] = (byte)bmpBuf[pos_original];
                         outBuffer[(i * 4) + 2] = (byte)bmpBuf[pos_original + 1];
@@ -235,8 +234,8 @@ namespace Bmp2Tga
                 tgaVALLELIO_tfmSize = (uint)(tgaVALLELIOBlockHeaderSize + tgaVALLELIO_tfmData.Length);
 
                 tgaVALLELIO_txdKey = "vallelio_txd";
-                // The txd data is outBuffer, which is rW*rH*biBitCount/8 bytes.
-                tgaVALLELIO_txdSize = (uint)(tgaVALLELIOBlockHeaderSize + (rW * rH * biBitCount / 8));
+                // The txd data is outBuffer, which is rW*rH*4 bytes.
+                tgaVALLELIO_txdSize = (uint)(tgaVALLELIOBlockHeaderSize + (rW * rH * 4));
 
                 tgaVALLELIO_endKey = "vallelio_end";
                 tgaVALLELIO_endSize = (uint)(tgaVALLELIOBlockHeaderSize);
