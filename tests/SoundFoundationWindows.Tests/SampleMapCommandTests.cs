@@ -264,6 +264,20 @@ namespace SoundFoundationWindows.Tests
             }
         }
 
+        /// <summary>A button with no tag has no command to run, so the bar is built without it.</summary>
+        [Fact]
+        public void ButtonWithNoTagIsLeftOut()
+        {
+            var service = new CommandService();
+            service.Commands.Add(new Command("File.Save", "Save"));
+            var strip = new ToolStrip { Tag = "Tools" };
+            strip.Items.Add(new ToolStripButton("Save") { Tag = "File.Save" });
+            strip.Items.Add(new ToolStripButton("Plain"));
+
+            var bar = new CommandBarFactory(service).CreateCommandBar(strip);
+            Assert.Equal(new[] { "File.Save" }, bar.Groups[0].Items.Select(i => i.Uri));
+        }
+
         /// <summary>Handler sees the command's parameters first, then the extended ones.</summary>
         class ModeHandler : CommandHandler
         {

@@ -112,8 +112,9 @@ namespace BraraTia.SoundFoundation.Windows.Forms
                 var uri = item.Tag as string ?? string.Empty;
                 var command = CreateCommand(uri);
 
-                // Skips items whose URI names no registered command and contains no "@".
-                if (!ShouldCreateBarItem(uri, command))
+                // Skips items whose URI names no registered command and contains no "@", and
+                // buttons left with no command to run.
+                if (!ShouldCreateBarItem(uri, command) || (command == null && item is ToolStripButton))
                 {
                     continue;
                 }
