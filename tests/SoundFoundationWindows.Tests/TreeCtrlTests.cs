@@ -180,5 +180,13 @@ namespace SoundFoundationWindows.Tests
             Assert.Empty(tree.SelectedItems);
             form.Close();
         }
+
+        /// <summary>Tree item children and a key region's velocity regions are writable lists.</summary>
+        [Fact]
+        public void ChildCollectionsAreNotReadOnly()
+        {
+            Assert.False(new ComponentTreeItemCollection().IsReadOnly);
+            Assert.False(new ComponentVelocityRegionCollection().IsReadOnly);
+        }
     }
 }

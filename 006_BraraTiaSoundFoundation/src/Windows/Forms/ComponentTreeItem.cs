@@ -450,7 +450,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
 
     public class ComponentTreeItemCollection : System.Collections.ObjectModel.Collection<ITreeItem>, ITreeItemCollection
     {
-        public new bool IsReadOnly { get { return ((IList<ITreeItem>)this).IsReadOnly; } }
+        public new bool IsReadOnly { get { return base.Items.IsReadOnly; } }
         public new int Count { get { return base.Count; } }
 
         public new ITreeItem this[int index]

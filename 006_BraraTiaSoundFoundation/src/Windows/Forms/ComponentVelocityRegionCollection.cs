@@ -37,7 +37,7 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// </summary>
         public bool IsReadOnly
         {
-            get { return ((IList<ITreeObject>)this).IsReadOnly; }
+            get { return base.Items.IsReadOnly; }
         }
 
         /// <summary>
