@@ -172,5 +172,17 @@ namespace SoundFoundationWindows.Tests
             Assert.Equal(new object[] { list.ToItem(0) }, dropped);
             form.Close();
         }
+
+        [Fact]
+        public void AddRangeReportsEachHeaderOnce()
+        {
+            var headers = new ComponentHeaderItemCollection();
+            var added = new System.Collections.Generic.List<object>();
+            headers.CollectionChanged += (s, e) => added.AddRange(e.NewItems.Cast<object>());
+            var items = new IHeaderItem[] { new ComponentHeaderItem("Name"), new ComponentHeaderItem("Volume") };
+
+            headers.AddRange(items);
+            Assert.Equal<object>(items, added);
+        }
     }
 }

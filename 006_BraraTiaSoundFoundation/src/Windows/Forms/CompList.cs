@@ -243,22 +243,12 @@ namespace BraraTia.SoundFoundation.Windows.Forms
         /// <param name="collection">Items to be added.</param>
         public void AddRange(IEnumerable<IHeaderItem> collection)
         {
-            // Nothing is raised for an empty sequence.
+            // Nothing is raised for an empty sequence. Each Add raises its own Add event with the
+            // item and its index, so no further event is raised for the whole batch.
             if (collection.Count<IHeaderItem>() > 0)
             {
-                // The index is taken before adding, so the batch event reports where the new items
-                // start. For example, with 3 existing items, adding 2 reports index 3.
-                int index = Count;
                 foreach (IHeaderItem item in collection)
                     Add(item);
-
-                NotifyCollectionChangedEventArgs eventArgs
-                    = new NotifyCollectionChangedEventArgs(
-                        NotifyCollectionChangedAction.Add,
-                        collection,
-                        index);
-
-                OnCollectionChanged(eventArgs);
             }
         }
 
