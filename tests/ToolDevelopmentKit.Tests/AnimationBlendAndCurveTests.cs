@@ -1,3 +1,4 @@
+using System;
 using BraraTia.ToolDevelopmentKit.Animation.AnimationObject;
 using BraraTia.ToolDevelopmentKit.Animation.Curve;
 using Xunit;
@@ -19,5 +20,12 @@ public class AnimationBlendAndCurveTests
     {
         var curve = new CompositeFloatCurve { CompositeMode = CompositeMode.Mult };
         Assert.Equal(CompositeMode.Mult, ((CompositeFloatCurve)curve.Clone()).CompositeMode);
+    }
+
+    [Fact]
+    public void StepSegmentRejectsALinearKey()
+    {
+        var segment = new StepFloatSegment();
+        Assert.Throws<ArgumentException>(() => segment.Keys.Add(new LinearFloatKey(0, 1)));
     }
 }

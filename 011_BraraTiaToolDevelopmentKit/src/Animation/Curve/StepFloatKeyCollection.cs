@@ -1,6 +1,6 @@
 namespace BraraTia.ToolDevelopmentKit.Animation.Curve {
     /// <summary>
-    /// Reading back a non-step key through this indexer throws InvalidCastException.
+    /// Insert, and Add through it, accepts only step keys, so this indexer can read each key back.
     /// </summary>
     internal class StepFloatKeyCollection : FloatKeyCollection, IStepFloatKeyCollection {
         public new IStepFloatKey this[int index] {
@@ -9,6 +9,7 @@ namespace BraraTia.ToolDevelopmentKit.Animation.Curve {
         }
 
         public override void Insert(int index, IFloatKey key) {
+            Ensure.Argument.True(key is IStepFloatKey);
             base.Insert(index, key);
         }
     }
