@@ -1,7 +1,9 @@
 using System.IO;
+using System.Reflection;
 using BraraTia.ToolDevelopmentKit;
 using BraraTia.ToolDevelopmentKit.Animation;
 using BraraTia.ToolDevelopmentKit.Animation.AnimationObject;
+using BraraTia.ToolDevelopmentKit.Animation.Member;
 using BraraTia.ToolDevelopmentKit.Xml;
 using Xunit;
 
@@ -63,5 +65,26 @@ public class AnimationTests
         data.Values[0].X = 9;
         Assert.Equal("points", clone.Key);
         Assert.Equal(new Vector3(1, 2, 3), clone.Values[0]);
+    }
+
+    public class Lamp
+    {
+        public bool On { get; set; }
+    }
+
+    private class LampProperty : IAnimatableProperty
+    {
+        public PropertyInfo Information { get { return typeof(Lamp).GetProperty("On"); } }
+        public string Path { get { return "On"; } }
+        public IMemberFilter ValueFilter { get; set; }
+        public object GetValue(object target) { return Information.GetValue(target); }
+        public void SetValue(object target, object value) { Information.SetValue(target, value); }
+    }
+
+    [Fact]
+    public void EnableSwitchIsReadFromTheAnimatedObject()
+    {
+        var animator = new EnablableMemberAnimator(new LampProperty());
+        animator.Evaluate(new AnimatableMemberAccessor(new Lamp { On = true }), new AnimationFrame());
     }
 }

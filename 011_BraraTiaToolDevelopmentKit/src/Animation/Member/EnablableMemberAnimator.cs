@@ -116,7 +116,7 @@ namespace BraraTia.ToolDevelopmentKit.Animation.Member
             }
 
             // When the switch is off, no other animation runs for this frame.
-            if (EnableProperty != null && !(bool)EnableProperty.GetValue(target))
+            if (EnableProperty != null && !(bool)EnableProperty.GetValue(target.GetAnimateObject(EnableProperty)))
             {
                 return;
             }
