@@ -65,6 +65,12 @@ public class CollectionTests
     }
 
     [Fact]
+    public void NotEmptyCountsANullItem()
+    {
+        Assert.True(EnumerableUtility.NotEmpty(new object[] { null }));
+    }
+
+    [Fact]
     public void ListItemsSetOperationSwapsContents()
     {
         var target = new List<int> { 1 };

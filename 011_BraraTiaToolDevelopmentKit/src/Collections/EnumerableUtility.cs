@@ -24,14 +24,10 @@ namespace BraraTia.ToolDevelopmentKit.Collections
 
             int count = 0;
 
-            // Every item is visited, not only the first, so each one is checked and the cost grows
-            // with the length of the collection.
+            // Every item is visited, not only the first, so the cost grows with the length of the
+            // collection. A null item counts like any other.
             foreach (var item in argument)
             {
-                // A null item fails the argument check, so a collection holding nulls throws
-                // instead of returning a result.
-                Ensure.Argument.True(item != null);
-
                 ++count;
             }
 
