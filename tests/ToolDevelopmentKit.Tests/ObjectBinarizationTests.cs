@@ -27,6 +27,22 @@ public class ObjectBinarizationTests
     }
 
     [Fact]
+    public void BigEndianReadLeavesTheBufferAndReadsAtItsIndex()
+    {
+        var buffer = new byte[] { 9, 0, 0, 0, 1 };
+        EndianBitConverter.TargetEndian = EndianBitConverter.Endian.BigEndian;
+        try
+        {
+            Assert.Equal(1, EndianBitConverter.ToInt32(buffer, 1));
+            Assert.Equal(new byte[] { 9, 0, 0, 0, 1 }, buffer);
+        }
+        finally
+        {
+            EndianBitConverter.TargetEndian = EndianBitConverter.Endian.LittleEndian;
+        }
+    }
+
+    [Fact]
     public void CodeGeneratorDeclaresVectorFieldsAsPrimitives()
     {
         var generator = new CodeGenerator { ProjectName = "P", FileName = "Node.h", Namespace = "ns",

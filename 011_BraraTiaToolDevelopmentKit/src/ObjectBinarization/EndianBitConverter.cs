@@ -206,9 +206,9 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>Boolean 値。value が 0 に等しい場合は false。0 以外の場合は true。</returns>
         public static bool ToBoolean( byte[] value, int startIndex ) {
-            // encoding_bytes may reverse the caller's whole array in place before BitConverter
-            // reads it, so the caller's array can come back reordered.
-            return BitConverter.ToBoolean( encoding_bytes( value ), startIndex );
+            // Only the value's own bytes at startIndex are copied out and reordered, so the
+            // caller's array is left as it is.
+            return BitConverter.ToBoolean( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( bool ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -218,9 +218,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>二つのバイト位置から convert のバイト順で来 value から形成された文字</returns>
         public static char ToChar( byte[] value, int startIndex ) {
-            // Same in-place reordering as above. After it, BitConverter reads two bytes at
-            // startIndex in machine order.
-            return BitConverter.ToChar( encoding_bytes( value ), startIndex );
+            // Same copy as above. BitConverter reads its two bytes in machine order.
+            return BitConverter.ToChar( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( char ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -230,9 +229,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>value の 8 バイトから始まる 8 バイトの浮動小数点数。</returns>
         public static double ToDouble( byte[] value, int startIndex ) {
-            // Same in-place reordering. BitConverter then needs eight bytes from startIndex or it
-            // throws.
-            return BitConverter.ToDouble( encoding_bytes( value ), startIndex );
+            // Same copy. Eight bytes are needed from startIndex or it throws.
+            return BitConverter.ToDouble( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( double ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -242,8 +240,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>value の 2 バイトから始まる 2 バイト符号あり整数。</returns>
         public static short ToInt16( byte[] value, int startIndex ) {
-            // Same in-place reordering. Two bytes are read from startIndex.
-            return BitConverter.ToInt16( encoding_bytes( value ), startIndex );
+            // Same copy. Two bytes are read from startIndex.
+            return BitConverter.ToInt16( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( short ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -253,8 +251,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>value の 4 バイトから始まる 4 バイト符号あり整数。</returns>
         public static int ToInt32( byte[] value, int startIndex ) {
-            // Same in-place reordering. Four bytes are read from startIndex.
-            return BitConverter.ToInt32( encoding_bytes( value ), startIndex );
+            // Same copy. Four bytes are read from startIndex.
+            return BitConverter.ToInt32( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( int ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -264,8 +262,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>value の 8 バイトから始まる 8 バイト符号あり整数。</returns>
         public static long ToInt64( byte[] value, int startIndex ) {
-            // Same in-place reordering. Eight bytes are read from startIndex.
-            return BitConverter.ToInt64( encoding_bytes( value ), startIndex );
+            // Same copy. Eight bytes are read from startIndex.
+            return BitConverter.ToInt64( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( long ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -275,8 +273,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>value の 4 バイトから始まる単精度浮動小数点数。</returns>
         public static Single ToSingle( byte[] value, int startIndex ) {
-            // Same in-place reordering. Four bytes are read from startIndex.
-            return BitConverter.ToSingle( encoding_bytes( value ), startIndex );
+            // Same copy. Four bytes are read from startIndex.
+            return BitConverter.ToSingle( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( float ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -286,8 +284,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>value の 2 バイトから始まる 2 バイト符号なし整数。</returns>
         public static UInt16 ToUInt16( byte[] value, int startIndex ) {
-            // Same in-place reordering. Two bytes are read from startIndex.
-            return BitConverter.ToUInt16( encoding_bytes( value ), startIndex );
+            // Same copy. Two bytes are read from startIndex.
+            return BitConverter.ToUInt16( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( ushort ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -297,8 +295,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>value の 4 バイトから始まる 4 バイト符号なし整数。</returns>
         public static UInt32 ToUInt32( byte[] value, int startIndex ) {
-            // Same in-place reordering. Four bytes are read from startIndex.
-            return BitConverter.ToUInt32( encoding_bytes( value ), startIndex );
+            // Same copy. Four bytes are read from startIndex.
+            return BitConverter.ToUInt32( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( uint ) ).ToArray() ), 0 );
         }
 
         /// <summary>
@@ -308,8 +306,8 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="startIndex">変換を行う value 内の位置</param>
         /// <returns>value の 8 バイトから始まる 8 バイト符号なし整数。</returns>
         public static UInt64 ToUInt64( byte[] value, int startIndex ) {
-            // Same in-place reordering. Eight bytes are read from startIndex.
-            return BitConverter.ToUInt64( encoding_bytes( value ), startIndex );
+            // Same copy. Eight bytes are read from startIndex.
+            return BitConverter.ToUInt64( encoding_bytes( new ArraySegment<byte>( value, startIndex, sizeof( ulong ) ).ToArray() ), 0 );
         }
 
         #endregion
@@ -339,8 +337,7 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="value">型変換を実行する値を含む byte 配列</param>
         /// <returns>Boolean 値。value が 0 に等しい場合は false。0 以外の場合は true。</returns>
         public static bool ToBoolean( byte[] value ) {
-            // Passes the array through to the overload above, so the in-place reordering applies
-            // here too.
+            // Passes the array through to the overload above, which leaves it as it is.
             return ToBoolean( value, 0 );
         }
 
@@ -359,8 +356,7 @@ namespace BraraTia.ToolDevelopmentKit.ObjectBinarization
         /// <param name="value">型変換を実行するバイトを含む byte 配列</param>
         /// <returns>value の 8 バイトから始まる 8 バイトの浮動小数点数。</returns>
         public static double ToDouble( byte[] value ) {
-            // Reads from index 0. An array with exactly eight bytes is the case where the
-            // whole-array reversal matches the value's own byte order.
+            // Reads from index 0. Bytes after the first eight are not read.
             return ToDouble( value, 0 );
         }
 
