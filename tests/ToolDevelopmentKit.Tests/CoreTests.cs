@@ -79,6 +79,14 @@ public class CollectionTests
         Assert.Equal(new[] { 2, 3 }, target);
         Assert.Equal(new[] { 1 }, data);
     }
+
+    [Fact]
+    public void ListItemRemoveOperationUndoRestoresTheOrder()
+    {
+        var target = new List<string> { "a", "b", "c", "d" };
+        new ListItemRemoveOperation<string>(target, new[] { "b", "d" }).Execute().Execute();
+        Assert.Equal(new[] { "a", "b", "c", "d" }, target);
+    }
 }
 
 public class ReflectionTests

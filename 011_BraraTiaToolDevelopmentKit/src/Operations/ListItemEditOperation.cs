@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BraraTia.ToolDevelopmentKit.Collections;
 
 namespace BraraTia.ToolDevelopmentKit.Operations
 {
     /// <summary>
     /// Base for list edits over one or more items. Execute alternates Redo and Undo, starting with
-    /// Redo, and visits the items in the same order both ways.
+    /// Redo; Redo visits the items in order and Undo in reverse order.
     /// </summary>
     public abstract class ListItemEditOperation<TObject> : IOperation
     {
@@ -46,9 +47,9 @@ namespace BraraTia.ToolDevelopmentKit.Operations
             {
                 if (_isUndo)
                 {
-                    // Undo walks the items in the same forward order as Redo, so subclasses must
-                    // not depend on a reversed order.
-                    foreach (var item in _items)
+                    // Undo walks the items in reverse, so each one is undone on the list as Redo
+                    // left it right after that item.
+                    foreach (var item in _items.Reverse())
                     {
                         Undo(_target, item);
                     }

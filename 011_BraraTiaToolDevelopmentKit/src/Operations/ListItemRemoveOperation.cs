@@ -16,6 +16,11 @@ namespace BraraTia.ToolDevelopmentKit.Operations
         /// </summary>
         private int _removeIndex = -1;
 
+        /// <summary>
+        /// The position each Redo removed an item from, the last one on top, for Undo to reinsert at.
+        /// </summary>
+        private readonly Stack<int> _removeIndices = new Stack<int>();
+
         public ListItemRemoveOperation(IList<TObject> target, TObject item)
             : base(target: target, item: item)
         {
@@ -32,6 +37,8 @@ namespace BraraTia.ToolDevelopmentKit.Operations
         /* ------------------------------------------------------------ */
         protected override void Undo(IList<TObject> target, TObject data)
         {
+            _removeIndex = _removeIndices.Pop();
+
             // With no known position, the item is appended at the end instead.
             if (_removeIndex >= 0)
             {
@@ -56,6 +63,7 @@ namespace BraraTia.ToolDevelopmentKit.Operations
             Ensure.Operation.True((_removeIndex >= 0));
 
             target.RemoveAt(_removeIndex);
+            _removeIndices.Push(_removeIndex);
         }
     }
 }
