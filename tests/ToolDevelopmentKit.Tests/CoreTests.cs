@@ -6,6 +6,7 @@ using System.Reflection;
 using BraraTia.ToolDevelopmentKit;
 using BraraTia.ToolDevelopmentKit.Collections;
 using BraraTia.ToolDevelopmentKit.Operations;
+using BraraTia.ToolDevelopmentKit.Parameters;
 using BraraTia.ToolDevelopmentKit.Path;
 using BraraTia.ToolDevelopmentKit.Reflection;
 using Xunit;
@@ -161,5 +162,30 @@ public class CommandLineParserTests
         var empty = new CommandLineParser();
         empty.ParseArguments(new string[0]);
         Assert.Equal(string.Empty, empty.GetValue());
+    }
+}
+
+public class ParameterConstraintTests
+{
+    private class Plain : IParameter
+    {
+        public IParameterInfo Information { get { return null; } }
+        public string Path { get { return "p"; } }
+        public object Value { get; set; }
+    }
+
+    private class Unsupported : IParameterConstraintFunction
+    {
+        public bool IsSupported(IParameter source, IParameter destination) { return false; }
+        public void Evaluate(IParameter source, IParameter destination) { destination.Value = source.Value; }
+    }
+
+    [Fact]
+    public void UpdateSkipsAFunctionThatDoesNotSupportThePair()
+    {
+        var source = new Plain { Value = 1 };
+        var destination = new Plain { Value = 2 };
+        new ParameterConstraint { Source = source, Destination = destination, Function = new Unsupported() }.Update();
+        Assert.Equal(2, destination.Value);
     }
 }

@@ -129,15 +129,16 @@ namespace BraraTia.ToolDevelopmentKit.Parameters
         }
 
         /// <summary>
-        /// Does nothing while disabled, without a function, or when either parameter is unset or
-        /// has been collected.
+        /// Does nothing while disabled, without a function, when either parameter is unset or has
+        /// been collected, or when the function does not support the pair.
         /// </summary>
         public void Update()
         {
             if (this.Source == null ||
                 this.Destination == null ||
                 this.function == null ||
-                !this.isEnable)
+                !this.isEnable ||
+                !this.function.IsSupported(Source, Destination))
             {
                 return;
             }
