@@ -101,10 +101,10 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
             {
                 var newFmt = new WaveFormat(codecOutputs[0].Format);
                 newFmt.LoopStartFrame = 0;
-                // LoopEndFrame is the index of the last frame, so it is the frame count minus one.
-                // It is taken from the first track's source PCM, so a 4000-byte payload with
-                // 4-byte frames (16-bit stereo) gives 1000 frames and LoopEndFrame 999.
-                newFmt.LoopEndFrame = (int)strmData[0].Payload.Length / strmData[0].Format.FrameLength - 1;
+                // LoopEndFrame is the frame after the last one, so it is the frame count. It is
+                // taken from the first track's source PCM, so a 4000-byte payload with 4-byte
+                // frames (16-bit stereo) gives 1000 frames and LoopEndFrame 1000.
+                newFmt.LoopEndFrame = (int)strmData[0].Payload.Length / strmData[0].Format.FrameLength;
 
                 codecOutputs[0].Format = newFmt;
             }

@@ -127,9 +127,9 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
       }
       else
       {
-        // Without a loop, the range covers the whole sound, e.g. 48000 frames gives LoopEnd 47999.
+        // Without a loop, the range covers the whole sound, e.g. 48000 frames gives LoopEnd 48000.
         streamSoundInfo.LoopStart = 0;
-        streamSoundInfo.LoopEnd = (uint)(codecOutput.FrameCount - 1);
+        streamSoundInfo.LoopEnd = (uint)codecOutput.FrameCount;
       }
 
       return streamSoundInfo;
