@@ -23,5 +23,16 @@ namespace SoundConversion.Tests
             var info = new StreamSoundFileBuilder("CSTM").Build(new StreamSound(), output).InfoBlock.Body.StreamSoundInformation;
             Assert.Equal(new uint[] { 0, 3000 }, new[] { info.LoopStart, info.LoopEnd });
         }
+
+        [Fact]
+        public void AnImaAdpcmWaveIsNamedForItsEncoding()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "wof-" + Guid.NewGuid().ToString("N"));
+            var files = new FileManager(null, new SoundBinaryOutputTraits { WaveBinaryFileExtension = "bcwav" });
+            files.Initialize(Path.Combine(dir, "Demo.depend"), dir, dir, false);
+            var sound = new WaveSound { FilePath = "wave/jump.wav", Encoding = WaveEncoding.ImaAdpcm };
+            new WaveOutputFactory<BankContext, WaveSound>(files).Run(new BankContext(new BankConversionTraits(true)), sound);
+            Assert.Equal("jump.imaadpcm.bcwav", Path.GetFileName(sound.GetOutputTarget().ItemDictionary[string.Empty].Path));
+        }
     }
 }

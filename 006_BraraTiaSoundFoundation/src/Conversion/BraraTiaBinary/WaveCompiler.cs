@@ -119,7 +119,7 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
         }
 
         /// <summary>
-        /// Only Pcm8, Pcm16 and Adpcm are supported. Any other encoding throws.
+        /// Only Pcm8, Pcm16, Adpcm and ImaAdpcm are supported. Any other encoding throws.
         /// </summary>
         private BraraTiaWaveEncoder GetBraraTiaWaveEncoder(WaveEncoding encoding)
         {
@@ -133,6 +133,9 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
 
                 case WaveEncoding.Adpcm:
                     return new BraraTiaDspAdpcmEncoder();
+
+                case WaveEncoding.ImaAdpcm:
+                    return new BraraTiaImaAdpcmEncoder();
             }
 
             throw new System.Exception("internal error : invalid wave encoding.");

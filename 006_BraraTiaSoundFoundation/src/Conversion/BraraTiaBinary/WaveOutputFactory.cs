@@ -53,9 +53,10 @@ namespace BraraTia.SoundFoundation.Conversion.BraraTiaBinary
                 case WaveEncoding.Pcm8  : return result + ".pcm8."   + extension;
                 case WaveEncoding.Pcm16 : return result + ".pcm16."  + extension;
                 case WaveEncoding.Adpcm : return result + ".dspadpcm." + extension;
+                case WaveEncoding.ImaAdpcm : return result + ".imaadpcm." + extension;
             }
 
-            // Reached only for an encoding other than Pcm8, Pcm16 or Adpcm.
+            // Reached only for an encoding other than Pcm8, Pcm16, Adpcm or ImaAdpcm.
             throw new Exception("internal error : invalid wave encoding.");
         }
 
