@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using BraraTia.SoundFoundation.Conversion;
 using BraraTia.SoundFoundation.Conversion.BraraTiaReport;
 using BraraTia.SoundFoundation.Core.Resources;
 using BraraTia.SoundFoundation.Documents;
@@ -266,6 +267,27 @@ namespace BraraTia.SoundFoundation.Tests
 
             this.projectService.Close();
             Assert.Null(this.projectService.ProjectDocument);
+        }
+
+        [Fact]
+        public void ConvertDependenciesOfAProjectOpenedBeforeAttachOrClosedAreEmpty()
+        {
+            string projectPath = WriteProject("Main.csst");
+            WriteSoundSetAndBank();
+            this.projectService.Open(projectPath);
+            WaveSound wave = this.projectService.WaveSounds.Single();
+            Directory.CreateDirectory(this.projectService.ProjectOutputPath);
+            Directory.CreateDirectory(this.projectService.ProjectIntermediateOutputPath);
+            File.WriteAllText(Path.Combine(this.projectService.ProjectIntermediateOutputPath, "Demo.depend"),
+                "<BraraTiaSoundDependency Version=\"2.0\"><DependencyManager><OutputItems /></DependencyManager></BraraTiaSoundDependency>");
+            var dependencies = new SoundProjectConvertDependencyService();
+            dependencies.Attach(this.projectService);
+
+            dependencies.UpdateSoundProjectBinaryInformations();
+            Assert.Equal(-1, wave.Parameters["DataSize"].Value);
+            Assert.Empty(dependencies.GetBinaryFilePath(wave));
+            this.projectService.Close();
+            Assert.Empty(dependencies.GetBinaryFilePath(wave));
         }
 
         [Fact]

@@ -142,6 +142,11 @@ namespace BraraTia.SoundFoundation.Conversion {
         throw new System.ArgumentNullException("component");
       }
 
+      // The factory exists only between the Opened and Closed events; outside them nothing is known.
+      if (_fileIDAggregateFactory == null) {
+        return new string[0];
+      }
+
       BraraTiaBinary.FileID fileID = _fileIDAggregateFactory.Create(component.GetType(), component);
       if (fileID == null) {
         return new string[0];
@@ -284,12 +289,16 @@ namespace BraraTia.SoundFoundation.Conversion {
     }
 
     /// <summary>
-    /// Returns the byte length of the component's output file, or -1 when it has no FileID, no
-    /// dependency record, or no file on disk.
+    /// Returns the byte length of the component's output file, or -1 when there is no factory, or
+    /// it has no FileID, no dependency record, or no file on disk.
     /// </summary>
     private long GetComponentLength(Projects.Component component) {
       if (component == null) {
         throw new System.ArgumentNullException("component");
+      }
+
+      if (_fileIDAggregateFactory == null) {
+        return -1;
       }
 
       BraraTiaBinary.FileID fileID = _fileIDAggregateFactory.Create(component.GetType(), component);
