@@ -1,10 +1,11 @@
 using System.Linq;
+using BraraTia.SoundFoundation.Operations;
 using BraraTia.SoundFoundation.Projects;
 using Xunit;
 
 namespace BraraTia.SoundFoundation.Tests
 {
-    /// <summary>Moving components within their parent's child list.</summary>
+    /// <summary>Moving components within their parent's child list, and undoing the moves.</summary>
     public class ComponentMoveTests
     {
         private static Instrument Parent(params string[] names)
@@ -40,6 +41,22 @@ namespace BraraTia.SoundFoundation.Tests
             Assert.Equal("BCA", Order(parent));
             operation.Rollback();
             Assert.Equal("ABC", Order(parent));
+        }
+
+        [Fact]
+        public void AMoveSharedByTwoHistoriesIsUndoneThroughEither()
+        {
+            Instrument parent = Parent("A", "B", "C");
+            var transaction = new UserTransaction();
+            transaction.Operations.Add(new MoveComponentOperation(parent.Children[0], 2));
+            transaction.Execute();
+            OperationHistory first = new OperationHistory(), second = new OperationHistory();
+            first.AddTransaction(transaction);
+            second.AddTransaction(transaction);
+
+            Assert.True(first.Undo());
+            Assert.Equal("ABC", Order(parent));
+            Assert.Same(transaction, second.RedoTransaction);
         }
     }
 }

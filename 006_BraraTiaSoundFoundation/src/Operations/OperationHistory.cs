@@ -319,6 +319,16 @@ namespace BraraTia.SoundFoundation.Operations
                 }
             }
 
+            // The target itself is rolled back once, then moved to the redo list of every stack.
+            if (!target.Rollback())
+            {
+                return false;
+            }
+            foreach (var transactionStack in target.Stacks)
+            {
+                transactionStack.MoveUndoItemToRedo();
+            }
+
             return true;
         }
 

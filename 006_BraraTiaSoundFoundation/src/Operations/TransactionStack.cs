@@ -262,6 +262,20 @@ namespace BraraTia.SoundFoundation.Operations
             return true;
         }
 
+        /// <summary>
+        /// Moves the top item to the redo list without rolling it back. An interlocked transaction
+        /// is rolled back once by its history, then moved on each of its stacks.
+        /// </summary>
+        internal void MoveUndoItemToRedo()
+        {
+            using (var dirty = new DirtyChecker(this))
+            {
+                this._redoItems.AddLast(this._undoItems.First.Value);
+                this._undoItems.RemoveFirst();
+                this.OnCurrentItemChanged(EventArgs.Empty);
+            }
+        }
+
         public bool CanUndo()
         {
             if (this.UndoItem == null)
