@@ -44,7 +44,7 @@ namespace BraraTia.SoundFoundation.Tests
         }
 
         [Fact]
-        public void AMoveSharedByTwoHistoriesIsUndoneThroughEither()
+        public void AMoveSharedByTwoHistoriesIsUndoneAndRedoneThroughEither()
         {
             Instrument parent = Parent("A", "B", "C");
             var transaction = new UserTransaction();
@@ -57,6 +57,9 @@ namespace BraraTia.SoundFoundation.Tests
             Assert.True(first.Undo());
             Assert.Equal("ABC", Order(parent));
             Assert.Same(transaction, second.RedoTransaction);
+            Assert.True(second.Redo());
+            Assert.Equal("BCA", Order(parent));
+            Assert.Same(transaction, first.UndoTransaction);
         }
     }
 }

@@ -360,6 +360,16 @@ namespace BraraTia.SoundFoundation.Operations
                 }
             }
 
+            // The target itself is executed once, then moved back to the undo list of every stack.
+            if (!target.Execute())
+            {
+                return false;
+            }
+            foreach (var transactionStack in target.Stacks)
+            {
+                transactionStack.MoveRedoItemToUndo();
+            }
+
             return true;
         }
 

@@ -276,6 +276,19 @@ namespace BraraTia.SoundFoundation.Operations
             }
         }
 
+        /// <summary>
+        /// Mirror of MoveUndoItemToRedo, for an interlocked transaction executed once by its history.
+        /// </summary>
+        internal void MoveRedoItemToUndo()
+        {
+            using (var dirty = new DirtyChecker(this))
+            {
+                this._undoItems.AddFirst(this._redoItems.Last.Value);
+                this._redoItems.RemoveLast();
+                this.OnCurrentItemChanged(EventArgs.Empty);
+            }
+        }
+
         public bool CanUndo()
         {
             if (this.UndoItem == null)
