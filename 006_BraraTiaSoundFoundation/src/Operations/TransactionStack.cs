@@ -227,12 +227,7 @@ namespace BraraTia.SoundFoundation.Operations
                 {
                     return false;
                 }
-                using (var dirty = new DirtyChecker(this))
-                {
-                    this._redoItems.AddLast(this._undoItems.First.Value);
-                    this._undoItems.RemoveFirst();
-                    this.OnCurrentItemChanged(EventArgs.Empty);
-                }
+                this.MoveUndoItemToRedo();
             }
             return true;
         }
@@ -252,12 +247,7 @@ namespace BraraTia.SoundFoundation.Operations
                 {
                     return false;
                 }
-                using (var dirty = new DirtyChecker(this))
-                {
-                    this._undoItems.AddFirst(this._redoItems.Last.Value);
-                    this._redoItems.RemoveLast();
-                    this.OnCurrentItemChanged(EventArgs.Empty);
-                }
+                this.MoveRedoItemToUndo();
             }
             return true;
         }
