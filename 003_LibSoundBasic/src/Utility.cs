@@ -236,9 +236,9 @@ namespace LibSoundBasic
                             for (int i = 0; i < srcData.GetLength(0); i++)
                             {
                                 sample = (int)srcData[i];
-                                // Subtracting 127 here is not the inverse of the 128 added back on
-                                // read; a sample of 0 is written as byte 129 and reads back as 1.
-                                dstData[i] = (byte)(sample - 127);
+                                // Adding 128 is the inverse of the 128 subtracted on read; a
+                                // sample of 0 is written as byte 128.
+                                dstData[i] = (byte)(sample + 128);
                             }
                             break;
                         case 16:
@@ -393,8 +393,8 @@ namespace LibSoundBasic
                             for (int i = 0; i < samples; i++)
                             {
                                 sample = (int)srcData[offset + i];
-                                // The same 127 offset as the whole-array overload.
-                                dstData[i] = (byte)(sample - 127);
+                                // The same 128 offset as the whole-array overload.
+                                dstData[i] = (byte)(sample + 128);
                             }
                             break;
                         case 16:
@@ -549,9 +549,9 @@ namespace LibSoundBasic
                                 sampleL = (int)srcData[i];
                                 sampleR = (int)srcDataR[i];
                                 // Left goes at even indexes and right at odd ones, with the same
-                                // 127 offset as the mono writer.
-                                dstData[i * 2] = (byte)(sampleL - 127);
-                                dstData[i * 2 + 1] = (byte)(sampleR - 127);
+                                // 128 offset as the mono writer.
+                                dstData[i * 2] = (byte)(sampleL + 128);
+                                dstData[i * 2 + 1] = (byte)(sampleR + 128);
                             }
                             break;
                         case 16:

@@ -181,6 +181,23 @@ public class LibSoundBasicTests
         Assert.True(d.ReadFile(Aiff("s.aif", 2, bits, 8000, Pcm(2, bits, true, i => -3 - i, i => 5))));
         Assert.Equal(new double[] { -3, -4, 5, 5 }, d[0].Concat(d[1]));
     }
+    // Each little-endian 8-bit writer (mono, offset overload, stereo) is the inverse of the reader's minus 128.
+    [Theory]
+    [InlineData("mono")]
+    [InlineData("offset")]
+    [InlineData("stereo")]
+    public void LittleEndianEightBitWritersRoundTrip(string writer)
+    {
+        var le = Utility.EndianType.LITTLE_ENDIAN;
+        double[] src = { -128, 0, 127 }, l = new double[3], r = new double[3];
+        byte[] bytes = new byte[writer == "stereo" ? 6 : 3];
+        if (writer == "mono") Utility.ChangeSoundArrayType(src, 8, bytes, 8, le);
+        if (writer == "offset") Utility.ChangeSoundArrayType(new double[] { 5 }.Concat(src).ToArray(), 1, 3, 8, bytes, 8, le);
+        if (writer == "stereo") { Utility.ChangeSoundArrayType(src, src, 8, bytes, 8, le); Utility.ChangeSoundArrayType(bytes, 0, 3, 8, l, r, le); }
+        else { Utility.ChangeSoundArrayType(bytes, 0, 3, 8, l, le); r = src; }
+        Assert.Equal(src.Concat(src), l.Concat(r));
+    }
+
     [Fact]
     public void LoudnessRateBringsASineToTheTarget()
     {
