@@ -641,11 +641,10 @@ namespace LibSoundBasic
                             {
                                 sampleL = (int)srcData[i];
                                 sampleR = (int)srcDataR[i];
-                                // In this branch left goes to the odd byte and right to the even
-                                // byte, the reverse of the little-endian layout, and the 127
-                                // offset is still applied.
-                                dstData[i * 2 + 1] = (byte)(sampleL - 127);
-                                dstData[i * 2] = (byte)(sampleR - 127);
+                                // Left goes to the even byte and right to the odd one, written
+                                // signed with no offset like the mono big-endian branch.
+                                dstData[i * 2] = (byte)(sampleL);
+                                dstData[i * 2 + 1] = (byte)(sampleR);
                             }
                             break;
                         case 16:
@@ -653,12 +652,12 @@ namespace LibSoundBasic
                             {
                                 sampleL = (int)srcData[i];
                                 sampleR = (int)srcDataR[i];
-                                // Writing the frame back to front puts right in bytes 0-1 and left
-                                // in bytes 2-3, each most significant byte first.
-                                dstData[i * 4 + 3] = (byte)(sampleL & 0xFF);
-                                dstData[i * 4 + 2] = (byte)((sampleL & 0xFF00) >> 8);
-                                dstData[i * 4 + 1] = (byte)(sampleR & 0xFF);
-                                dstData[i * 4] = (byte)((sampleR & 0xFF00) >> 8);
+                                // Left goes in bytes 0-1 and right in bytes 2-3, each most
+                                // significant byte first.
+                                dstData[i * 4 + 1] = (byte)(sampleL & 0xFF);
+                                dstData[i * 4] = (byte)((sampleL & 0xFF00) >> 8);
+                                dstData[i * 4 + 3] = (byte)(sampleR & 0xFF);
+                                dstData[i * 4 + 2] = (byte)((sampleR & 0xFF00) >> 8);
                             }
                             break;
                         case 24:
@@ -668,10 +667,10 @@ namespace LibSoundBasic
                                 {
                                     sampleL = (int)srcData[i] >> 8;
                                     sampleR = (int)srcDataR[i] >> 8;
-                                    dstData[i * 4 + 3] = (byte)(sampleL & 0xFF);
-                                    dstData[i * 4 + 2] = (byte)((sampleL & 0xFF00) >> 8);
-                                    dstData[i * 4 + 1] = (byte)(sampleR & 0xFF);
-                                    dstData[i * 4] = (byte)((sampleR & 0xFF00) >> 8);
+                                    dstData[i * 4 + 1] = (byte)(sampleL & 0xFF);
+                                    dstData[i * 4] = (byte)((sampleL & 0xFF00) >> 8);
+                                    dstData[i * 4 + 3] = (byte)(sampleR & 0xFF);
+                                    dstData[i * 4 + 2] = (byte)((sampleR & 0xFF00) >> 8);
                                 }
                             }
                             else if (dstBitDepth == 24)
@@ -680,14 +679,14 @@ namespace LibSoundBasic
                                 {
                                     sampleL = (int)srcData[i];
                                     sampleR = (int)srcDataR[i];
-                                    // Frame written back to front: right takes bytes 0-2 and left
-                                    // bytes 3-5, most significant byte first.
-                                    dstData[i * 6 + 5] = (byte)(sampleL & 0xFF);
-                                    dstData[i * 6 + 4] = (byte)((sampleL & 0xFF00) >> 8);
-                                    dstData[i * 6 + 3] = (byte)((sampleL & 0xFF0000) >> 16);
-                                    dstData[i * 6 + 2] = (byte)(sampleR & 0xFF);
-                                    dstData[i * 6 + 1] = (byte)((sampleR & 0xFF00) >> 8);
-                                    dstData[i * 6] = (byte)((sampleR & 0xFF0000) >> 16);
+                                    // Left takes bytes 0-2 and right bytes 3-5, most significant
+                                    // byte first.
+                                    dstData[i * 6 + 2] = (byte)(sampleL & 0xFF);
+                                    dstData[i * 6 + 1] = (byte)((sampleL & 0xFF00) >> 8);
+                                    dstData[i * 6] = (byte)((sampleL & 0xFF0000) >> 16);
+                                    dstData[i * 6 + 5] = (byte)(sampleR & 0xFF);
+                                    dstData[i * 6 + 4] = (byte)((sampleR & 0xFF00) >> 8);
+                                    dstData[i * 6 + 3] = (byte)((sampleR & 0xFF0000) >> 16);
                                 }
                             }
                             break;
@@ -698,10 +697,10 @@ namespace LibSoundBasic
                                 {
                                     sampleL = (int)srcData[i] >> 16;
                                     sampleR = (int)srcDataR[i] >> 16;
-                                    dstData[i * 4 + 3] = (byte)(sampleL & 0xFF);
-                                    dstData[i * 4 + 2] = (byte)((sampleL & 0xFF00) >> 8);
-                                    dstData[i * 4 + 1] = (byte)(sampleR & 0xFF);
-                                    dstData[i * 4] = (byte)((sampleR & 0xFF00) >> 8);
+                                    dstData[i * 4 + 1] = (byte)(sampleL & 0xFF);
+                                    dstData[i * 4] = (byte)((sampleL & 0xFF00) >> 8);
+                                    dstData[i * 4 + 3] = (byte)(sampleR & 0xFF);
+                                    dstData[i * 4 + 2] = (byte)((sampleR & 0xFF00) >> 8);
                                 }
                             }
                             else if (dstBitDepth == 32)
@@ -710,16 +709,16 @@ namespace LibSoundBasic
                                 {
                                     sampleL = (int)srcData[i];
                                     sampleR = (int)srcDataR[i];
-                                    // Frame written back to front: right takes bytes 0-3 and left
-                                    // bytes 4-7.
-                                    dstData[i * 8 + 7] = (byte)(sampleL & 0xFF);
-                                    dstData[i * 8 + 6] = (byte)((sampleL & 0xFF00) >> 8);
-                                    dstData[i * 8 + 5] = (byte)((sampleL & 0xFF0000) >> 16);
-                                    dstData[i * 8 + 4] = (byte)((sampleL & 0xFF000000L) >> 24);
-                                    dstData[i * 8 + 3] = (byte)(sampleR & 0xFF);
-                                    dstData[i * 8 + 2] = (byte)((sampleR & 0xFF00) >> 8);
-                                    dstData[i * 8 + 1] = (byte)((sampleR & 0xFF0000) >> 16);
-                                    dstData[i * 8 + 0] = (byte)((sampleR & 0xFF000000L) >> 24);
+                                    // Left takes bytes 0-3 and right bytes 4-7, most significant
+                                    // byte first.
+                                    dstData[i * 8 + 3] = (byte)(sampleL & 0xFF);
+                                    dstData[i * 8 + 2] = (byte)((sampleL & 0xFF00) >> 8);
+                                    dstData[i * 8 + 1] = (byte)((sampleL & 0xFF0000) >> 16);
+                                    dstData[i * 8 + 0] = (byte)((sampleL & 0xFF000000L) >> 24);
+                                    dstData[i * 8 + 7] = (byte)(sampleR & 0xFF);
+                                    dstData[i * 8 + 6] = (byte)((sampleR & 0xFF00) >> 8);
+                                    dstData[i * 8 + 5] = (byte)((sampleR & 0xFF0000) >> 16);
+                                    dstData[i * 8 + 4] = (byte)((sampleR & 0xFF000000L) >> 24);
                                 }
                             }
                             break;

@@ -198,6 +198,24 @@ public class LibSoundBasicTests
         Assert.Equal(src.Concat(src), l.Concat(r));
     }
 
+    // The big-endian stereo writer puts left first in each frame, as the reader expects.
+    [Theory]
+    [InlineData(8, 8)]
+    [InlineData(16, 16)]
+    [InlineData(24, 16)]
+    [InlineData(24, 24)]
+    [InlineData(32, 16)]
+    [InlineData(32, 32)]
+    public void BigEndianStereoWriterRoundTrips(int srcBits, int dstBits)
+    {
+        var be = Utility.EndianType.BIG_ENDIAN;
+        double[] l = new double[1], r = new double[1];
+        byte[] bytes = new byte[dstBits / 4];
+        Utility.ChangeSoundArrayType(new double[] { -3 << (srcBits - dstBits) }, new double[] { 5 << (srcBits - dstBits) }, srcBits, bytes, dstBits, be);
+        Utility.ChangeSoundArrayType(bytes, 0, 1, dstBits, l, r, be);
+        Assert.Equal(new double[] { -3, 5 }, l.Concat(r));
+    }
+
     [Fact]
     public void LoudnessRateBringsASineToTheTarget()
     {
