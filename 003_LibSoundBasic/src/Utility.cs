@@ -926,11 +926,18 @@ namespace LibSoundBasic
         /// <returns></returns>
         public static string GetFileNameOnly(string fileName)
         {
-            string[] splitt = fileName.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+            string[] splitt = fileName.Split(new string[] { "." }, StringSplitOptions.None);
+            // A name without a dot has no extension and is returned whole.
+            if (splitt.GetLength(0) == 1)
+                return fileName;
+
             string ret = "";
 
             for (int i = 0; i < splitt.GetLength(0) - 1; i++)
             {
+                // Inner dots are kept; only the part after the last dot is dropped.
+                if (i > 0)
+                    ret += ".";
                 ret += splitt[i];
             }
 

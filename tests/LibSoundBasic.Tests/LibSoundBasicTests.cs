@@ -216,6 +216,14 @@ public class LibSoundBasicTests
         Assert.Equal(new double[] { -3, 5 }, l.Concat(r));
     }
 
+    [Theory]
+    [InlineData("a.b.wav", "a.b")]
+    [InlineData("noext", "noext")]
+    public void FileNameOnlyDropsTheLastExtension(string name, string expected)
+    {
+        Assert.Equal(expected, Utility.GetFileNameOnly(name));
+    }
+
     [Fact]
     public void LoudnessRateBringsASineToTheTarget()
     {
