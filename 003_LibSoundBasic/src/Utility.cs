@@ -1107,9 +1107,8 @@ namespace LibSoundBasic
         /// <returns></returns>
         public static int GetChunkData(byte[] buffer, int offset, string chunkName, EndianType type)
         {
-            // Returns -1 when the buffer is shorter than the 8-byte chunk header. The check uses
-            // the whole buffer length, not the length from offset.
-            if (buffer.GetLength(0) - 4 - 4 < 0) //Chunk名+Chunk容量 を含まない場合は戻る
+            // Returns -1 when fewer than the 8 bytes of the chunk header remain from offset.
+            if (buffer.GetLength(0) - offset - 4 - 4 < 0) //Chunk名+Chunk容量 を含まない場合は戻る
                 return -1;
             // The chunk name is always compared in file order; type only selects the byte order of
             // the 4-byte size that follows.

@@ -224,6 +224,14 @@ public class LibSoundBasicTests
         Assert.Equal(expected, Utility.GetFileNameOnly(name));
     }
 
+    // A chunk header that would run past the buffer end from offset is not found (-1), not an exception.
+    [Fact]
+    public void ChunkScanStaysInsideTheBuffer()
+    {
+        byte[] buffer = Encoding.ASCII.GetBytes("RIFF\x04\0\0\0RIFF");
+        Assert.Equal(-1, Utility.GetChunkData(buffer, 8, "RIFF", Utility.EndianType.LITTLE_ENDIAN));
+    }
+
     [Fact]
     public void LoudnessRateBringsASineToTheTarget()
     {
