@@ -80,17 +80,19 @@ namespace ThemeMaker.Tests
         }
 
         // Bmp2Tga takes the pixels from the offset in the BMP header (here after a 124-byte V5
-        // header), and tiles 24-bit rows padded to four bytes into the same 4-byte texels.
+        // header), and tiles 24-bit rows padded to four bytes into the same 4-byte texels, on a
+        // texture as wide as the next power of two, also above 1024.
         [Theory]
-        [InlineData(16, 124, 32)]
-        [InlineData(10, 40, 24)]
-        public void Bmp2TgaTilesTheBmpPixels(int width, int header, int bpp)
+        [InlineData(16, 124, 32, 16)]
+        [InlineData(10, 40, 24, 16)]
+        [InlineData(1100, 40, 24, 2048)]
+        public void Bmp2TgaTilesTheBmpPixels(int width, int header, int bpp, int textureWidth)
         {
             string bmp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".bmp");
             ConverterTests.Bmp(bmp, width, 8, 1, 2, 3, header, bpp);
             var args = new object[] { Path.ChangeExtension(bmp, ".tga"), 0u };
             byte[] texture = (byte[])ThemeMaker.GetType("ThemeBinaryConverter.Tga2Tex").GetMethod("convert").Invoke(null, args);
-            Assert.Equal(16 * 8 * 4, texture.Length);
+            Assert.Equal(textureWidth * 8 * 4, texture.Length);
             Assert.Equal(new byte[] { 0xff, 1, 2, 3 }, new[] { texture[0], texture[1], texture[2], texture[3] });
         }
     }

@@ -84,8 +84,9 @@ namespace Bmp2Tga
 		}
 
 		/// <summary>
-		/// Returns the smallest power of two from 8 to 1024 that is not less than origNum, so 8
-		/// stays 8 and 5 becomes 8. It returns -1 for values of 0 or less or above 1024.
+		/// Returns the smallest power of two from 8 to 2^30 that is not less than origNum, so 8
+		/// stays 8, 5 becomes 8 and 1100 becomes 2048. It returns -1 for values of 0 or less or
+		/// above 2^30.
 		/// </summary>
 		public static int roundUpIn2Power(int origNum)
 		{
@@ -94,13 +95,13 @@ namespace Bmp2Tga
 			{
 				result = -1;
 			}
-			else if (result > Math.Pow(2.0, 10.0))
+			else if (result > Math.Pow(2.0, 30.0))
 			{
 				result = -1;
 			}
 			else
 			{
-				for (int i = 3; i <= 10; i++)
+				for (int i = 3; i <= 30; i++)
 				{
 					int powerOfTwo = (int)Math.Pow(2.0, i);
 					if (result <= powerOfTwo)
