@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using Xunit;
@@ -94,6 +95,29 @@ namespace ThemeMaker.Tests
             byte[] texture = (byte[])ThemeMaker.GetType("ThemeBinaryConverter.Tga2Tex").GetMethod("convert").Invoke(null, args);
             Assert.Equal(textureWidth * 8 * 4, texture.Length);
             Assert.Equal(new byte[] { 0xff, 1, 2, 3 }, new[] { texture[0], texture[1], texture[2], texture[3] });
+        }
+
+        // The TGA's raw image holds the 24-bit BMP rows without their padding to four bytes, also
+        // when the BMP leaves its image size 0, and the blocks follow it.
+        [Theory]
+        [InlineData(240)]
+        [InlineData(0)]
+        public void Bmp2TgaDropsTheRowPadding(int sizeImage)
+        {
+            string bmp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".bmp");
+            var file = new byte[54 + 6 * 40];
+            file[0] = (byte)'B'; file[1] = (byte)'M';
+            int[] fields = { 2, file.Length, 10, 54, 14, 40, 18, 13, 22, 6, 34, sizeImage };
+            for (int i = 0; i < fields.Length; i += 2) BitConverter.GetBytes(fields[i + 1]).CopyTo(file, fields[i]);
+            file[26] = 1; file[28] = 24;
+            // 13x6 pixels of 3 bytes, all different, in rows of 39 bytes and one byte of padding.
+            for (int i = 0; i < 6 * 40; i++) file[54 + i] = i % 40 < 39 ? (byte)(i - i / 40 + 1) : (byte)0xee;
+            File.WriteAllBytes(bmp, file);
+            object bmp2tga = Activator.CreateInstance(ThemeMaker.GetType("Bmp2Tga.Converter"), true);
+            bmp2tga.GetType().GetMethod("Run").Invoke(bmp2tga, new object[] { bmp, true });
+            byte[] tga = File.ReadAllBytes(Path.ChangeExtension(bmp, ".tga"));
+            Assert.Equal(38 + 234, BitConverter.ToInt32(tga, 34));
+            Assert.Equal(file.Skip(54).Where((v, i) => i % 40 < 39).ToArray(), tga.Skip(38).Take(234).ToArray());
         }
     }
 }

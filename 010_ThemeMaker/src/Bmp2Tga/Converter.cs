@@ -98,7 +98,7 @@ namespace Bmp2Tga
             tgaImageHeight = (ushort)biHeight;
             tgaPixelDepth = (byte)biBitCount;
             // Under the TGA layout, 8 sets the attribute-bit count to 8 and leaves bit 5 clear, so
-            // rows run bottom-up, as in the BMP rows that are copied unchanged.
+            // rows run bottom-up, as in the BMP rows, which are copied in order without their padding.
             tgaImageDescriptor = 8;//上反転
         }
 
@@ -205,6 +205,11 @@ namespace Bmp2Tga
             //ヘッダ作成
             SetTGAHeader(isPICA);
 
+            // TGA rows have no padding, so the raw image is the BMP rows without their padding to
+            // four bytes, whatever biSizeImage holds (uncompressed BMPs may leave it 0).
+            int tgaRowSize = biWidth * biBitCount / 8;
+            uint tgaImageSize = (uint)(tgaRowSize * biHeight);
+
             //metadata作成
             if (isPICA)
             {
@@ -213,9 +218,9 @@ namespace Bmp2Tga
                 // the offset field.
                 tgaIDFieldVersion = "VALLELIO_Tga Ver1.0";//16 bytes length.
                 // This is the offset of the first metadata block: the 18-byte header, the 20-byte
-                // ID field, then the raw image. For a 64x64 32-bit image with biSizeImage 16384 it
+                // ID field, then the raw image. For a 64x64 32-bit image, 16384 bytes of pixels, it
                 // is 16422.
-                tgaIDFieldOffset = (uint)(18 + tgaIDLength + biSizeImage);
+                tgaIDFieldOffset = (uint)(18 + tgaIDLength + tgaImageSize);
 
                 // Each block header is a 12-character key plus a 4-byte size, and the size counts
                 // header and data together. For example, gnm is 16 + 23 = 39.
@@ -253,7 +258,7 @@ namespace Bmp2Tga
             {
                 tgaLen += ((uint)tgaIDLength);
             }
-            tgaLen += biSizeImage;
+            tgaLen += tgaImageSize;
             if (isPICA)
             {
                 tgaLen += tgaVALLELIO_gnmSize;
@@ -289,8 +294,11 @@ namespace Bmp2Tga
             }
 
             //Image
-            Array.Copy(bmpBuf, bmpItr, tgaBuf, idx, biSizeImage);
-            idx += (int)biSizeImage;
+            for (int y = 0; y < biHeight; y++)
+            {
+                Array.Copy(bmpBuf, bmpItr + y * ((biWidth * biBitCount + 31) / 32 * 4), tgaBuf, idx, tgaRowSize);
+                idx += tgaRowSize;
+            }
 
             //Metadata
             if (isPICA)
