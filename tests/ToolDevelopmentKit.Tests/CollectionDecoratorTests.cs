@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using BraraTia.ToolDevelopmentKit.Collections;
 using BraraTia.ToolDevelopmentKit.ComponentModel;
 using Xunit;
@@ -48,5 +49,16 @@ public class CollectionDecoratorTests
         dictionary.Add(new KeyValuePair<string, int>("b", 2));
         Assert.False(dictionary.Remove(new KeyValuePair<string, int>("a", 2)));
         Assert.Equal(2, dictionary.Count);
+    }
+
+    [Fact]
+    public void DictionaryIndexerAddsANewKeyWithAnAddEvent()
+    {
+        var dictionary = new ObservableDictionaryBase<string, int>();
+        var actions = new List<NotifyCollectionChangedAction>();
+        dictionary.CollectionChanged += (s, e) => actions.Add(e.Action);
+        dictionary["a"] = 1;
+        Assert.Equal(1, dictionary["a"]);
+        Assert.Equal(NotifyCollectionChangedAction.Add, Assert.Single(actions));
     }
 }

@@ -118,8 +118,13 @@ namespace BraraTia.ToolDevelopmentKit.Collections
             set
             {
 
-                // Reading the old value first means setting a key that is not present throws
-                // KeyNotFoundException, so this indexer never adds a new entry, unlike Dictionary.
+                // A key that is not present is added through Add, as Dictionary's indexer does,
+                // raising Add's events instead of a Replace.
+                if (!ContainsKey(key))
+                {
+                    Add(key, value);
+                    return;
+                }
                 TValue old = dictionary[key];
                 dictionary[key] = value;
                 var keysEvent = new PropertyChangedEventArgs("Item");
