@@ -16,7 +16,8 @@ namespace BraraTia.ToolDevelopmentKit.Behaviors
                 "Attach", typeof(bool), typeof(ViewBehavior), new PropertyMetadata(false, OnAttached));
 
         /// <summary>
-        /// Static map keeps every linked view alive until its ViewModel raises RequestClose.
+        /// Static map keeps the view linked last to each ViewModel alive until that ViewModel raises
+        /// RequestClose.
         /// </summary>
         private static Dictionary<ViewModel, FrameworkElement> _registeredViews =
             new Dictionary<ViewModel, FrameworkElement>();
@@ -58,11 +59,13 @@ namespace BraraTia.ToolDevelopmentKit.Behaviors
             view.DataContextChanged -= OnDataContextChanged;
 
             ViewModel viewModel = view.DataContext as ViewModel;
-            viewModel.RequestClose += ViewModelRequestClose;
-
-            // Dictionary.Add throws if the same ViewModel is linked to a second view before it
-            // closes.
-            _registeredViews.Add(viewModel, view);
+            // A ViewModel linked to a second view before it closes keeps its one RequestClose
+            // subscription, and the second view takes its place in the map.
+            if (!_registeredViews.ContainsKey(viewModel))
+            {
+                viewModel.RequestClose += ViewModelRequestClose;
+            }
+            _registeredViews[viewModel] = view;
         }
 
         static void ViewModelRequestClose(object sender, System.EventArgs e)
